@@ -53,7 +53,7 @@ internal class AnimationEditor : BaseForm
         {
             // The selected element must be an Animation whose frame source is an IldaSource. The
             // lines below dereference both without a null check.
-            _animation = value.SelectedElement as Animation;
+            _animation = value.Element as Animation;
             _source = _animation.FrameSource as IldaSource;
 
             numericUpDownAnimationStart.ValueChanged -= NumericUpDownAnimationStart_ValueChanged;
@@ -65,7 +65,7 @@ internal class AnimationEditor : BaseForm
             numericUpDownRepeat.ValueChanged -= numericUpDownValueRepeat_ValueChanged;
 
             _timeline = value.Timeline;
-            _layer = _timeline.Layer;
+            _layer = _timeline.OwnerLayer;
             // Set the maximum before any value. Assigning a value above the current maximum would
             // throw.
             numericUpDownAnimationStart.Maximum = numericUpDownAnimationEnd.Maximum = _source.IldaFile.StripCount;
@@ -151,7 +151,7 @@ internal class AnimationEditor : BaseForm
     }
 
     /// <summary>
-    /// Applies a new start frame according to the current mode and refreshes the thumbnails.
+    /// Applies a new start frame according to the current mode and reports the change.
     /// </summary>
     private void NumericUpDownAnimationStart_ValueChanged(object sender, EventArgs e)
     {
@@ -174,9 +174,9 @@ internal class AnimationEditor : BaseForm
 
                     // The end limit is the start of the next element on the layer, or the project
                     // duration if none follows.
-                    int timelimit = _timeline.Layer.Project.Duration;
+                    int timelimit = _timeline.OwnerLayer.Project.Duration;
 
-                    var element = _timeline.Layer.GetElementAfter(_animation.StartTime);
+                    var element = _timeline.OwnerLayer.GetElementAfter(_animation.StartTime);
                     if (element != null)
                     {
                         timelimit = element.StartTime;
@@ -233,7 +233,7 @@ internal class AnimationEditor : BaseForm
                 break;
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -259,9 +259,9 @@ internal class AnimationEditor : BaseForm
                     int lastFrame = _source.LastIldaFrame;
                     _source.LastIldaFrame = (int)numericUpDownAnimationEnd.Value - 1;
 
-                    int timelimit = _timeline.Layer.Project.Duration;
+                    int timelimit = _timeline.OwnerLayer.Project.Duration;
 
-                    var element = _timeline.Layer.GetElementAfter(_animation.StartTime);
+                    var element = _timeline.OwnerLayer.GetElementAfter(_animation.StartTime);
                     if (element != null)
                     {
                         timelimit = element.StartTime;
@@ -306,7 +306,7 @@ internal class AnimationEditor : BaseForm
                 break;
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -320,9 +320,9 @@ internal class AnimationEditor : BaseForm
             case AnimationModes.FrameBased:
                 if (numericUpDownRepeat.Value > 0)
                 {
-                    int timelimit = _timeline.Layer.Project.Duration;
+                    int timelimit = _timeline.OwnerLayer.Project.Duration;
 
-                    var element = _timeline.Layer.GetElementAfter(_animation.StartTime);
+                    var element = _timeline.OwnerLayer.GetElementAfter(_animation.StartTime);
                     if (element != null)
                     {
                         timelimit = element.StartTime;
@@ -362,7 +362,7 @@ internal class AnimationEditor : BaseForm
                 break;
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -382,7 +382,7 @@ internal class AnimationEditor : BaseForm
 
         _animation.CreateMarkerBitmap();
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -412,7 +412,7 @@ internal class AnimationEditor : BaseForm
             _animation.CreateMarkerBitmap();
             UpdateLabel(AnimationModes.FrameBased);
         }
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -450,7 +450,7 @@ internal class AnimationEditor : BaseForm
             UpdateLabel(AnimationModes.TimeBased);
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -489,7 +489,7 @@ internal class AnimationEditor : BaseForm
             UpdateLabel(AnimationModes.Morph);
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -513,7 +513,7 @@ internal class AnimationEditor : BaseForm
 
         _animation.CreateMarkerBitmap();
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -546,7 +546,7 @@ internal class AnimationEditor : BaseForm
             UpdateLabel(AnimationModes.MultiMorph);
         }
 
-        UpdateThumbnails();
+        OnChanged();
     }
 
     /// <summary>
@@ -560,7 +560,7 @@ internal class AnimationEditor : BaseForm
         if (numUpDown != null)
         {
             numUpDown.Value = numUpDown.Value;
-            UpdateThumbnails();
+            OnChanged();
         }
     }
 

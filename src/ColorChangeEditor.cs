@@ -50,19 +50,19 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
                 BtnEndColor.BackColor = effect.EndColor = dlg.Color;
                 effect.SetFrameCache();
                 efElem.CreateMarkerBitmap();
-                NotifyEffectChanged();
+                OnChanged();
             }
         }
     }
 
     [Browsable(false)]
-    public EffectsElementHost Element
+    public EffectsElementHost Host
     {
         set 
         {
-            // Element must be set before EditedEffect, which reads efElem.Duration when the effect
+            // Host must be set before Effect, which reads efElem.Duration when the effect
             // displays by percent.
-            efElem = value.ParentEffectControl as EffectsElementBase;
+            efElem = value.Element as EffectsElementBase;
             NumDisplayTime.ValueChanged -= NumDisplayTime_ValueChanged;
             // Duration is in milliseconds while the control shows seconds; 2500 ms gives a maximum
             // of 2.50. The handler is detached because changing Maximum can clamp Value and raise
@@ -74,7 +74,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
     }
 
     [Browsable(false)]
-    public Effect EditedEffect
+    public Effect Effect
     {
         get { return effect; }
         set 
@@ -132,7 +132,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
             if (effect.DisplayByCount)
             {
                 // In percent mode only the percent is loaded; the seconds box keeps its current
-                // value unless it falls outside the range set by Element.
+                // value unless it falls outside the range set by Host.
                 NumPercent.Value = (int)effect.DisplayValue;
                 decimal displayTime = (decimal)(efElem.Duration / 1000.0f);
                 if (displayTime < NumDisplayTime.Minimum) NumDisplayTime.Value = NumDisplayTime.Minimum;
@@ -187,7 +187,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
 
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void RadioStartColor_CheckedChanged (object sender, EventArgs e)
@@ -212,7 +212,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
             effect.SetFrameCache();
             efElem.CreateMarkerBitmap();
         }
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void SelectStartColorHandler (object sender, EventArgs e)
@@ -246,7 +246,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
                 efElem.CreateMarkerBitmap();
             }
         }
-        NotifyEffectChanged();
+        OnChanged();
     }
      
     private void DisplayByRadio_CheckedChanged (Object sender, EventArgs e)
@@ -270,7 +270,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         }
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void RadioEndColor_CheckedChanged (Object sender, EventArgs e)
@@ -284,7 +284,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
             effect.SetFrameCache();
             efElem.CreateMarkerBitmap();
         }
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void NumPercent_ValueChanged (Object sender, EventArgs e)
@@ -292,7 +292,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         effect.DisplayValue = (float)NumPercent.Value;
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void NumDisplayTime_ValueChanged (Object sender, EventArgs e)
@@ -300,7 +300,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         effect.DisplayValue = (float)NumDisplayTime.Value;
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void NumStartSpectrum_ValueChanged (Object sender, EventArgs e)
@@ -314,7 +314,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         effect.StartSpectrumCount = (int)NumStartSpectrum.Value;
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void NumEndSpectrum_ValueChanged (Object sender, EventArgs e)
@@ -322,7 +322,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         effect.EndSpectrumCount = (int)NumEndSpectrum.Value;
         effect.SetFrameCache();
         efElem.CreateMarkerBitmap();
-        NotifyEffectChanged();
+        OnChanged();
     }
 
     private void Pass_KeyUp (Object sender, KeyEventArgs e)
@@ -332,6 +332,6 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         // to Minimum/Maximum, so ValueChanged fires on key release instead of waiting for focus to
         // leave.
         if (ctl != null) ctl.Value = ctl.Value;
-        NotifyEffectChanged();
+        OnChanged();
     }
 }

@@ -35,7 +35,7 @@ partial class ColorPickerForm {
                     Stopped(this, System.EventArgs.Empty);
                 } catch {}
             }
-            kt();
+            OnChanged();
         }
         running = !running;
     }

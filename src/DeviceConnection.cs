@@ -91,7 +91,7 @@ using System.Threading;
     /// Example: output 3, size 2, data 3 sets mask 0x000C and gives inData = (cache &amp; ~0x000C)
     /// | 0x000C.
     /// </summary>
-    public void WriteBits(int output, int size, uint data)
+    public void Write(int output, int size, uint data)
     {
         bool lockTaken = false;
         try

@@ -53,7 +53,36 @@ internal partial class DeviceMappingForm : Form
         // Build the list view from the clones first; item Tags then point at these same objects,
         // and Save reads them back through those Tags.
         fillList();
+        fillDevices();
         UpdateControls();
+    }
+
+    /// <summary>
+    /// Lists the controllers in the "in use" groups of lvDevices, where btnSave and deleteConfig
+    /// read them back by group. DMX rows start with the DMX prefix, which lvDevices_SelectedIndexChanged
+    /// looks for.
+    /// </summary>
+    private void fillDevices()
+    {
+        lvDevices.Items.Clear();
+
+        foreach (ProjectorController pc in projectorControlers)
+            addDevice(pc, pc.Name, Strings.InUseGroup);
+
+        foreach (TtlDeviceController tc in ttlDeviceControlers)
+            addDevice(tc, tc.Name, Strings.TtlDevicesInUseGroup);
+
+        foreach (DmxDeviceController dc in dmxDeviceControlers)
+            addDevice(dc, Strings.DmxConfigurationItemPrefix + " " + dc.Name, Strings.DmxDevicesInUseGroup);
+    }
+
+    private void addDevice(DeviceController controller, string text, string groupName)
+    {
+        ListViewItem lvi = new ListViewItem(
+            new string[] { text, Strings.InstanceSeparator + controller.InstanceNumber },
+            lvDevices.Groups[groupName]);
+        lvi.Tag = controller;
+        lvDevices.Items.Add(lvi);
     }
 
 
@@ -391,7 +420,7 @@ internal partial class DeviceMappingForm : Form
             TtlDeviceDefinition ttlDevDef = DeviceDefinitions.Instance.GetTtlDefinition(ttlDevConfig.ID);
 
             // ask what bit to start using...
-            using (DmxAddressForm getBit = new DmxAddressForm(DmxAddressForm.PromptKind.Ttl))
+            using (DmxAddressForm getBit = new DmxAddressForm(DmxAddressForm.PromptKind.Primary))
             {
                 // Address is read after the dialog closes and becomes the start bit.
                 getBit.ShowDialog();
@@ -441,7 +470,7 @@ internal partial class DeviceMappingForm : Form
             DmxDeviceDef dmxDevDef = DeviceDefinitions.Instance.GetDmxDefinition(dmxDevConfig.ID);
 
             // ask what channel to start using...
-            using (DmxAddressForm getChannel = new DmxAddressForm(DmxAddressForm.PromptKind.Dmx))
+            using (DmxAddressForm getChannel = new DmxAddressForm(DmxAddressForm.PromptKind.Secondary))
             {
                 getChannel.ShowDialog();
 

@@ -278,6 +278,10 @@ class DirectoryBrowser : UserControl
         {
             /* Problem getting directory contents */
         }
+        catch (DirectoryNotFoundException)
+        {
+            // A folder that is gone (or a desktop that the system does not have) lists nothing.
+        }
 
         // The drive list is inserted after the folders so it always sits at index 0.
         if (top)

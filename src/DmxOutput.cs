@@ -29,7 +29,7 @@ internal class DmxOutput : DeviceHandle, DmxDeviceHandle
         _th = new Thread(IntervalThreadProc);
         _th.IsBackground = true;
         _th.Start();
-        UpdateData(0, _labels);
+        Write(0, _labels);
     }
 
     public override string Description
@@ -58,7 +58,7 @@ internal class DmxOutput : DeviceHandle, DmxDeviceHandle
     /// Copies buf into the channel buffer at offset. offset plus buf.Length must not exceed 512, or
     /// BlockCopy throws. The lock keeps a send from seeing a half-updated buffer.
     /// </summary>
-    public void UpdateData(int offset, byte[] buf)
+    public void Write(int offset, byte[] buf)
     {
         lock (_labels)
         {

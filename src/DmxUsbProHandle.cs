@@ -37,7 +37,7 @@ class DmxUsbProHandle : DeviceHandle, DmxDeviceHandle
         deviceIndex = (byte)(portNumber - 1);
         OpenDevice();
         Array.Clear(buffer, 0, 513);
-        SendDmxPacket(0, buffer);
+        Write(0, buffer);
     }
 
     #endregion
@@ -68,7 +68,7 @@ class DmxUsbProHandle : DeviceHandle, DmxDeviceHandle
     /// Frame layout: 126, label 6, length low byte, length high byte, data, 231. For 513 bytes the
     /// length bytes are 1 and 2. A short write stops the frame.
     /// </summary>
-    public void SendDmxPacket(int universe, byte[] data)
+    public void Write(int universe, byte[] data)
     {
         byte[] header = new byte[HeaderLength];
         header[0] = StartOfMessage;

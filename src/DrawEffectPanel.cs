@@ -46,10 +46,10 @@ class DrawEffectPanel : BaseForm, IEffectEditor
         rb_lbypass_e.Tag = Draw.DrawModes.EraseFromEnd;
     }
     [Browsable(false)]
-    public EffectsElementHost Element { set { draw_holder = value._timedelement; } }
+    public EffectsElementHost Host { set { draw_holder = value.Element; } }
 
     [Browsable(false)]
-    public Spaghetti.Effects.Effect CurrentEffect //Property for setting the effect object that this panel needs to manipulate
+    public Spaghetti.Effects.Effect Effect //Property for setting the effect object that this panel needs to manipulate
     {
         get { return draw; }
         set
@@ -57,7 +57,7 @@ class DrawEffectPanel : BaseForm, IEffectEditor
             draw = value as Draw;
 
             // Detach the mode handlers while the buttons are set from the effect, so loading a
-            // panel does not write DrawMode back, rebuild the marker or request a render.
+            // panel does not write DrawMode back, rebuild the marker or report a change.
             rb_ldrawfstart.CheckedChanged -= rb_CheckedChanged;
             rb_ldrawfend.CheckedChanged -= rb_CheckedChanged;
             rb_lbypass.CheckedChanged -= rb_CheckedChanged;
@@ -109,7 +109,7 @@ class DrawEffectPanel : BaseForm, IEffectEditor
         if (!(sender as RadioButton).Checked) return;
         draw.DrawMode = (Draw.DrawModes)(sender as RadioButton).Tag;
         draw_holder.CreateMarkerBitmap();
-        RaiseRenderRequired();
+        OnChanged();
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ class DrawEffectPanel : BaseForm, IEffectEditor
         draw.StartHoldByTime = s;
         lbl_ldrawstart.Enabled = nu_ldrawstart.Enabled = s;
         lbl_ldrawstart_p.Enabled = nu_ldrawstart_p.Enabled = !s;
-        RaiseRenderRequired();
+        OnChanged();
     }
     void cb_ldrawfend_CheckedChanged(object sender, EventArgs e)
     {
@@ -129,34 +129,34 @@ class DrawEffectPanel : BaseForm, IEffectEditor
         draw.EndHoldByTime = s;
         lbl_ldrawend.Enabled = nu_ldrawend.Enabled = s;
         lbl_ldrawend_p.Enabled = nu_ldrawend_p.Enabled = !s;
-        RaiseRenderRequired();
+        OnChanged();
     }
     void nu_ldrawstart_ValueChanged(object sender, EventArgs e)
     {
         // Changing a hold moves the timeline marker, so the marker bitmap is rebuilt before the
-        // render request.
+        // change is reported.
         draw.StartHold = (float)nu_ldrawstart.Value;
         draw_holder.CreateMarkerBitmap();
-        RaiseRenderRequired();
+        OnChanged();
     }
     void nu_ldrawstart_p_ValueChanged(object sender, EventArgs e)
     {
         // The percent box holds whole percent; the effect stores a fraction, e.g. 40 becomes 0.4.
         draw.StartHold = (float)nu_ldrawstart_p.Value / 100.0f;
         draw_holder.CreateMarkerBitmap();
-        RaiseRenderRequired();
+        OnChanged();
     }
     void nu_ldrawend_ValueChanged(object sender, EventArgs e)
     {
         draw.EndHold = (float)nu_ldrawend.Value;
         draw_holder.CreateMarkerBitmap();
-        RaiseRenderRequired();
+        OnChanged();
     }
     void nu_ldrawend_p_ValueChanged(object sender, EventArgs e)
     {
         draw.EndHold = (float)nu_ldrawend_p.Value / 100.0f;
         draw_holder.CreateMarkerBitmap();
-        RaiseRenderRequired();
+        OnChanged();
     }
 
     void numeric_up_manual(object sender, KeyEventArgs e)
@@ -165,7 +165,7 @@ class DrawEffectPanel : BaseForm, IEffectEditor
         // Reassigning Value makes a typed entry take effect on key up instead of waiting for focus
         // to leave.
         ud.Value = ud.Value;
-        RaiseRenderRequired();
+        OnChanged();
     }
 
     protected override void Dispose(bool disposing)

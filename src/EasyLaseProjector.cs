@@ -101,7 +101,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		}
 	}
 
-	public int WriteFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SendFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		if (active)
 		{
@@ -109,7 +109,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		}
 		else
 		{
-			return WriteFrameCore(frame, pointsPerSecond, configuration);
+			return SetData(frame, pointsPerSecond, configuration);
 		}
 	}
 
@@ -117,13 +117,13 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 	/// Returns -1 for frames over 16000 points. Otherwise it returns 0, including when the card
 	/// status is not 1 and nothing is sent.
 	/// </summary>
-	public int WriteFrameCore(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SetData(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		int l = frame.Points.Length;
 		if (l == 0)
 		{
 			// maybe black out was asked
-			return SendBlankFrame();
+			return ClearData();
 		}
 
 		if (l > 16000)
@@ -153,19 +153,19 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		return 0;
 	}
 
-	public int SendBlankFrame()
+	public void Blackout()
 	{
 		if (active)
 		{
-			return 0;
+			return;
 		}
 		else
 		{
-			return SendStop();
+			ClearData();
 		}
 	}
 
-	public int SendStop()
+	public int ClearData()
 	{
 		lock (syncRoot)
 		{
@@ -181,7 +181,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 	public override void Close()
 	{
 		// Channels 1 to 16 are switched off before the stop call.
-		SetOutputBits(1, 16, 0);
+		Write(1, 16, 0);
 		lock (syncRoot)
 		{
 			StopNative(ref deviceIndex);
@@ -194,7 +194,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 	/// <param name="first">First (lowest) 1-based channel number to set.</param>
 	/// <param name="count">Number of channels to set.</param>
 	/// <param name="on">Set nonzero to enable the channel; zero to disable it.</param>
-	public void SetOutputBits(int first, int count, uint on)
+	public void Write(int first, int count, uint on)
 	{
 		lock (syncRoot)
 		{
@@ -216,7 +216,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		}
 	}
 
-	public void WriteDmx(int p0, Byte[] p1)
+	public void Write(int p0, Byte[] p1)
 	{
 		lock (syncRoot)
 		{
@@ -226,7 +226,7 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		}
 	}
 
-	public bool IsReady
+	public bool RetainsFrame
 	{
 		get
 		{

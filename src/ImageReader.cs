@@ -77,11 +77,12 @@ internal class ImageReader {
                         ColoredPoint[] points = this.ReadTiles(this.reader, vertCount, header.Kind);
                         // Tints are used only when their count equals the header's point count.
                         // They are dropped after any point section, whether used or not. ReadTiles
-                        // may return one extra leading point, so tints go to the first vertCount
-                        // entries.
+                        // may return one extra leading point, so tints go to the last vertCount
+                        // entries, the section's own points.
                         if (this.pendingTints != null && vertCount == this.pendingTints.Palette.Length) {
+                            int lead = points.Length - (int)vertCount;
                             for (int i = 0; i < vertCount; i++) {
-                                points[i].Tint = this.pendingTints.Palette[i];
+                                points[lead + i].Tint = this.pendingTints.Palette[i];
                             }
                         }
                         this.pendingTints = null;
@@ -132,9 +133,9 @@ internal class ImageReader {
         uint total = 0u;
         try {
             PaletteHolder tints = null;
-            // PeekChar decodes a character, so it can fail or stop early on bytes that are not
-            // valid text. A size-0 header also ends the loop.
-            while (source.PeekChar() >= 0) {
+            // The end of the data, or an unreadable header, gives a size-0 header, which ends the
+            // loop; this works on streams that cannot seek or peek, such as the deflate input.
+            while (true) {
                 ResourceInfo header = this.ReadHeader(source);
                 uint count = header.Size;
                 if (count == 0u) {
@@ -150,8 +151,9 @@ internal class ImageReader {
                     case 5: {
                             ColoredPoint[] points = this.ReadTiles(source, count, header.Kind);
                             if (tints != null && count == tints.Palette.Length) {
+                                int lead = points.Length - (int)count;
                                 for (int i = 0; i < count; i++) {
-                                    points[i].Tint = tints.Palette[i];
+                                    points[lead + i].Tint = tints.Palette[i];
                                 }
                             }
                             tints = null;
@@ -221,7 +223,7 @@ internal class ImageReader {
                 // A strip whose first colour is not black gets an extra black point at the same
                 // position before it. The result can therefore hold count + 1 points.
                 if (index == 0) {
-                    if (item.R != 0 || (item.G != 0 && item.B != 0)) {
+                    if (item.R != 0 || item.G != 0 || item.B != 0) {
                         list.Add(new ColoredPoint(x, y, z, Color.Black));
                     }
                 }
@@ -240,7 +242,7 @@ internal class ImageReader {
                 else {
                     item = Color.FromArgb(raw[3], raw[2], raw[1]);
                 }
-                if (index == 0 && (item.R != 0 || (item.G != 0 && item.B != 0))) {
+                if (index == 0 && (item.R != 0 || item.G != 0 || item.B != 0)) {
                     list.Add(new ColoredPoint(x, y, z, Color.Black));
                 }
                 list.Add(new ColoredPoint(x, y, z, item));

@@ -148,17 +148,17 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         }
     }
 
-    public int Render(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
+    public int SendFrame(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
     {
-        // While active, Render does nothing and reports success.
+        // While active, SendFrame does nothing and reports success.
         if (this.active)
         {
             return 0;
         }
-        return RenderFrame(path, pps, projectorConfig);
+        return SetData(path, pps, projectorConfig);
     }
 
-    public int RenderFrame(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
+    public int SetData(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
     {
         // Clamps the rate to 250..70000 (0x11170) points per second, so a request of 100 becomes
         // 250 and one of 90000 becomes 70000.
@@ -166,7 +166,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         // An empty path is never sent as a zero-length frame; the output is blanked instead.
         if (path.Points.Length == 0)
         {
-            return SendSpot();
+            return ClearData();
         }
         this._points.LoadPixels(path);
         int buffer = 0;
@@ -185,16 +185,16 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         return 0;
     }
 
-    public int SendSpot()
+    public void Blackout()
     {
         if (this.active)
         {
-            return 0;
+            return;
         }
-        return SendBlank();
+        ClearData();
     }
 
-    public int SendBlank()
+    public int ClearData()
     {
         int num3 = 0;
         // Sends only the first point of the blank buffer, the black spot at the centre (0x7fff),
@@ -218,7 +218,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         Lumax_CloseDevice(this._handle);
     }
 
-    public void SetTtlBits(int indexOfBit, int channelCount, uint value)
+    public void Write(int indexOfBit, int channelCount, uint value)
     {
         // Builds a mask of channelCount ones, e.g. channelCount 3 gives (2 << 2) - 1 = 7. The mask
         // is then moved to start at the 1-based indexOfBit, so indexOfBit 2 gives 0b1110.
@@ -241,7 +241,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         }
     }
 
-    public void SetDmxData(int index, byte[] values)
+    public void Write(int index, byte[] values)
     {
         // Index is the byte offset into the 513-byte buffer; values that run past its end make
         // BlockCopy throw. The whole buffer is resent on every call.
@@ -249,7 +249,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         Lumax_SendDmx(this._handle, this._dmxData, 513);
     }
 
-    public bool IsAvailable
+    public bool RetainsFrame
     {
         get
         {
@@ -490,34 +490,34 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             ildaDevice.SetParameters.Invoke(this.laserDevice, 0, ref mlParams);
         }
         // Leaves a freshly opened output showing a single blank point, unless it is active.
-        this.SendSpot();
+        this.Blackout();
     }
 
     public override void Close()
     {
         // Blanks twice with a pause in between before closing the output, so the last frame shown
         // before close is a dark point.
-        this.SendBlank();
+        this.ClearData();
         Thread.Sleep(100);
-        this.SendBlank();
+        this.ClearData();
         this.ildaEnum.CloseOutput.Invoke(this.laserDevice, 0);
     }
 
-    public int Render(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
+    public int SendFrame(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
     {
         if (this.active)
         {
             return 0;
         }
-        return RenderFrame(path, pps, projectorConfig);
+        return SetData(path, pps, projectorConfig);
     }
 
-    public int RenderFrame(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
+    public int SetData(ColorStrip path, int pps, ProjectorConfiguration projectorConfig)
     {
         int length = path.Points.Length;
         if (length == 0)
         {
-            return this.SendSpot();
+            return this.ClearData();
         }
         // Frames over 16000 points (0x3e80) are rejected with -1 before anything is loaded or
         // sent.
@@ -585,16 +585,16 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
         }
     }
 
-    public int SendSpot()
+    public void Blackout()
     {
         if (this.active)
         {
-            return 0;
+            return;
         }
-        return SendBlank();
+        ClearData();
     }
 
-    public int SendBlank()
+    public int ClearData()
     {
         if (!this.moglich)
         {
@@ -612,7 +612,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
         return 0;
     }
 
-    public bool IsSupported
+    public bool RetainsFrame
     {
         get
         {
@@ -883,6 +883,56 @@ internal class LumaxSharedMemory
             {
                 Monitor.Exit(_syncRoot);
             }
+        }
+    }
+
+    /// <summary>
+    /// Writes one frame to the mapped device as a 6-byte header (point count as a 16-bit and pps
+    /// as a 32-bit value, low byte first) and 7 bytes per point (X and Y low byte first, then red,
+    /// green, blue), so the 0x6d66-byte frame buffer holds up to 4000 points. Returns 0
+    /// (MapResult.Mapped) once every byte is written, Closed when nothing is mapped, and Failed
+    /// for a frame that does not fit or a short write.
+    /// </summary>
+    public static unsafe int WriteFrame(LumaxColorPoint[] points, uint pps)
+    {
+        lock (_syncRoot)
+        {
+            if (_handle == null)
+            {
+                return (int)MapResult.Closed;
+            }
+            byte[] frame = _lumaError;
+            int size = 6 + points.Length * 7;
+            if (size > frame.Length)
+            {
+                return (int)MapResult.Failed;
+            }
+            frame[0] = (byte)points.Length;
+            frame[1] = (byte)(points.Length >> 8);
+            for (int shift = 0; shift < 4; shift++)
+            {
+                frame[2 + shift] = (byte)(pps >> (8 * shift));
+            }
+            int offset = 6;
+            foreach (LumaxColorPoint point in points)
+            {
+                frame[offset++] = (byte)point.X;
+                frame[offset++] = (byte)(point.X >> 8);
+                frame[offset++] = (byte)point.Y;
+                frame[offset++] = (byte)(point.Y >> 8);
+                frame[offset++] = point.Red;
+                frame[offset++] = point.Green;
+                frame[offset++] = point.Blue;
+            }
+            fixed (byte* data = frame)
+            {
+                if (!FtdiNative2.WriteChecked(_handle, data, (uint)size))
+                {
+                    return (int)MapResult.Failed;
+                }
+            }
+            _totalCount++;
+            return (int)MapResult.Mapped;
         }
     }
 

@@ -349,6 +349,7 @@ class MainForm : Form
 		mEffectEditors.Add(new WavesEditorForm());
 		mEffectEditors.Add(new DrawEffectPanel());
 		mEffectEditors.Add(new StrobeEditor());
+		mEffectEditors.Add(new PlaceholderControl());
 		// Every editor has to derive from BaseForm, or this cast fails at startup.
 		foreach (BaseForm editor in mEffectEditors)
 		{
@@ -767,7 +768,7 @@ class MainForm : Form
 			}
 			foreach (Layer layer in mProject.Layers)
 			{
-				if (layer.LayerType == LayerType.Animation)
+				if (layer.LayerType == LayerTypes.Animation)
 				{
 					foreach (TimedElement element in layer.Elements)
 					{
@@ -1259,7 +1260,7 @@ class MainForm : Form
 			}
 			else
 			{
-				mPlayer = new TimedShowPlayer(mShow, mVideoWindow.Player);
+				mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
 			}
 		}
 		else if (mState == PlaybackMode.PlaylistPlaying)
@@ -1662,7 +1663,7 @@ class MainForm : Form
 		TtlElement ttlElement = e.Element as TtlElement;
 		if (ttlElement != null)
 		{
-			TtlDeviceDefinition definition = HI.Common.Configuration.Devices.DeviceDefinitions.Instance.GetTtlDefinition(e.Track.Device.DeviceID);
+			TtlDeviceDefinition definition = HI.Common.Configuration.Devices.DeviceDefinitions.Instance.GetTtlDefinition(e.Timeline.OwnerLayer.DeviceID);
 			mTtlSelector.Bind(ttlElement, definition, ttlElement.GetTtlValue(0));
 			if (!mColorCueButton.Checked)
 			{
@@ -1680,7 +1681,7 @@ class MainForm : Form
 			mDmxPanel.Visible = false;
 			return;
 		}
-		DmxDeviceDef dmxDefinition = HI.Common.Configuration.Devices.DeviceDefinitions.Instance.GetDmxDefinition(e.Track.Device.DeviceID);
+		DmxDeviceDef dmxDefinition = HI.Common.Configuration.Devices.DeviceDefinitions.Instance.GetDmxDefinition(e.Timeline.OwnerLayer.DeviceID);
 		mDmxPanel.Bind(dmxElement, dmxDefinition);
 		if (!mColorCueButton.Checked)
 		{

@@ -211,7 +211,7 @@ internal class MapRenderControl : UserControl
     }
     else
     {
-      device.Clear(ClearFlags.Target, (Color4) Color.Black, 1f, 0);
+      device.Clear(ClearFlags.Target, SharpDX.Color.Black, 1f, 0);
     }
     try
     {

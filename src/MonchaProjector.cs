@@ -14,7 +14,7 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
     /// While active is set, the frame is dropped and success (0) is returned without touching the
     /// device.
     /// </summary>
-    public int Send(ColorStrip frame, int pps, ProjectorConfiguration configuration)
+    public int SendFrame(ColorStrip frame, int pps, ProjectorConfiguration configuration)
     {
         if (active)
         {
@@ -23,7 +23,7 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
 
         else
         {
-            return this.SendCore(frame, pps, configuration);
+            return this.SetData(frame, pps, configuration);
         }
     }
 
@@ -31,7 +31,7 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
     /// Returns 0 on success and -1 when the shared-memory write reports failure. The point rate is
     /// clamped to 1000..30000 before the write.
     /// </summary>
-    public int SendCore(ColorStrip frame, int pps, ProjectorConfiguration configuration)
+    public int SetData(ColorStrip frame, int pps, ProjectorConfiguration configuration)
     {
         this._buffer.Fill(frame);
         if (pps < 1000)
@@ -55,20 +55,20 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
         }
     }
 
-    public int Blank()
+    public void Blackout()
     {
         if (active)
         {
-            return 0;
+            return;
         }
 
         else
         {
-            return this.BlankCore();
+            this.ClearData();
         }
     }
 
-    public int BlankCore()
+    public int ClearData()
     {
         if ((int)LumaxSharedMemory.WriteFrame(new LumaxColorPoint[0], 1000u) == 0)
         {
@@ -92,12 +92,12 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
     /// </summary>
     public override void Close()
     {
-        BlankCore();
+        ClearData();
         System.Threading.Thread.Sleep(100);
-        BlankCore();
+        ClearData();
     }
 
-    public bool IsAvailable
+    public bool RetainsFrame
     {
         get { return true; }
     }

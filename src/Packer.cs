@@ -170,12 +170,14 @@ internal class Packer
                             ColoredPoint[] array = ReadCells(reader, info.Size, info.Kind);
                             // Tints from a preceding kind 3 block apply only when their count
                             // matches this frame's point count. They are dropped after any frame,
-                            // whether or not they were used.
+                            // whether or not they were used. They go to the frame's own points,
+                            // after any extra leading point.
                             if (pendingTints != null && info.Size == pendingTints.Palette.Length)
                             {
+                                int lead = array.Length - (int)info.Size;
                                 for (int i = 0; i < info.Size; i++)
                                 {
-                                    array[i].Tint = pendingTints.Palette[i];
+                                    array[lead + i].Tint = pendingTints.Palette[i];
                                 }
                             }
 
@@ -229,7 +231,9 @@ internal class Packer
             try
             {
                 PaletteHolder tints = null;
-                while (input.PeekChar() >= 0)
+                // A size-0 header, given at the end of the data, ends the loop; PeekChar is not
+                // used, as it answers -1 on streams that cannot seek, such as the deflate input.
+                while (true)
                 {
                     ResourceInfo info = ReadHeader(input);
                     if (info.Size == 0)
@@ -246,9 +250,10 @@ internal class Packer
                                 ColoredPoint[] array = ReadCells(input, info.Size, info.Kind);
                                 if (tints != null && info.Size == tints.Palette.Length)
                                 {
+                                    int lead = array.Length - (int)info.Size;
                                     for (int i = 0; i < info.Size; i++)
                                     {
-                                        array[i].Tint = tints.Palette[i];
+                                        array[lead + i].Tint = tints.Palette[i];
                                     }
                                 }
 
@@ -305,13 +310,13 @@ internal class Packer
                 if (kind == 0 || kind == 1)
                 {
                     ushort status = ReadUInt16BigEndian(input);
-                    // A status with bit 14 or higher set (16384 or more) gives a blanked black
-                    // point. Otherwise the low byte indexes the current palette, clamped to its
-                    // last entry.
-                    System.Drawing.Color color = ((status >= 16384) ? System.Drawing.Color.FromArgb(0, 0, 0) : palette[Math.Min(status & 0xFF, palette.Length - 1)]);
+                    // Bit 14 (16384) of the status gives a blanked black point; bit 15 only
+                    // marks the last point. Otherwise the low byte indexes the current palette,
+                    // clamped to its last entry.
+                    System.Drawing.Color color = (((status & 16384) != 0) ? System.Drawing.Color.FromArgb(0, 0, 0) : palette[Math.Min(status & 0xFF, palette.Length - 1)]);
                     // When the first point is lit, an extra black point is added at the same
                     // position first. The returned array can therefore hold count + 1 points.
-                    if (i == 0 && (color.R != 0 || (color.G != 0 && color.B != 0)))
+                    if (i == 0 && (color.R != 0 || color.G != 0 || color.B != 0))
                     {
                         list.Add(new ColoredPoint(x, y, z, System.Drawing.Color.Black));
                     }
@@ -329,7 +334,7 @@ internal class Packer
                     // True-colour points store a flag byte followed by the colour bytes in reverse
                     // order, so red comes from array[3]. Flag bit 0x40 blanks the point.
                     System.Drawing.Color color = (((array[0] & 0x40) == 0x40) ? System.Drawing.Color.FromArgb(0, 0, 0) : System.Drawing.Color.FromArgb(array[3], array[2], array[1]));
-                    if (i == 0 && (color.R != 0 || (color.G != 0 && color.B != 0)))
+                    if (i == 0 && (color.R != 0 || color.G != 0 || color.B != 0))
                     {
                         list.Add(new ColoredPoint(x, y, z, System.Drawing.Color.Black));
                     }

@@ -98,12 +98,10 @@ internal class PacketScheduler
             {
                 lastRank = entry.CoordY;
                 position = entry.CoordZ;
+                // The list position of the first entry of this rank, whose strip lies at position.
                 m_ListFirst = index;
-                // index is raised only when the rank changes, so m_ListFirst counts distinct ranks
-                // rather than list positions. It lines up with the entry whose position is used
-                // only while every rank appears just once.
-                index++;
             }
+            index++;
         }
 
         if (m_Thread != null)
@@ -116,14 +114,15 @@ internal class PacketScheduler
             m_TimeToStop = false;
             m_Thread = null;
         }
-        m_ListCompleted = false;
+        // A file without projector entries has nothing to queue.
+        m_ListCompleted = m_FreshRequests.Count == 0;
         m_ArlConnector.SeekToMark(position);
         foreach (Queue<ColorStrip> queue in mQueueId)
         {
             queue.Clear();
         }
         m_QueuedCount = 0;
-        do
+        while (m_QueuedCount < m_VersionTag && !m_ListCompleted)
         {
             ColorStrip strip = m_ArlConnector.ReadStrip();
             strip.Rank = m_FreshRequests[m_ListFirst].CoordY;
@@ -134,7 +133,7 @@ internal class PacketScheduler
             {
                 m_ListCompleted = true;
             }
-        } while (m_QueuedCount < m_VersionTag && !m_ListCompleted);
+        }
         m_ArlLoadedSignal.Reset();
         // The loader runs only when the queues were filled to capacity. If the schedule ran out
         // first, m_ListCompleted is already true and no thread is needed.
@@ -182,7 +181,8 @@ internal class PacketScheduler
         m_FreshRequests.Sort(new Comparison<IntVector3>(CompareByPosition));
         // Refill seeks relative to this mark, which sits just past the header tables.
         m_ArlConnector.MarkPosition();
-        do
+        m_ListCompleted = m_FreshRequests.Count == 0;
+        while (m_QueuedCount < m_VersionTag && !m_ListCompleted)
         {
             ColorStrip strip = m_ArlConnector.ReadStrip();
             strip.Rank = m_FreshRequests[m_ListFirst].CoordY;
@@ -193,7 +193,7 @@ internal class PacketScheduler
             {
                 m_ListCompleted = true;
             }
-        } while (m_QueuedCount < m_VersionTag && !m_ListCompleted);
+        }
         m_ArlLoadedSignal.Reset();
         if (m_QueuedCount == m_VersionTag)
         {
@@ -219,13 +219,20 @@ internal class PacketScheduler
     }
 
     /// <summary>
-    /// A running loader thread is not stopped here before the reader is replaced.
+    /// Stops a running loader thread and closes the reader, then reads the file again from the
+    /// start into emptied queues.
     /// </summary>
     public void Reset()
     {
-        if (m_ArlConnector != null)
+        Stop();
+        m_TimeToStop = false;
+        m_ListFirst = 0;
+        m_QueuedCount = 0;
+        m_ListCompleted = false;
+        m_FreshRequests.Clear();
+        foreach (Queue<ColorStrip> queue in mQueueId)
         {
-            m_ArlConnector.Close();
+            queue.Clear();
         }
         Load();
     }

@@ -42,7 +42,7 @@ class PaletteLookup
 
                 Color.FromArgb(255,  0,255), Color.FromArgb(255, 32,255), Color.FromArgb(255, 64,255), Color.FromArgb(255, 96,255),
                 Color.FromArgb(255,128,255), Color.FromArgb(255,160,255), Color.FromArgb(255,192,255), Color.FromArgb(255,224,255),
-                Color.FromArgb(255,255,255), Color.FromArgb(255,224,224), Color.FromArgb(255,255,255), Color.FromArgb(255,160,160),
+                Color.FromArgb(255,255,255), Color.FromArgb(255,224,224), Color.FromArgb(255,192,192), Color.FromArgb(255,160,160),
                 Color.FromArgb(255,128,128), Color.FromArgb(255, 96, 96), Color.FromArgb(255, 64, 64), Color.FromArgb(255, 32, 32)
             };
         Palette = palette;
@@ -314,9 +314,8 @@ class PaletteLookup
             };
         DefaultPalette = defaultPalette;
         // If an RGB value occurs more than once, the first index keeps the key and later
-        // duplicates are skipped. White sits at 56 and 58, so an exact white lookup returns 56 and
-        // never 58. Without the ContainsKey check, Add would throw on the duplicate and abort type
-        // initialisation.
+        // duplicates are skipped. Without the ContainsKey check, Add would throw on a duplicate
+        // and abort type initialisation.
         for (int i = 0; i < Palette.Length; ++i)
             if (!indexByRgb.ContainsKey((Palette[i].R << 16) | (Palette[i].G << 8) | (Palette[i].B)))
                 indexByRgb.Add((Palette[i].R << 16) | (Palette[i].G << 8) | (Palette[i].B), i);

@@ -5,7 +5,7 @@ using Spaghetti.Effects;
 /// <summary>
 /// Empty effect editor. It accepts a bound element and an effect but shows only a fixed label.
 /// </summary>
-internal class PlaceholderControl : UserControl, IEffectEditor
+internal class PlaceholderControl : BaseForm, IEffectEditor
 {
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.Label labelTitle;
@@ -18,14 +18,14 @@ internal class PlaceholderControl : UserControl, IEffectEditor
     /// <summary>
     /// Binding is ignored, so nothing is edited or read here.
     /// </summary>
-    public EffectsElementHost Element
+    public EffectsElementHost Host
     {
         set
         {
         }
     }
 
-    public Effect CurrentEffect { get; set; }
+    public Effect Effect { get; set; }
 
     protected override void Dispose(bool disposing)
     {

@@ -157,12 +157,12 @@ internal partial class PlaybackController : ControllerBase {
 				controls.stop ();
 			player.close ();
 			scheduler.Stop ();
-			if (PlaybackEnded != null)
-				PlaybackEnded (this,System.EventArgs.Empty);
+			if (Finished != null)
+				Finished (this,System.EventArgs.Empty);
 		}
 		stopRequested.Reset ();
 	}
-	public override event System.EventHandler PlaybackEnded;
+	public override event System.EventHandler Finished;
 	void OnPlayStateChange (object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e) {
 		int state = e.newState;
 		switch (state) {

@@ -80,10 +80,10 @@ class MonchaChannel : DeviceHandle, ProjectorDriver
 		if (active)
 			return 0;
 
-		return SendFrameCore(strip, nSpeed, projConfig);
+		return SetData(strip, nSpeed, projConfig);
 	}
 
-	public int SendFrameCore(ColorStrip strip, int nSpeed, ProjectorConfiguration projConfig)
+	public int SetData(ColorStrip strip, int nSpeed, ProjectorConfiguration projConfig)
 	{
 		buffer.FillPoints(strip);
 
@@ -99,15 +99,15 @@ class MonchaChannel : DeviceHandle, ProjectorDriver
 		return -1;
 	}
 
-	public int Ping()
+	public void Blackout()
 	{
 		if (active)
-			return 0;
+			return;
 
-		return SendBlank();
+		ClearData();
 	}
 
-	public int SendBlank()
+	public int ClearData()
 	{
 		// to prevent drained
 		if (LumaxSharedMemory.WriteFrame(new LumaxColorPoint[0], 1000u) == 0)
@@ -127,12 +127,12 @@ class MonchaChannel : DeviceHandle, ProjectorDriver
 	public override void Close()
 	{
 		// Blank is sent twice with a pause between so the projector stops drawing the last frame.
-		SendBlank();
+		ClearData();
 		Thread.Sleep(100);
-		SendBlank();
+		ClearData();
 	}
 
-	public bool IsAvailable
+	public bool RetainsFrame
 	{
 		get
 		{

@@ -143,7 +143,7 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 		SetTtl(riyaPort, 0);
 		EnableDmx(riyaPort, true, false, false);
 
-		Ping();
+		Blackout();
 	}
 
 	public override string Description
@@ -159,10 +159,10 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 		if (active)
 			return 0;
 
-		return SendFrameCore(strip, nSpeed, projConfig);
+		return SetData(strip, nSpeed, projConfig);
 	}
 
-	public int SendFrameCore(ColorStrip strip, int nSpeed, ProjectorConfiguration projConfig)
+	public int SetData(ColorStrip strip, int nSpeed, ProjectorConfiguration projConfig)
 	{
 		// A zero result here means the channel cannot take a frame, so nothing is sent.
 		byte intChannel = SetIntChannel(riyaPort);
@@ -172,7 +172,7 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 
 		// An empty strip is sent as a blank frame rather than as zero points.
 		if (strip.Points.Length == 0)
-			return Ping();
+			return ClearData();
 
 		frameBuffer.FillPixels(strip, projConfig);
 
@@ -188,25 +188,25 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 	public override void Close()
 	{
 		// All 16 TTL outputs are cleared before blanking.
-		SetOutputMask(1, 16, 0);
+		Write(1, 16, 0);
 
 		// send black to blank the laser because the board keeps drawing the last frame
-		Ping();
+		Blackout();
 		Thread.Sleep(100);
-		Ping();
+		Blackout();
 
 		StopShow(riyaPort);
 	}
 
-	public int Ping()
+	public void Blackout()
 	{
 		if (active)
-			return 0;
+			return;
 
-		return SendBlank();
+		ClearData();
 	}
 
-	public int SendBlank()
+	public int ClearData()
 	{
 		// Send black to board to keep synchronisity - empty array won't work
 		uint nSpeed = (uint)Math.Round(1000 / 0.9);
@@ -218,7 +218,7 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 		return -1;
 	}
 
-	public void SetOutputMask(int firstBit, int bitCount, uint value)
+	public void Write(int firstBit, int bitCount, uint value)
 	{
 		// Builds a mask of bitCount ones at 1-based position firstBit, inverts it and keeps the
 		// other bits of the current state; e.g. firstBit 3, bitCount 2 gives 0x000C, inverted
@@ -240,7 +240,7 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 		}
 	}
 
-	public void CopyDmxData(int offset, byte[] data)
+	public void Write(int offset, byte[] data)
 	{
 		// offset plus data length must not exceed 512, the size of a DMX universe; the whole
 		// buffer is sent every time.
@@ -248,7 +248,7 @@ class RiyaChannel : DeviceHandle, IChannelOutput, DmxDeviceHandle, ProjectorDriv
 		SetDmxBuffer(riyaPort, dmxBuffer, 512u);
 	}
 
-	public bool IsAvailable
+	public bool RetainsFrame
 	{
 		get
 		{

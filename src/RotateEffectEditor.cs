@@ -35,13 +35,13 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
     public RotateEffectEditor()
     {
         InitializeComponent();
-        // A zero effect lets the scroll handlers run before CurrentEffect is assigned;
-        // parentElement still has to be set through ElementSource first.
+        // A zero effect lets the scroll handlers run before Effect is assigned;
+        // parentElement still has to be set through Host first.
         this.currentEffect = new Spaghetti.Effects.Rotate(0,0,0,0,0,0);
     }
 
     [System.ComponentModel.Browsable(false)]
-    public Effect CurrentEffect
+    public Effect Effect
     {
         get
         {
@@ -62,7 +62,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
                 this.xPerFrameTrackBar.Value = this.currentEffect.xDegreesPerFrame;
                 this.yOffsetLabel.Text = this.currentEffect.yDegreesOffset.ToString();
                 // Assigning Value from code does not raise Scroll, so loading an effect neither
-                // rebuilds the marker nor fires OnEffectChanged.
+                // rebuilds the marker nor raises Changed.
                 this.yPerFrameTrackBar.Value = this.currentEffect.yDegreesPerFrame;
                 this.yIncLabel.Text = this.currentEffect.yDegreesPerFrame.ToString();
                 this.yOffsetTrackBar.Value = this.currentEffect.yDegreesOffset;
@@ -75,13 +75,13 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
     }
 
     [System.ComponentModel.Browsable(false)]
-    public EffectsElementHost ElementSource
+    public EffectsElementHost Host
     {
         set
         {
             // Anything that is not an EffectsElementBase leaves parentElement null, so the next
             // slider move throws in CreateMarkerBitmap.
-            this.parentElement = value.ElementReference as EffectsElementBase;
+            this.parentElement = value.Element as EffectsElementBase;
         }
     }
 
@@ -92,7 +92,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         // the same order holds in every handler below.
         this.currentEffect.xDegreesPerFrame = this.xPerFrameTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void xOffsetTrackBar_Scroll(object sender, EventArgs e)
@@ -100,7 +100,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         this.xOffsetLabel.Text = this.xOffsetTrackBar.Value.ToString();
         this.currentEffect.xDegreesOffset = this.xOffsetTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void yIncTrackBar_Scroll(object sender, EventArgs e)
@@ -108,7 +108,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         this.yIncLabel.Text = this.yPerFrameTrackBar.Value.ToString();
         this.currentEffect.yDegreesPerFrame = this.yPerFrameTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void yOffsetTrackBar_Scroll(object sender, EventArgs e)
@@ -116,7 +116,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         this.yOffsetLabel.Text = this.yOffsetTrackBar.Value.ToString();
         this.currentEffect.yDegreesOffset = this.yOffsetTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void zIncTrackBar_Scroll(object sender, EventArgs e)
@@ -124,7 +124,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         this.zIncLabel.Text = this.zPerFrameTrackBar.Value.ToString();
         this.currentEffect.zDegreesPerFrame = this.zPerFrameTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void zOffsetTrackBar_Scroll(object sender, EventArgs e)
@@ -132,7 +132,7 @@ internal class RotateEffectEditor : BaseForm, IEffectEditor
         this.zOffsetLabel.Text = this.zOffsetTrackBar.Value.ToString();
         this.currentEffect.zDegreesOffset = this.zOffsetTrackBar.Value;
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     protected override void Dispose(bool disposing)

@@ -35,7 +35,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
     }
 
     [System.ComponentModel.Browsable(false)]
-    public Effect CurrentEffect
+    public Effect Effect
     {
         get
         {
@@ -81,11 +81,11 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
     }
 
     [System.ComponentModel.Browsable(false)]
-    public EffectsElementHost ElementSource
+    public EffectsElementHost Host
     {
         set
         {
-            this.parentElement = value.ElementReference as EffectsElementBase;
+            this.parentElement = value.Element as EffectsElementBase;
         }
     }
 
@@ -106,7 +106,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
             this.currentEffect.y1Scale = this.currentEffect.y2Scale;
         }
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void mainCenterControl_Moved(object sender, EventArgs e)
@@ -117,7 +117,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
             // until release.
             this.endCenterControl.SetView(this.mainCenterControl.DataCenter, this.mainCenterControl.ZoomX, this.mainCenterControl.ZoomY);
         }
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void endCenterControl_Moved(object sender, EventArgs e)
@@ -126,7 +126,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
         {
             this.mainCenterControl.SetView(this.endCenterControl.DataCenter, this.endCenterControl.ZoomX, this.endCenterControl.ZoomY);
         }
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void checkBoxSameSize_Click(object sender, EventArgs e)
@@ -143,7 +143,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
             this.currentEffect.y2Scale = this.currentEffect.y1Scale;
             this.parentElement.CreateMarkerBitmap();
         }
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void mainCenterControl_Released(object sender, EventArgs e)
@@ -158,7 +158,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
             this.currentEffect.y2Scale = this.currentEffect.y1Scale;
         }
         this.parentElement.CreateMarkerBitmap();
-        this.OnEffectChanged();
+        this.OnChanged();
     }
 
     private void ScaleTranslateEditor_Resize(object sender, EventArgs e)

@@ -45,12 +45,12 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 	{
 		InitializeComponent();
 
-		// The editor starts with an all-zero effect until CurrentEffect is assigned.
+		// The editor starts with an all-zero effect until Effect is assigned.
 		rotateToAngleEffect = new RotateToAngle(0, 0, 0, 0, 0, 0);
 	}
 
 	[System.ComponentModel.Browsable(false)]
-	public Spaghetti.Effects.Effect CurrentEffect
+	public Spaghetti.Effects.Effect Effect
 	{
 		get
 		{
@@ -129,19 +129,19 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 	/// can be redrawn when a value changes.
 	/// </summary>
 	[System.ComponentModel.Browsable(false)]
-	public EffectsElementHost Element
+	public EffectsElementHost Host
 	{
 		set
 		{
-			// The value is cast with as, so a ContextObject of another type leaves
+			// The value is cast with as, so an Element of another type leaves
 			// effectsElementBase null.
-			this.effectsElementBase = value.ContextObject as Spaghetti.Projects.EffectsElementBase;
+			this.effectsElementBase = value.Element as Spaghetti.Projects.EffectsElementBase;
 		}
 	}
 
 	/// <summary>
-	/// Every handler redraws markers through effectsElementBase. Element must therefore be set
-	/// before any control event fires, including events raised while CurrentEffect loads a new
+	/// Every handler redraws markers through effectsElementBase. Host must therefore be set
+	/// before any control event fires, including events raised while Effect loads a new
 	/// effect.
 	/// </summary>
 	private void XOffsetSlider_Scroll(object sender, EventArgs e)
@@ -152,7 +152,7 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 
 	private void YOffsetSlider_Scroll(object sender, EventArgs e)
@@ -163,7 +163,7 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 
 	private void ZOffsetSlider_Scroll(object sender, EventArgs e)
@@ -174,7 +174,7 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 
 	/// <summary>
@@ -198,7 +198,7 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 
 	private void YFinalDegreesSlider_Scroll(object sender, EventArgs e)
@@ -213,7 +213,7 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 
 	private void ZFinalDegreesSlider_Scroll(object sender, EventArgs e)
@@ -228,6 +228,6 @@ internal partial class RotateToAngleEditor : BaseForm, IEffectEditor
 
 		effectsElementBase.CreateMarkerBitmap();
 
-		RefreshUI();
+		OnChanged();
 	}
 }

@@ -249,7 +249,7 @@ internal class ShowPlayer : ControllerBase
             if (position >= nextCue)
             {
                 nextCue += 100;
-                this.__n3750e03a0135a49769112a84(position);
+                this.OnPositionChanged(position);
             }
         }
 
@@ -273,7 +273,7 @@ internal class ShowPlayer : ControllerBase
         while (!this.stopSignal.WaitOne(1, false))
         {
             ColorStrip frame = this.project.GetFrame(projectorName, this.CurrentPosition);
-            if (this.xb && this.projectorHandles[index] != null)
+            if (this.outputEnabled && this.projectorHandles[index] != null)
             {
                 output.Points = config.AdjustCoordinates(frame.Points);
                 // The lock on the handle serialises sends to this projector.
@@ -286,12 +286,12 @@ internal class ShowPlayer : ControllerBase
                     int pointsPerSecond = output.Points.Length * 30;
                     pointsPerSecond = Math.Max(pointsPerSecond, config.MinPPS);
                     pointsPerSecond = Math.Min(pointsPerSecond, config.MaxPPS);
-                    (this.projectorHandles[index] as ProjectorDriver).__n5caa7590fe6c77b43b244ca8(output, pointsPerSecond, config);
+                    (this.projectorHandles[index] as ProjectorDriver).SendFrame(output, pointsPerSecond, config);
                 }
             }
             else
             {
-                this.__nac604c3ff41ee254e6d5d064(index, frame);
+                this.DisplayFrame(index, frame);
                 // Without a device output, this branch throttles itself to about one frame every
                 // 30 ms.
                 Thread.Sleep(30);
@@ -322,9 +322,9 @@ internal class ShowPlayer : ControllerBase
         while (!this.stopSignal.WaitOne(10, false))
         {
             uint value = this.project.GetTtlValue(instanceName, this.CurrentPosition);
-            if (this.xb && output != null)
+            if (this.outputEnabled && output != null)
             {
-                output.__ne2afd0550c1323c412f2f813(startBit, bitLength, value);
+                output.Write(startBit, bitLength, value);
             }
         }
     }
@@ -351,11 +351,11 @@ internal class ShowPlayer : ControllerBase
         {
             // One byte per defined channel, written starting at the controller's StartChannel.
             byte[] values = this.project.GetDmxValues(instanceName, this.CurrentPosition, channelCount);
-            if (this.xb)
+            if (this.outputEnabled)
             {
                 try
                 {
-                    output.__n71394a12a41de5bfdcc1a7e6(startChannel, values);
+                    output.Write(startChannel, values);
                 }
                 catch
                 {
@@ -409,11 +409,11 @@ internal class ShowPlayer : ControllerBase
                 }
                 if (this.projectorHandles != null && this.projectorHandles[i] != null)
                 {
-                    (this.projectorHandles[i] as ProjectorDriver).__n56b1b445ab45c1c1c7dfb72f();
+                    (this.projectorHandles[i] as ProjectorDriver).Blackout();
                     // The same driver call is made twice with a 250 ms gap before the handle is
                     // released.
                     Thread.Sleep(250);
-                    (this.projectorHandles[i] as ProjectorDriver).__n56b1b445ab45c1c1c7dfb72f();
+                    (this.projectorHandles[i] as ProjectorDriver).Blackout();
                     DeviceFactory.Release(this.projectorHandles[i]);
                     this.projectorHandles[i] = null;
                 }
@@ -497,7 +497,7 @@ internal class ShowPlayer : ControllerBase
     }
 
     // Seeking is not supported while a show is running.
-    public override void SeekTo(int position)
+    public override void Seek(int position)
     {
     }
 }

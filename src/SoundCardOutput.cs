@@ -160,12 +160,12 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
         SpaghettiConfiguration instance = SpaghettiConfiguration.Instance;
 
         string cardName = instance.SoundCardConfig.CardName;
-        chMap[0] = instance.SoundCardConfig.x;
-        chMap[1] = instance.SoundCardConfig.y;
-        chMap[2] = instance.SoundCardConfig.r;
-        chMap[3] = instance.SoundCardConfig.g;
-        chMap[4] = instance.SoundCardConfig.b;
-        chMap[5] = instance.SoundCardConfig.i;
+        chMap[0] = instance.SoundCardConfig.deviceChannel;
+        chMap[1] = instance.SoundCardConfig.masterChannel;
+        chMap[2] = instance.SoundCardConfig.redChannel;
+        chMap[3] = instance.SoundCardConfig.greenChannel;
+        chMap[4] = instance.SoundCardConfig.blueChannel;
+        chMap[5] = instance.SoundCardConfig.intensityChannel;
 
         redInverted = instance.SoundCardConfig.invertedRed ? -1 : 1;
         greenInverted = instance.SoundCardConfig.invertedGreen ? -1 : 1;
@@ -314,17 +314,17 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
         secondaryBuffer.Write<short>(audioData, b ? 0 : 28800, LockFlags.None);
     }
 
-    public int Send(ColorStrip frame, int speed, ProjectorConfiguration conf)
+    public int SendFrame(ColorStrip frame, int speed, ProjectorConfiguration conf)
     {
         if (active) return 0;
-        return SendCore(frame, speed, conf);
+        return SetData(frame, speed, conf);
     }
 
     /// <summary>
     /// Renders into the back buffer under the lock. The play thread switches to it at its next
     /// wrap.
     /// </summary>
-    public int SendCore(ColorStrip frame, int speed, ProjectorConfiguration conf)
+    public int SetData(ColorStrip frame, int speed, ProjectorConfiguration conf)
     {
         lock (mutex)
         {
@@ -336,17 +336,17 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
         return 0;
     }
 
-    public int Blank()
+    public void Blackout()
     {
         if (active)
-            return 0;
-        return BlankCore();
+            return;
+        ClearData();
     }
 
     /// <summary>
     /// Renders an empty frame, which makes playback output silence.
     /// </summary>
-    public int BlankCore()
+    public int ClearData()
     {
         int err = 0;
         lock (mutex)
@@ -363,11 +363,11 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
     /// </summary>
     public override void Close()
     {
-        int x = BlankCore();
+        int x = ClearData();
 
         Thread.Sleep(100);
 
-        x = BlankCore();
+        x = ClearData();
 
         executing = true;
         if (playThread != null)
@@ -406,7 +406,7 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
         }
     }
 
-    public bool IsAvailable
+    public bool RetainsFrame
     {
         get { return true; }
     }

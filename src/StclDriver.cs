@@ -40,7 +40,7 @@ class StclDriver : DeviceDriver
             return;
 
         LumaxSharedMemory.MapResult result = LumaxSharedMemory.Map();
-        if (result != LumaxSharedMemory.MapResult.Success)
+        if (result != LumaxSharedMemory.MapResult.Mapped)
             return;
 
         universeCount = 1;

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 public class StripSet
@@ -39,9 +40,20 @@ public class StripSet
         m_checksum = checksum;
     }
     #endregion constructors
+    /// <summary>
+    /// Writes the strips to path as one set, one frame each; a failure is reported in a message.
+    /// </summary>
     public static void ShowError(string path, ColorStrip[] strips, IldaFormat format, bool compress)
     {
-        MessageBox.Show(StringTable.dlf(9466));
+        try
+        {
+            StripWriter writer = new StripWriter(path, format, strips.Length, compress);
+            writer.WriteStrips(strips);
+        }
+        catch (Exception)
+        {
+            MessageBox.Show(StringTable.dlf(9466));
+        }
     }
     #region properties
     public ColorStrip[] Strips

@@ -49,10 +49,18 @@ class StripWriter
     #region methods
     public void WriteStrips(ColorStrip[] strips)
     {
+        foreach (ColorStrip strip in strips)
+        {
+            WriteStripData(strip);
+        }
         WriteFile();
     }
     public void WriteStripArray(ColorStrip[] strips)
     {
+        foreach (ColorStrip strip in strips)
+        {
+            WriteStripData(strip);
+        }
         WriteFile();
     }
     /// <summary>

@@ -56,7 +56,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 	/// <summary>
 	/// The element host for this Effect's position on the Timeline
 	/// </summary>
-	public EffectsElementHost Element
+	public EffectsElementHost Host
 	{
 		set
 		{
@@ -72,7 +72,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 	/// Retrieves the Strobe effect this control presents and allows editing for
 	/// </summary>
 	[Browsable(false)]
-	public Effect StrobeEffect
+	public Effect Effect
 	{
 		get { return _SourceEffect; }
 		set
@@ -133,7 +133,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 		// Re-Create the EffectBitmap
 		_TimelineElement.CreateMarkerBitmap();
 		// Indicate that Document has been changed
-		OnEffectChanged();
+		OnChanged();
 	}
 
 	private void numericUpDownDuration_ValueChanged(object sender, EventArgs e)
@@ -142,7 +142,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 		// Re-Create the EffectBitmap
 		_TimelineElement.CreateMarkerBitmap();
 		// Indicate that Document has been changed
-		OnEffectChanged();
+		OnChanged();
 	}
 
 	private void numericUpDownFlashCount_ValueChanged(object sender, EventArgs e)
@@ -151,7 +151,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 		// Re-Create the EffectBitmap
 		_TimelineElement.CreateMarkerBitmap();
 		// Indicate that Document has been changed
-		OnEffectChanged();
+		OnChanged();
 	}
 
 	private void radioButtonFlashMethod_CheckedChanged(object sender, EventArgs e)
@@ -173,7 +173,7 @@ internal class StrobeEditor : BaseForm, IEffectEditor
 		// Re-Create the EffectBitmap
 		_TimelineElement.CreateMarkerBitmap();
 		// Indicate that Document has been changed
-		OnEffectChanged();
+		OnChanged();
 	}
 	#endregion
 	

@@ -59,7 +59,7 @@ internal class TextStyleForm : BaseForm
     {
         set
         {
-            _animation = value.SelectedObject as Spaghetti.Projects.Animation;
+            _animation = value.Element as Spaghetti.Projects.Animation;
             _textSource = _animation.FrameSource as Spaghetti.Projects.TextSource;
 
             m_transformPictureBox.SetView( _textSource.Center, _textSource.XScale, _textSource.YScale );
@@ -103,7 +103,7 @@ internal class TextStyleForm : BaseForm
         {
             _textSource.FitType = value;
             _animation.CreateMarkerBitmap();
-            RefreshPreview();
+            OnChanged();
         }
     }
     
@@ -117,7 +117,7 @@ internal class TextStyleForm : BaseForm
         {
             _textSource.HorizAlignment = value;
             _animation.CreateMarkerBitmap();
-            RefreshPreview();
+            OnChanged();
         }
     }
     
@@ -131,7 +131,7 @@ internal class TextStyleForm : BaseForm
         {
             _textSource.VertAlignment = value;
             _animation.CreateMarkerBitmap();
-            RefreshPreview();
+            OnChanged();
         }
     }
 
@@ -139,7 +139,7 @@ internal class TextStyleForm : BaseForm
     {
         _textSource.Text = m_textTextBox.Text;
         _animation.CreateMarkerBitmap();
-        RefreshPreview();
+        OnChanged();
     }
 
     private void PictureChangedCallback( object sender, EventArgs e )
@@ -148,7 +148,7 @@ internal class TextStyleForm : BaseForm
         _textSource.YScale = m_transformPictureBox.RelativeHeight;
         _textSource.Center = m_transformPictureBox.Center;
         _animation.CreateMarkerBitmap();
-        RefreshPreview();
+        OnChanged();
     }
 
     private void SetFontCallback( object sender, EventArgs e )
@@ -172,7 +172,7 @@ internal class TextStyleForm : BaseForm
                 _textSource.FontDescriptor = fontDescriptor;
                 m_fontNameLabel.Text = fontDialog.Font.Name;
                 _animation.CreateMarkerBitmap();
-                RefreshPreview();
+                OnChanged();
             }
         }
         finally
@@ -211,7 +211,7 @@ internal class TextStyleForm : BaseForm
             _textSource.Color = colorDialog.Color;
             m_colorPreviewLabel.BackColor = colorDialog.Color;
             _animation.CreateMarkerBitmap();
-            RefreshPreview();
+            OnChanged();
         }
     }
 

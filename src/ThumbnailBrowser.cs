@@ -97,7 +97,7 @@ internal partial class ThumbnailBrowser : UserControl {
 
       flpThumbnails.Controls.Add(lItem);
 
-      lItem.Strips = b[i];
+      lItem.IldaFile = b[i];
       lItem.Name = b[i].SourcePath;
     }
     flpThumbnails.ResumeLayout();
@@ -159,7 +159,7 @@ internal partial class ThumbnailBrowser : UserControl {
       }
 
       i.Loading = false;
-      i.Strips = lVideo;
+      i.IldaFile = lVideo;
     }
 
     foreach (var item in lControlsToRemove) {

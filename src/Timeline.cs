@@ -99,7 +99,7 @@ internal abstract class Timeline : System.Windows.Forms.Control {
                 System.Windows.Forms.DragDropEffects dragDropEffects = this.DoDragDrop(this.DraggedElement, System.Windows.Forms.DragDropEffects.Copy | System.Windows.Forms.DragDropEffects.Move);
                 if (dragDropEffects == System.Windows.Forms.DragDropEffects.Move) {
                     this.ActiveLayer.RemoveElement(this.DraggedElement.StartTime, false);
-                    this.ActiveLayer.Project.UndoStack.Push(new MoveElementEdit());
+                    this.ActiveLayer.Project.UndoHistory.Push(new MoveElementEdit());
                     this.Refresh();
                 }
             }
@@ -322,7 +322,7 @@ internal abstract class Timeline : System.Windows.Forms.Control {
             this.ActiveLayer.SourceLayers = list.ToArray();
         }
         // Lets the project recompute layer relations after the source list changed.
-        this.ActiveLayer.Project.UpdateLayers();
+        this.ActiveLayer.Project.UpdateSourceFlags();
     }
 
     private void AddSourceLayerMenuClicked(object sender, System.EventArgs e) {

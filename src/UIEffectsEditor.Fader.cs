@@ -87,25 +87,25 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	}
 
 	[Browsable(false)]
-	public EffectsElementHost Element
+	public EffectsElementHost Host
 	{
-		// Value changes call CreateMarkerBitmap on effectValid, so this must be set to an element
-		// whose Project is an EffectsElementBase before the user edits.
-		set{effectValid = value.Project as EffectsElementBase;}
+		// Value changes call CreateMarkerBitmap on effectValid, so this must be set to a host
+		// whose Element is an EffectsElementBase before the user edits.
+		set{effectValid = value.Element as EffectsElementBase;}
 	}
 
 	private void nudarFadeInTime_ValueChanged(object sender, EventArgs e)
 	{
 		fade.fadeIn = (float)nudarFadeInTime.Value;
         effectValid.CreateMarkerBitmap();
-		FireEditorEntryIsChanged();
+		OnChanged();
 	}
 
 	private void nudarFadeOutTime_ValueChanged(object sender, EventArgs e)
 	{            
         fade.fadeOut = (float)nudarFadeOutTime.Value;
         effectValid.CreateMarkerBitmap();
-		FireEditorEntryIsChanged();
+		OnChanged();
 	}
 
 	/// <summary>
@@ -128,14 +128,14 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	{
 		fade.fadeIn = (float)nudarFadeInDistance.Value;
 		effectValid.CreateMarkerBitmap();
-		FireEditorEntryIsChanged();
+		OnChanged();
 	}
 
 	private void nudarFadeOutDistance_ValueChanged(object sender, EventArgs e)
 	{
         fade.fadeOut = (float)nudarFadeOutDistance.Value;
         effectValid.CreateMarkerBitmap();
-		FireEditorEntryIsChanged();
+		OnChanged();
 	}
 
 	private void rbarFadeOutByDistance_CheckedChanged(object sender, EventArgs e)
@@ -161,7 +161,7 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 		
 		object o = nud.Value;
 		nud.Value = (decimal)o;
-		FireEditorEntryIsChanged();
+		OnChanged();
 	}
 
 	#region[Windows: Component Designer generated code]

@@ -142,7 +142,7 @@ using Color = System.Drawing.Color;
                 else
                     ret = new Vector2(findXbtwnY(a, b, yMin), yMin);
             }
-            else if (b.Y <= yMax && b.Y > yMin)
+            else if (b.Y <= yMax && b.Y >= yMin)
             {
                 if (b.X > xMax) //RIGHT
                     ret = new Vector2(xMax, findYbtwnX(a, b, xMax));

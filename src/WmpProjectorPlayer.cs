@@ -24,10 +24,6 @@ internal class WmpProjectorPlayer : ControllerBase
     private string audioPath;
     private int projectorCount;
 
-    // Value indicating whether frames are sent to the projector devices.
-    //
-    private bool projectorOutputEnabled;
-
     // Start position of the playback in milliseconds.
     //
     private int startOffset;
@@ -112,7 +108,7 @@ internal class WmpProjectorPlayer : ControllerBase
         this.deviceHandles = new DeviceHandle[this.projectorCount];
 
         // Any null here (name, configuration or controller) leaves the device handle null, and
-        // that stream then hands its frames to ProjectorsQueueTrigger.
+        // that stream then hands its frames to DisplayFrame.
         this.mappedProjectorNames[0] = showMap.GetMappedProjectorName(_show.ProjectorNames[0]);
         if (this.mappedProjectorNames[0] != null)
         {
@@ -149,7 +145,7 @@ internal class WmpProjectorPlayer : ControllerBase
         }
     }
 
-    public override void Initialize()
+    public override void Start()
     {
         // Set up the media player.
         //
@@ -189,9 +185,9 @@ internal class WmpProjectorPlayer : ControllerBase
         this.configThread.Start();
     }
 
-    public override void Close(bool _forceMediaClose)
+    public override void Stop(bool _forceMediaClose)
     {
-        // Teardown joins the stream threads, so it runs on its own thread and Close, including the
+        // Teardown joins the stream threads, so it runs on its own thread and Stop, including the
         // call from the play-state handler, returns at once.
         Thread thread = new Thread(this.OnDispose);
         thread.IsBackground = true;
@@ -218,16 +214,16 @@ internal class WmpProjectorPlayer : ControllerBase
             if (this.deviceHandles != null && this.deviceHandles[j] != null)
             {
                 ProjectorDriver projector = this.deviceHandles[j] as ProjectorDriver;
-                projector.CloseProjector();
+                projector.Blackout();
                 Thread.Sleep(250);
-                projector.CloseProjector();
+                projector.Blackout();
                 DeviceFactory.Release(this.deviceHandles[j]);
                 this.deviceHandles[j] = null;
             }
         }
 
         this.player.PlayStateChange -= this.OnPlayerPlayStateChange;
-        // The argument is the flag given to Close; the media-ended path passes false because
+        // The argument is the flag given to Stop; the media-ended path passes false because
         // playback has already stopped.
         bool forceMediaClose = (bool)_object;
         if (forceMediaClose)
@@ -249,7 +245,7 @@ internal class WmpProjectorPlayer : ControllerBase
     /// The compare-exchange loop retries whenever another thread changed the handler between the
     /// read and the swap, so concurrent subscribes and unsubscribes never drop a handler.
     /// </summary>
-    public override event EventHandler Ended
+    public override event EventHandler Finished
     {
         add 
         { 
@@ -292,7 +288,7 @@ internal class WmpProjectorPlayer : ControllerBase
         if (e.newState == (int)WMPPlayState.wmppsMediaEnded)
         {
             // stop the show
-            this.Close(false);
+            this.Stop(false);
         }
     }
 
@@ -339,7 +335,7 @@ internal class WmpProjectorPlayer : ControllerBase
         // Reports the position once a second until the stop event is set.
         while (!this.stopReset.WaitOne(1000, false))
         {
-            this.ReportPosition(this.TimeStamp);
+            this.OnPositionChanged(this.TimeStamp);
         }
 
         if (this.stopWatch != null)
@@ -354,7 +350,7 @@ internal class WmpProjectorPlayer : ControllerBase
         const int MINIMUM_DELTA_TICK = 10;
         const int MAXIMUM_AHEAD_TICK = 5;
         int index = (int)_object;
-        // The first frame is read before signalling, so Initialize returns only once frames are
+        // The first frame is read before signalling, so Start returns only once frames are
         // available.
         ColorStrip toSend = this.scheduler.Dequeue2(0);
         ColorStrip previous = toSend;
@@ -382,12 +378,12 @@ internal class WmpProjectorPlayer : ControllerBase
             {
                 // The end of the stream was reached.
                 //
-                if (this.projectorOutputEnabled && this.deviceHandles[index] != null)
+                if (this.outputEnabled && this.deviceHandles[index] != null)
                 {
                     DeviceHandle device = this.deviceHandles[index];
                     lock (device)
                     {
-                        (this.deviceHandles[index] as ProjectorDriver).CloseProjector();
+                        (this.deviceHandles[index] as ProjectorDriver).Blackout();
                     }
                 }
 
@@ -434,7 +430,7 @@ internal class WmpProjectorPlayer : ControllerBase
                 current = toSend;
             }
 
-            if (this.projectorOutputEnabled && this.deviceHandles[index] != null)
+            if (this.outputEnabled && this.deviceHandles[index] != null)
             {
                 // Copy the frame and adjust its coordinates based on the
                 // device configuration.
@@ -464,7 +460,7 @@ internal class WmpProjectorPlayer : ControllerBase
             }
             else
             {
-                this.ProjectorsQueueTrigger(index, current);
+                this.DisplayFrame(index, current);
 
                 // Sleep
                 //
@@ -506,7 +502,7 @@ internal class WmpProjectorPlayer : ControllerBase
         }
     }
 
-    public override void Play()
+    public override void Resume()
     {
         if (this.usingStopwatch)
         {
@@ -525,8 +521,10 @@ internal class WmpProjectorPlayer : ControllerBase
     /// Only the scheduler is refilled. The player and stopwatch keep their time, and the streams
     /// then catch up or hold according to deltaTick.
     /// </summary>
-    public override void SeekTo(int _position)
+    public override void Seek(int _position)
     {
         this.scheduler.Refill(_position);
+        // The streams never stopped, so the seek is complete.
+        this.OnPlaybackStarted();
     }
 }

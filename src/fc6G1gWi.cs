@@ -161,27 +161,27 @@ sealed class IShowProjector : DeviceHandle, ProjectorDriver
 
 	public override void Close()
 	{
-		SendBlankFrame();
-		// SendBlankFrame sends nothing here, so the device is closed without a blank frame.
+		Blackout();
+		// Blackout sends nothing here, so the device is closed without a blank frame.
 		CloseDevice(deviceIndex);
 	}
 
-	public int WriteFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SendFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		if (active)
 		{
 			return 0;
 		}
-		return WriteFrameCore(frame, pointsPerSecond, configuration);
+		return SetData(frame, pointsPerSecond, configuration);
 	}
 
-	public int WriteFrameCore(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SetData(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		int l = frame.Points.Length;
 		if (l == 0)
 		{
 			// maybe black out was asked
-			return SendStop();
+			return ClearData();
 		}
 		frameBuffer.FillFrame(frame);
 		// use this client's set PPS
@@ -189,17 +189,16 @@ sealed class IShowProjector : DeviceHandle, ProjectorDriver
 		return 0;
 	}
 
-	public int SendBlankFrame()
+	public void Blackout()
+	{
+	}
+
+	public int ClearData()
 	{
 		return 0;
 	}
 
-	public int SendStop()
-	{
-		return 0;
-	}
-
-	public bool IsReady
+	public bool RetainsFrame
 	{
 		get
 		{

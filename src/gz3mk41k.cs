@@ -161,7 +161,7 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 		}
 	}
 
-	public int WriteFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SendFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		if (active)
 		{
@@ -169,17 +169,17 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 		}
 		else
 		{
-			return WriteFrameCore(frame, pointsPerSecond, configuration);
+			return SetData(frame, pointsPerSecond, configuration);
 		}
 	}
 
-	public int WriteFrameCore(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SetData(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		int l = frame.Points.Length;
 		if (l == 0)
 		{
 			// maybe black out was asked
-			return SendBlankFrame();
+			return ClearData();
 		}
 
 		// Frames over 8192 points are dropped with -1, and nothing is sent.
@@ -207,19 +207,19 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 		return 0;
 	}
 
-	public int SendBlankFrame()
+	public void Blackout()
 	{
 		if (active)
 		{
-			return 0;
+			return;
 		}
 		else
 		{
-			return SendStop();
+			ClearData();
 		}
 	}
 
-	public int SendStop()
+	public int ClearData()
 	{
 		// The 100 ms wait runs before the lock is taken, so it delays the caller but does not
 		// block other writers.
@@ -236,7 +236,7 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 	{
 	}
 
-	public bool IsReady
+	public bool RetainsFrame
 	{
 		get
 		{

@@ -160,7 +160,7 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 		}
 	}
 
-	public int WriteFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SendFrame(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		if (active)
 		{
@@ -168,17 +168,17 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 		}
 		else
 		{
-			return WriteFrameCore(frame, pointsPerSecond, configuration);
+			return SetData(frame, pointsPerSecond, configuration);
 		}
 	}
 
-	public int WriteFrameCore(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
+	public int SetData(ColorStrip frame, int pointsPerSecond, ProjectorConfiguration configuration)
 	{
 		int l = frame.Points.Length;
 		if (l == 0)
 		{
 			// maybe black out was asked
-			return SendBlankFrame();
+			return ClearData();
 		}
 
 		// Frames over 8192 points return -1 unsent. The rate is then kept to 1000 to 40000 pps.
@@ -204,19 +204,19 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 		return 0;
 	}
 
-	public int SendBlankFrame()
+	public void Blackout()
 	{
 		if (active)
 		{
-			return 0;
+			return;
 		}
 		else
 		{
-			return SendStop();
+			ClearData();
 		}
 	}
 
-	public int SendStop()
+	public int ClearData()
 	{
 		// The wait runs outside the lock before the 1000 pps blank frame.
 		System.Threading.Thread.Sleep(100); // quiet the device to protect mirrors
@@ -231,7 +231,7 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 	{
 	}
 
-	public bool IsReady
+	public bool RetainsFrame
 	{
 		get
 		{

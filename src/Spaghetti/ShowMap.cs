@@ -44,7 +44,7 @@ namespace Spaghetti
 
         /// <summary>
         /// Scans every entry and compares with Equals, so the cost is linear in the mapping size;
-        /// when keys compare equal the first one enumerated wins.
+        /// IsComplete keeps at most one key equal to each show configuration.
         /// </summary>
         private bool TryGetValue(Dictionary<TtlDeviceConfiguration, TtlDeviceConfiguration> dict, TtlDeviceConfiguration key, out TtlDeviceConfiguration value)
         {
@@ -217,8 +217,8 @@ namespace Spaghetti
             ShowMap result;
             try
             {
-                string sPath = Path.Combine(AppDataPaths.DataFolder, StringTable.dlf(30169), showID);
-                sPath = Path.ChangeExtension(sPath, StringTable.dlf(30144));
+                // The same file name as Save writes.
+                string sPath = Path.Combine(AppDataPaths.DataFolder, StringTable.dlf(30169), showID + StringTable.dlf(30148));
                 using (FileStream mfstream = File.OpenRead(sPath))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(ShowMap));
@@ -303,6 +303,10 @@ namespace Spaghetti
                         if (!list2.Contains(instance.TtlDeviceConfigs[j]) && showTtlConfigs[i].ID == instance.TtlDeviceConfigs[j].ID)
                         {
                             list2.Add(instance.TtlDeviceConfigs[j]);
+                            // An equal key whose device is gone would still be found first, so it
+                            // is dropped before the new pair is stored.
+                            foreach (TtlDeviceConfiguration stale in new List<TtlDeviceConfiguration>(ttltrans.Keys))
+                                if (stale.Equals(showTtlConfigs[i])) ttltrans.Remove(stale);
                             ttltrans[showTtlConfigs[i]] = instance.TtlDeviceConfigs[j];
                             break;
                         }
@@ -330,6 +334,8 @@ namespace Spaghetti
                         if (!list3.Contains(instance.DmxDeviceConfigs[j]) && showDmxConfigs[i].ID == instance.DmxDeviceConfigs[j].ID)
                         {
                             list3.Add(instance.DmxDeviceConfigs[j]);
+                            foreach (DmxDeviceConfiguration stale in new List<DmxDeviceConfiguration>(dmxtrans.Keys))
+                                if (stale.Equals(showDmxConfigs[i])) dmxtrans.Remove(stale);
                             dmxtrans[showDmxConfigs[i]] = instance.DmxDeviceConfigs[j];
                             break;
                         }

@@ -228,6 +228,7 @@ namespace Spaghetti.Dmx
 					DmxValueDef dmxValueDef = new DmxValueDef
 					{
 						Name = valueForm.dsi,
+						Description = valueForm.dsj,
 						Start = valueForm.dsk
 					};
 					DmxChannelDef dmxChannelDef = channelList.SelectedItems[0].Tag as DmxChannelDef;

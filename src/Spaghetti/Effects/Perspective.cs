@@ -1,5 +1,6 @@
 using System;
 using SharpDX;
+using Spaghetti.Projects;
 using System.Windows.Forms;
 
 namespace Spaghetti.Effects

@@ -2,6 +2,7 @@ using System;
 using SharpDX;
 using System.Xml.Serialization;
 using Spaghetti.Properties;
+using Spaghetti.Projects;
 
 namespace Spaghetti.Effects
 {

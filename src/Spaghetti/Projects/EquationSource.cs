@@ -87,7 +87,9 @@ namespace Spaghetti.Projects
                                     ZEquation = this._ZEquation,
                                     REquation = this._REquation,
                                     GEquation = this.GEquation,
-                                    BEquation = this._BEquation
+                                    BEquation = this._BEquation,
+                                    _EquationCalculator = this._EquationCalculator,
+                                    _project = this._project
                                 };
 
             return es;
@@ -96,6 +98,10 @@ namespace Spaghetti.Projects
         public override ColorStrip GetFrame(int animationTime, int duration)
         {
             double frameDuration = duration / 400d;
+
+            // Equations that did not compile draw nothing.
+            if (_EquationCalculator == null)
+                return null;
 
             List<ColoredPoint> points = new List<ColoredPoint>();
 
@@ -171,14 +177,14 @@ namespace Spaghetti.Projects
                 return null;
 
             // reflect to the calculator type
-            Type calcType = assy.GetType("EquationCalculator3");
+            Type calcType = assy.GetType("EquationCalc.EquationCalculator3");
 
             EquationEvaluator calc = null;
 
             // create an instance of the type
             try
             {
-                calc = Activator.CreateInstance(calcType, this) as EquationEvaluator;
+                calc = new CompiledEvaluator(Activator.CreateInstance(calcType, this));
             }
             catch
             {
@@ -195,32 +201,35 @@ namespace Spaghetti.Projects
             sb.AppendLine("using System.Drawing;");
             sb.AppendLine("namespace EquationCalc");
             sb.AppendLine("{");
-            sb.AppendLine("    internal abstract class EquationCalculator3");
+            sb.AppendLine("    public class EquationCalculator3");
+            sb.AppendLine("    {");
+            sb.AppendLine("        private object source;");
+            sb.AppendLine("        public EquationCalculator3(object source) { this.source = source; }");
 
-            sb.AppendLine("        internal abstract short ex(double t);");
+            sb.AppendLine("        public short ex(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix(_XEquation) + ";");
-            sb.AppendLine("    }");
-            sb.AppendLine("        internal abstract short ey(double t);");
+            sb.AppendLine("            return (short)" + FormatPostfix(_XEquation) + ";");
+            sb.AppendLine("        }");
+            sb.AppendLine("        public short ey(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix(_YEquation) + ";");
-            sb.AppendLine("    }");
-            sb.AppendLine("        internal abstract short ez(double t);");
+            sb.AppendLine("            return (short)" + FormatPostfix(_YEquation) + ";");
+            sb.AppendLine("        }");
+            sb.AppendLine("        public short ez(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix(_ZEquation) + ";");
-            sb.AppendLine("    }");
-            sb.AppendLine("        internal abstract byte er(double t);");
+            sb.AppendLine("            return (short)" + FormatPostfix(_ZEquation) + ";");
+            sb.AppendLine("        }");
+            sb.AppendLine("        public byte er(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix2(_REquation) + ";");
-            sb.AppendLine("    }");
-            sb.AppendLine("        internal abstract byte eg(double t);");
+            sb.AppendLine("            return (byte)" + FormatPostfix2(_REquation) + ";");
+            sb.AppendLine("        }");
+            sb.AppendLine("        public byte eg(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix2(_GEquation) + ";");
-            sb.AppendLine("    }");
-            sb.AppendLine("        internal abstract byte eb(double t);");
+            sb.AppendLine("            return (byte)" + FormatPostfix2(_GEquation) + ";");
+            sb.AppendLine("        }");
+            sb.AppendLine("        public byte eb(double t)");
             sb.AppendLine("        {");
-            sb.AppendLine("            return " + FormatPostfix2(_BEquation) + ";");
-            sb.AppendLine("    }");
+            sb.AppendLine("            return (byte)" + FormatPostfix2(_BEquation) + ";");
+            sb.AppendLine("        }");
 
             sb.AppendLine("    }");
             sb.AppendLine("}");
@@ -254,6 +263,32 @@ namespace Spaghetti.Projects
             internal abstract byte EvaluateRed(double t);
             internal abstract byte EvaluateGreen(double t);
             internal abstract byte EvaluateBlue(double t);
+        }
+
+        /// <summary>
+        /// Evaluates through the methods of the compiled EquationCalculator3 instance.
+        /// </summary>
+        private class CompiledEvaluator : EquationEvaluator
+        {
+            private readonly Func<double, short> ex, ey, ez;
+            private readonly Func<double, byte> er, eg, eb;
+
+            internal CompiledEvaluator(object calculator)
+            {
+                ex = (Func<double, short>)Delegate.CreateDelegate(typeof(Func<double, short>), calculator, "ex");
+                ey = (Func<double, short>)Delegate.CreateDelegate(typeof(Func<double, short>), calculator, "ey");
+                ez = (Func<double, short>)Delegate.CreateDelegate(typeof(Func<double, short>), calculator, "ez");
+                er = (Func<double, byte>)Delegate.CreateDelegate(typeof(Func<double, byte>), calculator, "er");
+                eg = (Func<double, byte>)Delegate.CreateDelegate(typeof(Func<double, byte>), calculator, "eg");
+                eb = (Func<double, byte>)Delegate.CreateDelegate(typeof(Func<double, byte>), calculator, "eb");
+            }
+
+            internal override short EvaluateX(double t) { return ex(t); }
+            internal override short EvaluateY(double t) { return ey(t); }
+            internal override short EvaluateZ(double t) { return ez(t); }
+            internal override byte EvaluateRed(double t) { return er(t); }
+            internal override byte EvaluateGreen(double t) { return eg(t); }
+            internal override byte EvaluateBlue(double t) { return eb(t); }
         }
     }
 }

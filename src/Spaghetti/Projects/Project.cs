@@ -690,7 +690,7 @@ namespace Spaghetti.Projects
                 i = 0;
                 dmxTimelines.Clear();
 
-                dmxDeviceDef = Devices.DeviceDefinitions.Instance.GetDmxDefinition(this.DmxDeviceConfigurations[j].ID);
+                dmxDeviceDef = DeviceDefinitions.Instance.GetDmxDefinition(this.DmxDeviceConfigurations[j].ID);
                 // The channel count comes from the device definition, not the layer, so the
                 // buffers here and the values returned by GetDmxValues must use the same length or
                 // compareDmxValues will always report a change.
@@ -944,7 +944,7 @@ namespace Spaghetti.Projects
                 // containing a colon would be cut short.
                 string[] strings = lib.Split(':');
                 string libName = strings[0];
-                string libFileName = string.Format("{0}\\{1}", this.Directory, libName);
+                string libFileName = Path.Combine(this.Directory, libName);
                 try
                 {
                     StripSet libFile = StripSet.LoadFile(libFileName);

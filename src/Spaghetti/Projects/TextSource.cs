@@ -1,5 +1,4 @@
 using System;
-using Spaghetti.Interfaces;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Vector3 = SharpDX.Vector3;

@@ -980,5 +980,23 @@ namespace Spaghetti.Properties {
                 return Manager.GetString(StringTable.dlf(30092), resourceCulture);
             }
         }
+        
+        internal static string dxo {
+            get {
+                return Manager.GetString("dxo", resourceCulture);
+            }
+        }
+        
+        internal static string dxp {
+            get {
+                return Manager.GetString("dxp", resourceCulture);
+            }
+        }
+        
+        internal static string dyq {
+            get {
+                return Manager.GetString("dyq", resourceCulture);
+            }
+        }
     }
 }

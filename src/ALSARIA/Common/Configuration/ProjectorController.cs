@@ -1,4 +1,4 @@
-namespace ALSARIA.Common.Configuration {
+namespace HI.Common.Configuration {
 	public sealed class ProjectorController : DeviceController {
 
 		public ProjectorController() {

@@ -5,6 +5,7 @@ namespace HI.Common.Configuration {
     /// </summary>
     [System.Xml.Serialization.XmlInclude(typeof(ProjectorController))]
     [System.Xml.Serialization.XmlInclude(typeof(TtlDeviceController))]
+    [System.Xml.Serialization.XmlInclude(typeof(DmxDeviceController))]
     [System.Xml.Serialization.XmlType]
     public class DeviceController {
         protected string _name;

@@ -4,9 +4,6 @@ using System.Xml.Serialization;
 using System.Drawing;
 using System.Windows.Forms;
 
-using HI.Serial;
-using HI.DMX;
-
 
 namespace HI.Common.Configuration
 {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Result codes of ProjectorDriver's send calls.
+/// </summary>
+static class GraphicControllerReturn
+{
+    public const int Sent = 0;
+}

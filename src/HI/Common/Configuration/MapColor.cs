@@ -1,0 +1,13 @@
+namespace HI.Common.Configuration
+{
+    /// <summary>
+    /// Output colour that a projector's colour channel is sent to. The values are also the
+    /// indexes of the colour map combo boxes.
+    /// </summary>
+    public enum MapColor
+    {
+        Red,
+        Green,
+        Blue
+    }
+}
