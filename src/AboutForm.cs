@@ -15,9 +15,9 @@ internal class AboutForm : Form
     {
         InitializeComponent();
 
-        AssemblyName assembly = Assembly.GetExecutingAssembly().GetName();
-        Text = "About " + Application.ProductName;
-        nameLabel.Text = Application.ProductName;
+        AssemblyName assembly = typeof(AboutForm).Assembly.GetName();
+        Text = "About " + assembly.Name;
+        nameLabel.Text = assembly.Name;
         versionLabel.Text = "Version " + assembly.Version;
     }
 

@@ -59,8 +59,8 @@ internal partial class DeviceMappingForm : Form
 
     /// <summary>
     /// Lists the controllers in the "in use" groups of lvDevices, where btnSave and deleteConfig
-    /// read them back by group. DMX rows start with the DMX prefix, which lvDevices_SelectedIndexChanged
-    /// looks for.
+    /// read them back by group, so a save keeps them. DMX rows start with the DMX prefix, which
+    /// lvDevices_SelectedIndexChanged looks for.
     /// </summary>
     private void fillDevices()
     {

@@ -163,11 +163,11 @@ class DirectoryBrowser : UserControl
                 // if this directory is the desktop, select the desktop
                 node = treeView.Nodes[0];
             }
-            else if (currentPath.StartsWith(desktopPath + "\\"))
+            else if (currentPath.StartsWith(desktopPath + Path.DirectorySeparatorChar))
             {
                 // see if this directory is a descendent of the desktop
                 relativePath = currentPath.Substring(desktopPath.Length + 1);
-                node = GetNode(treeView.Nodes[0], relativePath.Split('\\'));
+                node = GetNode(treeView.Nodes[0], relativePath.Split(Path.DirectorySeparatorChar));
             }
             else
             {
@@ -175,8 +175,9 @@ class DirectoryBrowser : UserControl
                 // so start from the root (My computer)
                 relativePath = currentPath;
                 // Paths outside the desktop are resolved from the drive node, which is the
-                // desktop's first child.
-                node = GetNode(treeView.Nodes[0].Nodes[0], relativePath.Split('\\'));
+                // desktop's first child. A trailing separator is dropped so a drive root such as
+                // "/" resolves to its drive.
+                node = GetNode(treeView.Nodes[0].Nodes[0], relativePath.TrimEnd(Path.DirectorySeparatorChar).Split(Path.DirectorySeparatorChar));
             }
 
             // make sure it is visible
@@ -198,7 +199,7 @@ class DirectoryBrowser : UserControl
             // Drive nodes are matched by their name without the backslash, e.g. "C:", which is
             // what the first part of a split full path looks like.
             if (entry.Tag is DriveInfo)
-                compare = ((DriveInfo)entry.Tag).Name.Split('\\')[0];
+                compare = ((DriveInfo)entry.Tag).Name.Split(Path.DirectorySeparatorChar)[0];
             else if (entry.Tag is DirectoryInfo)
                 compare = ((DirectoryInfo)entry.Tag).Name;
             else

@@ -16,10 +16,10 @@ internal class InfoForm : Form
     {
         InitializeComponent();
 
-        Assembly assembly = Assembly.GetExecutingAssembly();
-        Text = Application.ProductName;
+        Assembly assembly = typeof(InfoForm).Assembly;
+        Text = assembly.GetName().Name;
         infoTextBox.Text = string.Join(Environment.NewLine, new string[] {
-            Application.ProductName + " " + assembly.GetName().Version,
+            assembly.GetName().Name + " " + assembly.GetName().Version,
             assembly.Location,
             "CLR " + Environment.Version,
             Environment.OSVersion.ToString() });

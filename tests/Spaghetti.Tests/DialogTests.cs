@@ -57,6 +57,22 @@ public class DialogTests
         Assert.Single(saved.TtlDeviceControllers);
     }
 
+    [Fact]
+    public void NameEntryDialogTakesOnlyANewName()
+    {
+        using (NameEntryDialog dialog = new NameEntryDialog(new[] { "Left" }, false))
+        {
+            TextBox name = Field<TextBox>(dialog, "nameTextBox");
+            Button ok = Field<Button>(dialog, "okButton");
+            Assert.False(ok.Enabled);
+            name.Text = " Left ";
+            Assert.False(ok.Enabled);
+            name.Text = " Right ";
+            Assert.True(ok.Enabled);
+            Assert.Equal("Right", dialog.EnteredName);
+        }
+    }
+
     /// <summary>
     /// Runs the form's DragOver for the first controller of deviceGroup held over the first row of
     /// configGroup, and hands back the event for the drop.
@@ -251,7 +267,7 @@ public class DialogTests
         Assert.Empty(project.ProjectorNames);
         Assert.Equal("Spot", Assert.Single(project.DmxDeviceConfigurations).InstanceName);
         // The effect layer belongs to no device and stays.
-        Assert.Equal(new[] { LayerTypes.Effect, LayerTypes.Dmx }, project.Layers.Select(l => l.LayerType));
+        Assert.Equal(new[] { LayerTypes.Effect, LayerTypes.Dmx }, project.Layers.Select(l => l.LayerType).ToArray());
         Assert.True(project.IsDirty);
     }
 

@@ -61,6 +61,38 @@ public class EditorAnimationTests
     }
 
     [Fact]
+    public void InMorphModeAThumbnailDroppedOnTheEndPreviewBecomesTheMorphTarget()
+    {
+        string directory = NewTempDirectory();
+        StripSet file = StripSet.LoadFile(WriteFrames(directory, "from.ild", 5));
+        StripSet target = StripSet.LoadFile(WriteFrames(directory, "to.ild", 3));
+        Project project = new Project(30) { Duration = 10000 };
+        Layer layer = new Layer(project, LayerTypes.Animation, "projector", "layer");
+        Animation animation = new Animation(0, layer) { EndTime = 1000, FrameSource = new IldaSource(file, project) };
+        Assert.True(layer.AddElement(animation));
+        IldaSource source = (IldaSource)animation.FrameSource;
+
+        using (AnimationEditor editor = new AnimationEditor())
+        using (LayerStrip strip = new LayerStrip { OwnerLayer = layer })
+        using (FileNode thumbnail = new FileNode { IldaFile = target })
+        {
+            editor.BoundElement = new EffectsElementHost(animation, strip);
+            Field<RadioButton>(editor, "radioButtonCurve").Checked = true;
+            Assert.Equal(AnimationModes.Morph, source.Mode);
+
+            FileNode endFrame = Field<FileNode>(editor, "panelEndFrame");
+            Assert.True(endFrame.AllowDrop);
+            Call(endFrame, "OnDragDrop", new DragEventArgs(new DataObject(thumbnail), 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
+
+            Assert.Same(target, source.Morph.IldaFile);
+            Assert.Same(target, endFrame.IldaFile);
+            NumericUpDown end = Field<NumericUpDown>(editor, "numericUpDownAnimationEnd");
+            Assert.Equal(3m, end.Maximum);
+            Assert.Equal(1m, end.Value);
+        }
+    }
+
+    [Fact]
     public void TextStyleFormChangesTheTextAndTheFit()
     {
         TextSource source = new TextSource();

@@ -83,6 +83,18 @@ public class EditorFileTests
         }
     }
 
+    [Fact]
+    public void DirectoryBrowserFindsAFolderOutsideTheDesktopFromItsDrive()
+    {
+        string folder = NewTempDirectory();
+        using (DirectoryBrowser browser = new DirectoryBrowser())
+        {
+            browser.CurrentPath = folder;
+            TreeNode selected = Field<DirectoryTreeView>(browser, "treeView").SelectedNode;
+            Assert.Equal(folder, ((DirectoryInfo)selected.Tag).FullName);
+        }
+    }
+
     /// <summary>
     /// Exposes the key handling a user reaches with the arrow keys.
     /// </summary>

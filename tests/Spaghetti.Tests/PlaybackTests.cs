@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Serialization;
 using AxWMPLib;
 using HI.Common.Configuration;
 using SharpDX.DirectSound;
@@ -58,6 +57,15 @@ public class PlaybackTests
         };
         show.Save(Path.Combine(project.Directory, "show.xml"));
         return show;
+    }
+
+    /// <summary>
+    /// The project's frame at time as the frame file holds it: an empty frame is one blank point.
+    /// </summary>
+    private static string FileFrame(Project project, int time)
+    {
+        ColorStrip frame = project.GetFrame("P1", time);
+        return frame.Points.Length == 0 ? "0,0:" + Color.Black.ToArgb() : Describe(frame);
     }
 
     private static string Describe(ColorStrip frame)
@@ -156,7 +164,7 @@ public class PlaybackTests
         Assert.True(recorder.Finished.WaitOne(5000), "no Finished");
 
         // Each frame is the project's frame at the time the frame file gives it.
-        Assert.All(recorder.Frames, f => Assert.Equal(Describe(project.GetFrame("P1", f.Rank)), Describe(f)));
+        Assert.All(recorder.Frames, f => Assert.Equal(FileFrame(project, f.Rank), Describe(f)));
         // After the seek, frames and time go on from 2 s.
         ColorStrip[] afterSeek = recorder.Frames.Skip(beforeSeek.Length).ToArray();
         Assert.NotEmpty(afterSeek);
@@ -195,7 +203,7 @@ public class PlaybackTests
         foreach (var (index, frames) in played)
         {
             Assert.NotEmpty(frames);
-            Assert.All(frames, f => Assert.Equal(Describe(projects[index].GetFrame("P1", f.Rank)), Describe(f)));
+            Assert.All(frames, f => Assert.Equal(FileFrame(projects[index], f.Rank), Describe(f)));
         }
     }
 
@@ -215,9 +223,10 @@ public class PlaybackTests
             Recorder recorder = new Recorder(player);
             player.Start();
 
-            // Each ILDA frame's red point, as the projector settings place it, comes through.
-            var points = Enumerable.Range(0, 3).Select(k => RedPoint(config, project.GetFrame("P1", (int)(k * 1000 / 30.0) + 1))).ToList();
-            Assert.True(WaitForSamples(output, samples => { points.RemoveAll(p => IndexOf(samples, p) >= 0); return points.Count == 0; }), "frames not in the sound buffer");
+            // The red point of one of the show's frames, as the projector settings place it, comes
+            // through. (Which frames land in the buffer depends on its refill phase.)
+            short[][] points = Enumerable.Range(0, 3).Select(k => RedPoint(config, project.GetFrame("P1", (int)(k * 1000 / 30.0) + 1))).ToArray();
+            Assert.True(WaitForSamples(output, samples => points.Any(p => IndexOf(samples, p) >= 0)), "no frame in the sound buffer");
             Assert.Empty(recorder.Frames);
 
             // The device is taken back before the stop, as the factory that would release it
@@ -225,6 +234,38 @@ public class PlaybackTests
             player.OutputEnabled = false;
             Thread.Sleep(100);
             SetSlot(player, "projectorHandles", null);
+            player.Stop(true);
+            Assert.True(recorder.Finished.WaitOne(5000), "no Finished");
+        });
+    }
+
+    [Fact]
+    public void AShowWithoutFrameRateSendsToItsDeviceWhenOutputIsOn()
+    {
+        // MainForm plays such a show through WmpProjectorPlayer, whose output flag was never set.
+        Project project = NewProject(10000);
+        Show show = CompileShow(project, 10000);
+        show.FrameRate = 0;
+        ProjectorConfiguration config = new ProjectorConfiguration { Name = "Left" };
+        RunSoundCard(output =>
+        {
+            WmpProjectorPlayer player = new WmpProjectorPlayer(show, new AxWindowsMediaPlayer());
+            SetSlot(player, "deviceHandles", output);
+            SetSlot(player, "projectorConfigurations", config);
+            player.OutputEnabled = true;
+            Recorder recorder = new Recorder(player);
+            player.Start();
+
+            short[][] points = Enumerable.Range(0, 3).Select(k => RedPoint(config, project.GetFrame("P1", (int)(k * 1000 / 30.0) + 1))).ToArray();
+            Assert.True(WaitForSamples(output, samples => points.Any(p => IndexOf(samples, p) >= 0)), "no frame in the sound buffer");
+            Assert.Empty(recorder.Frames);
+            // Its seek keeps the time running, and hands the time bar back at once.
+            player.Seek(1);
+            Assert.Equal(1, recorder.SeeksCompleted);
+
+            player.OutputEnabled = false;
+            Thread.Sleep(100);
+            SetSlot(player, "deviceHandles", null);
             player.Stop(true);
             Assert.True(recorder.Finished.WaitOne(5000), "no Finished");
         });
@@ -259,14 +300,9 @@ public class PlaybackTests
         SpaghettiConfiguration config = new SpaghettiConfiguration();
         config.ProjectorConfigs = new[] { new ProjectorConfiguration { Name = "Left", ProjectorController = new ProjectorController(DeviceHardware.SoundCard.ToString(), 1) } };
         SpaghettiConfiguration.Instance = config;
-        // The map file, where ShowMap.Load reads it, maps the show's P1 to Left.
         ShowMap map = new ShowMap();
         map.ProjectorMappings = new[] { new ProjectorMapping("P1", "Left") };
-        string folder = Path.Combine(AppDataPaths.DataFolder, StringTable.dlf(30169));
-        Directory.CreateDirectory(folder);
-        string mapFile = Path.ChangeExtension(Path.Combine(folder, project.ID), StringTable.dlf(30144));
-        using (FileStream stream = File.Create(mapFile))
-            new XmlSerializer(typeof(ShowMap)).Serialize(stream, map);
+        map.Save(project.ID);
         try
         {
             Assert.Throws<Exception>(() => new PlaybackController(show, new AxWindowsMediaPlayer()));
@@ -275,12 +311,13 @@ public class PlaybackTests
         }
         finally
         {
-            File.Delete(mapFile);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDataPaths.DataFolder, StringTable.dlf(30169)), project.ID + "*"))
+                File.Delete(file);
         }
     }
 
     [Fact]
-    public void TheVideoWindowShowsOnTheConfiguredDisplayOnly()
+    public void TheVideoWindowShowsOnTheConfiguredDisplayOnlyAndOverlaysCoverTheirScreen()
     {
         SpaghettiConfiguration config = new SpaghettiConfiguration();
         SpaghettiConfiguration.Instance = config;
@@ -294,6 +331,16 @@ public class PlaybackTests
             window.ShowOnScreen();
             Assert.True(window.Visible);
             Assert.Equal(screen.Bounds, window.Bounds);
+        }
+        using (ScreenOverlayForm overlay = new ScreenOverlayForm(screen))
+        {
+            bool closed = false;
+            overlay.FormClosed += (s, e) => closed = true;
+            overlay.Show();
+            Assert.Equal((screen.Bounds, Color.Black.ToArgb()), (overlay.Bounds, overlay.BackColor.ToArgb()));
+            // Escape closes it, and MainForm then takes the other overlays down.
+            Call(overlay, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+            Assert.True(closed);
         }
     }
 

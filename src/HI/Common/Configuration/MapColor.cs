@@ -2,12 +2,13 @@ namespace HI.Common.Configuration
 {
     /// <summary>
     /// Output colour that a projector's colour channel is sent to. The values are also the
-    /// indexes of the colour map combo boxes.
+    /// indexes of the colour map combo boxes, whose fourth item, None, sends the channel nowhere.
     /// </summary>
     public enum MapColor
     {
         Red,
         Green,
-        Blue
+        Blue,
+        None
     }
 }
