@@ -40,6 +40,14 @@ internal class DeviceFactory
             {
                 model = new SoundCardManager();
             }
+            else if (typeName == DeviceHardware.DmxUsbPro.ToString())
+            {
+                model = new FtdiDriver();
+            }
+            else if (typeName == DeviceHardware.OpenDmx.ToString())
+            {
+                model = new DriverHost();
+            }
             else if (typeName == DeviceHardware.USBMicro.ToString())
             {
                 model = new DevicePool();

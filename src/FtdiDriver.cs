@@ -60,7 +60,7 @@ class FtdiDriver : DeviceDriver
 
         DeviceHandle handle;
         if (!handles.TryGetValue(portNumber, out handle)) {
-            handle = new DmxOutput(portNumber);
+            handle = new DmxUsbProHandle(portNumber);
             handles.Add(portNumber, handle);
         }
 

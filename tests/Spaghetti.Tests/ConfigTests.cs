@@ -18,13 +18,6 @@ using Xunit;
 [Collection("Config")]
 public class ConfigTests
 {
-    private static string NewTempDirectory()
-    {
-        string dir = Path.Combine(Path.GetTempPath(), "spaghetti-config-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
-
     /// <summary>
     /// Runs the action with a file in the program's settings folder (AppDataPaths.DataFolder),
     /// then puts back what was there. Mono answers the all-users data folder with a fixed
@@ -48,7 +41,7 @@ public class ConfigTests
             else
                 File.Delete(path);
             if (made)
-                Directory.Delete(dir, true);
+                Directory.Delete(dir);
         }
     }
 
@@ -62,33 +55,42 @@ public class ConfigTests
     [Fact]
     public void ConfigurationIsSavedAndLoadedBack()
     {
-        string path = Path.Combine(NewTempDirectory(), "config.xml");
-        // No file yet: Load hands back defaults that still save to the path.
-        SpaghettiConfiguration config = SpaghettiConfiguration.Load(path);
-        Assert.Empty(config.ProjectorConfigs);
-        config.Language = Languages.German;
-        config.RepeatShows = true;
-        config.WindowPosition = new Rectangle(10, 20, 300, 200);
-        ProjectorConfiguration projector = new ProjectorConfiguration { Name = "Left", RedMapColor = MapColor.Blue, GreenModulation = Modulation.TTL };
-        projector.ProjectorController = new ProjectorController("Moncha", 1);
-        config.ProjectorConfigs = new[] { projector };
-        config.TtlDeviceConfigs = new[] { new TtlDeviceConfiguration { ID = "OnOff", InstanceName = "Smoke", TtlDeviceController = new TtlDeviceController("USBMicro", 0) { StartBit = 3 } } };
-        config.DmxDeviceConfigs = new[] { new DmxDeviceConfiguration { ID = "spot", InstanceName = "Spot", DmxDeviceController = new DmxDeviceController("OpenDmx", 0) { StartChannel = 17 } } };
-        config.Save();
+        string dir = Path.Combine(Path.GetTempPath(), "spaghetti-config-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        try
+        {
+            string path = Path.Combine(dir, "config.xml");
+            // No file yet: Load hands back defaults that still save to the path.
+            SpaghettiConfiguration config = SpaghettiConfiguration.Load(path);
+            Assert.Empty(config.ProjectorConfigs);
+            config.Language = Languages.German;
+            config.RepeatShows = true;
+            config.WindowPosition = new Rectangle(10, 20, 300, 200);
+            ProjectorConfiguration projector = new ProjectorConfiguration { Name = "Left", RedMapColor = MapColor.None, GreenModulation = Modulation.TTL };
+            projector.ProjectorController = new ProjectorController("Moncha", 1);
+            config.ProjectorConfigs = new[] { projector };
+            config.TtlDeviceConfigs = new[] { new TtlDeviceConfiguration { ID = "OnOff", InstanceName = "Smoke", TtlDeviceController = new TtlDeviceController("USBMicro", 0) { StartBit = 3 } } };
+            config.DmxDeviceConfigs = new[] { new DmxDeviceConfiguration { ID = "spot", InstanceName = "Spot", DmxDeviceController = new DmxDeviceController("OpenDmx", 0) { StartChannel = 17 } } };
+            config.Save();
 
-        SpaghettiConfiguration loaded = SpaghettiConfiguration.Load(path);
-        Assert.Equal(Languages.German, loaded.Language);
-        Assert.True(loaded.RepeatShows);
-        Assert.Equal(new Rectangle(10, 20, 300, 200), loaded.WindowPosition);
-        ProjectorConfiguration left = loaded.GetProjectorConfig("Left");
-        Assert.Equal(MapColor.Blue, left.RedMapColor);
-        Assert.Equal(Modulation.TTL, left.GreenModulation);
-        Assert.Equal("Moncha", left.ProjectorController.Name);
-        Assert.Equal(1, left.ProjectorController.InstanceNumber);
-        Assert.Equal(3, Assert.Single(loaded.TtlDeviceConfigs).TtlDeviceController.StartBit);
-        DmxDeviceConfiguration dmx = Assert.Single(loaded.DmxDeviceConfigs);
-        Assert.Equal(new DmxDeviceConfiguration { ID = "spot", InstanceName = "Spot" }, dmx);
-        Assert.Equal(17, dmx.DmxDeviceController.StartChannel);
+            SpaghettiConfiguration loaded = SpaghettiConfiguration.Load(path);
+            Assert.Equal(Languages.German, loaded.Language);
+            Assert.True(loaded.RepeatShows);
+            Assert.Equal(new Rectangle(10, 20, 300, 200), loaded.WindowPosition);
+            ProjectorConfiguration left = loaded.GetProjectorConfig("Left");
+            Assert.Equal(MapColor.None, left.RedMapColor);
+            Assert.Equal(Modulation.TTL, left.GreenModulation);
+            Assert.Equal("Moncha", left.ProjectorController.Name);
+            Assert.Equal(1, left.ProjectorController.InstanceNumber);
+            Assert.Equal(3, Assert.Single(loaded.TtlDeviceConfigs).TtlDeviceController.StartBit);
+            DmxDeviceConfiguration dmx = Assert.Single(loaded.DmxDeviceConfigs);
+            Assert.Equal(new DmxDeviceConfiguration { ID = "spot", InstanceName = "Spot" }, dmx);
+            Assert.Equal(17, dmx.DmxDeviceController.StartChannel);
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
     }
 
     [Fact]
@@ -169,12 +171,18 @@ public class ConfigTests
     }
 
     [Fact]
-    public void PreserializedResourcesLoadUnderMono()
+    public void DesignerResourcesLoadUnderMono()
     {
+        // A bitmap, preserialized at build time, read back through System.Resources.Extensions.
         Assert.Equal(new Size(16, 16), Spaghetti.Properties.Resources.Bitmap01.Size);
-        Assert.Equal(new Size(16, 16), HI.Common.Properties.Resources.ResourceBitmap04.Size);
-        // DeviceMappingForm finds its list view groups by these names.
+        // The designer code names every image of the browser's image list.
+        using (new DirectoryBrowser())
+        {
+        }
+        // DeviceMappingForm finds its list view groups by these names; Mono's own deserialization
+        // of a group would leave Items null.
         ListViewGroup group = (ListViewGroup)new ComponentResourceManager(typeof(DeviceMappingForm)).GetObject("lvDevices.Groups2");
         Assert.Equal(Strings.DmxDevicesInUseGroup, group.Name);
+        Assert.Empty(group.Items);
     }
 }

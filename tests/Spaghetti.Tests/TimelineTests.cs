@@ -23,6 +23,15 @@ public class TimelineTests
         return timeline;
     }
 
+    /// <summary>
+    /// The tracks as they are stacked on screen, top first.
+    /// </summary>
+    private static TrackControl[] Tracks(Control control)
+    {
+        return control.Controls.Cast<Control>().SelectMany(c => c is TrackControl ? new[] { (TrackControl)c } : Tracks(c))
+            .OrderBy(t => t.Top).ToArray();
+    }
+
     private static void Raise(Control control, string handler, EventArgs e)
     {
         typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
@@ -60,13 +69,13 @@ public class TimelineTests
 
         using (ShowOptions timeline = NewTimeline(project))
         {
-            TrackControl[] tracks = timeline.Tracks;
+            TrackControl[] tracks = Tracks(timeline);
             Assert.Equal(new[] { animation, effect, ttl, dmx }, tracks.Select(t => t.OwnerLayer));
+            Assert.Equal(4, tracks.Select(t => t.Top).Distinct().Count());
             Assert.IsType<ProjectorTrackControl>(tracks[0]);
             Assert.IsType<SourceTrackControl>(tracks[1]);
             Assert.IsType<TrackControl>(tracks[2]);
             Assert.IsType<TrackControl>(tracks[3]);
-            Assert.True(tracks[0].Top < tracks[1].Top && tracks[1].Top < tracks[2].Top && tracks[2].Top < tracks[3].Top);
             Assert.Equal("P1", timeline.SelectedProjector);
         }
     }
@@ -76,28 +85,27 @@ public class TimelineTests
     {
         string directory = NewTempDirectory();
         string path = WriteFrames(directory, "show.ild", 3);
-        Project project = new Project(30);
-        project.FileName = Path.Combine(directory, "show.xml");
-        ProjectFileBrowser browser = new ProjectFileBrowser();
-        project.FileWriter = browser;
-        project.AddIldaFile(path);
-        Layer layer = project.AddLayer(LayerTypes.Animation, null, "P1");
-        // The thumbnail the project's file list shows, which is what the user drags.
-        FileNode thumbnail = Field<FlowLayoutPanel>(Field<ThumbnailBrowser>(browser, "projectFilesDisplay"), "flpThumbnails").Controls.OfType<FileNode>().Single();
+        // A saved project holding the file and one empty animation layer.
+        string projectPath = Path.Combine(directory, "show.xml");
+        File.WriteAllText(projectPath, "<?xml version=\"1.0\"?><Project id=\"p1\" frameRate=\"30\" version=\"20613\">"
+            + "<IldaFileCache><string>show.ild:3</string></IldaFileCache>"
+            + "<Layers><Layer type=\"Animation\" instanceName=\"P1\" /></Layers></Project>");
+        Project project = (Project)SpaghettiFile.Load(projectPath);
+        Layer layer = project.Layers[0];
+        // The thumbnail of the project's file list that the user drags.
+        FileNode thumbnail = new FileNode { IldaFile = StripSet.LoadFile(path) };
 
         using (ShowOptions timeline = NewTimeline(project))
         {
-            Drop(timeline.Tracks[0], thumbnail, 1000, DragDropEffects.Link);
+            Drop(Tracks(timeline)[0], thumbnail, 1000, DragDropEffects.Link);
 
             Animation animation = Assert.IsType<Animation>(Assert.Single(layer.Elements));
-            Assert.Equal(1000, animation.StartTime);
-            Assert.Equal(1100, animation.EndTime);
+            Assert.Equal(new[] { 1000, 1100 }, new[] { animation.StartTime, animation.EndTime });
             IldaSource source = Assert.IsType<IldaSource>(animation.FrameSource);
-            StripSet file = source.IldaFile;
-            Assert.Equal("show.ild", source.IldaFileName);
-            for (int i = 0; i < 3; i++)
-                Assert.Same(file.Strips[i], animation.GetFrame(1000 + (int)Math.Ceiling(i * Timing.frameStep), 0));
             Assert.Equal(1, project.GetRefCount("show.ild"));
+            Assert.Same(project.GetIldaFile("show.ild"), source.IldaFile);
+            for (int i = 0; i < 3; i++)
+                Assert.Same(source.IldaFile.Strips[i], animation.GetFrame(1000 + (int)Math.Ceiling(i * Timing.frameStep), 0));
         }
     }
 
@@ -112,7 +120,7 @@ public class TimelineTests
 
         using (ShowOptions timeline = NewTimeline(project))
         {
-            DragEventArgs e = Drop(timeline.Tracks[1], element, 3000, DragDropEffects.Move);
+            DragEventArgs e = Drop(Tracks(timeline)[1], element, 3000, DragDropEffects.Move);
             Assert.Equal(DragDropEffects.Move, e.Effect);
             // What the dragging track does with a Move result (Timeline.OnMouseMove).
             from.RemoveElement(element.StartTime, false);
@@ -141,13 +149,39 @@ public class TimelineTests
         {
             // The copy covers the original's start, so the track reports Copy: the dragging
             // track must not remove what now starts there.
-            DragEventArgs e = Drop(timeline.Tracks[0], element, 500, DragDropEffects.Move);
+            DragEventArgs e = Drop(Tracks(timeline)[0], element, 500, DragDropEffects.Move);
             Assert.Equal(DragDropEffects.Copy, e.Effect);
             TimedElement moved = Assert.Single(layer.Elements);
             Assert.Equal(new[] { 500, 1500 }, new[] { moved.StartTime, moved.EndTime });
 
             UndoLast(project);
             Assert.Same(element, Assert.Single(layer.Elements));
+        }
+    }
+
+    [Fact]
+    public void ElementPressedOnAProjectorTrackIsSelectedAndRoutesItsFrameUnderTheCursor()
+    {
+        Project project = new Project(30);
+        Layer layer = project.AddLayer(LayerTypes.Animation, null, "P1");
+        ColorStrip[] strips = Enumerable.Range(0, 3).Select(i => new ColorStrip(new[] { new ColoredPoint((short)i, 0, 0, Color.Red) })).ToArray();
+        Animation animation = new Animation(1000, layer) { EndTime = 2000, FrameSource = new IldaSource(new StripSet(strips, "a.ild"), project) };
+        layer.AddElement(animation);
+
+        using (ShowOptions timeline = NewTimeline(project))
+        {
+            EffectsElementHost selected = null;
+            DeviceEventArgs route = null;
+            timeline.ElementSelected += (s, e) => selected = e;
+            timeline.RouteSelected += (s, e) => route = e;
+            timeline.CurrentTime = 1050;
+            Mouse(Tracks(timeline)[0], "OnMouseDown", (int)(1500 * ShowOptions.Zoom));
+
+            Assert.Same(animation, selected.Element);
+            Assert.Same(animation, timeline.SelectedElement);
+            Assert.Equal("P1", route.Name);
+            // 50 ms into the element is its second frame.
+            Assert.Same(strips[1], route.Device);
         }
     }
 
@@ -163,7 +197,7 @@ public class TimelineTests
 
         using (ShowOptions timeline = NewTimeline(project))
         {
-            TrackControl track = timeline.Tracks[0];
+            TrackControl track = Tracks(timeline)[0];
             int startX = (int)(1000 * ShowOptions.Zoom);
             int endX = (int)(2000 * ShowOptions.Zoom);
 
@@ -194,12 +228,12 @@ public class TimelineTests
             timeline.MappingsChanged += (s, e) => mappingsChanged++;
             // The track menu's "add animation layer" entry.
             typeof(Timeline).GetMethod("AddAnimationLayerMenuClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(timeline.Tracks[0], new object[] { null, EventArgs.Empty });
+                .Invoke(Tracks(timeline)[0], new object[] { null, EventArgs.Empty });
 
             Layer added = project.Layers[1];
             Assert.Equal(LayerTypes.Animation, added.LayerType);
             Assert.Equal("P1", added.InstanceName);
-            Assert.Same(added, Assert.IsType<ProjectorTrackControl>(timeline.Tracks[1]).OwnerLayer);
+            Assert.Same(added, Assert.IsType<ProjectorTrackControl>(Tracks(timeline)[1]).OwnerLayer);
             Assert.Equal(1, mappingsChanged);
         }
     }
@@ -213,13 +247,13 @@ public class TimelineTests
         using (ShowOptions timeline = NewTimeline(project))
         {
             typeof(Timeline).GetMethod("AddSourceLayerMenuClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(timeline.Tracks[0], new object[] { null, EventArgs.Empty });
+                .Invoke(Tracks(timeline)[0], new object[] { null, EventArgs.Empty });
 
             Layer added = project.Layers[1];
             Assert.Equal(LayerTypes.Effect, added.LayerType);
             Assert.Equal(new[] { source }, added.SourceLayers);
             Assert.True(source.IsSource);
-            Assert.IsType<SourceTrackControl>(timeline.Tracks[1]);
+            Assert.IsType<SourceTrackControl>(Tracks(timeline)[1]);
         }
     }
 }

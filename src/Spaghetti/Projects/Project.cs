@@ -92,8 +92,8 @@ namespace Spaghetti.Projects
         [XmlIgnore]
         internal ProjectFileBrowser FileWriter
         {
-            // Setting the browser also points it at the registry file in the project directory and
-            // pushes every cached frame file into it. AddIldaFile later relies on this being set
+            // Setting the browser also points it at the project directory, where LoadIldaFiles
+            // reads the frame files, and pushes every cached frame file into it. AddIldaFile later relies on this being set
             // first.
             set
             {
@@ -103,7 +103,7 @@ namespace Spaghetti.Projects
                 foreach (IldaFileEntry fileEntry in ildaFileReferences.Values)
                     valuesToWrite.Add(fileEntry.IldaFile);
 
-                this.registry.RootPath = Path.Combine(this.Directory, "IldaRegistry.reg");
+                this.registry.RootPath = this.Directory;
                 this.registry.AddFiles(valuesToWrite.ToArray());
             }
         }
