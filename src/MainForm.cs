@@ -556,7 +556,7 @@ class MainForm : Form
 		mEffectsList.Items.Clear();
 		mEffectsSplitContainer.SplitterDistance = 1;
 		mFileBrowser.SelectedPath = mILDAPath;
-		// ILDA files copied into the project go into this folder below the project directory.
+		// Project.FileWriter then points the browser at the project directory, where the project keeps its ILDA files.
 		mFileBrowser.RootPath = Path.Combine(project.Directory, StringTable.Get(23682));
 		project.FileWriter = mFileBrowser;
 		// Run on every load so device mappings for this project ID match the configured devices.
