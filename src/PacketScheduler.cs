@@ -219,20 +219,13 @@ internal class PacketScheduler
     }
 
     /// <summary>
-    /// Stops a running loader thread and closes the reader, then reads the file again from the
-    /// start into emptied queues.
+    /// A running loader thread is not stopped here before the reader is replaced.
     /// </summary>
     public void Reset()
     {
-        Stop();
-        m_TimeToStop = false;
-        m_ListFirst = 0;
-        m_QueuedCount = 0;
-        m_ListCompleted = false;
-        m_FreshRequests.Clear();
-        foreach (Queue<ColorStrip> queue in mQueueId)
+        if (m_ArlConnector != null)
         {
-            queue.Clear();
+            m_ArlConnector.Close();
         }
         Load();
     }

@@ -57,10 +57,6 @@ class StripWriter
     }
     public void WriteStripArray(ColorStrip[] strips)
     {
-        foreach (ColorStrip strip in strips)
-        {
-            WriteStripData(strip);
-        }
         WriteFile();
     }
     /// <summary>

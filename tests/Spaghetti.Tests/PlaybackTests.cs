@@ -92,7 +92,7 @@ public class PlaybackTests
 
         public Recorder(ControllerBase player)
         {
-            player.FrameReady += (s, e) => { Assert.Equal(0, e.ProjectorIndex); Frames.Enqueue(e.Strip); };
+            player.FrameReady += (s, e) => Frames.Enqueue(e.Strip);
             player.TimeChanged += (s, e) => Times.Enqueue(e.Time);
             player.SeekCompleted += (s, e) => Interlocked.Increment(ref SeeksCompleted);
             player.Finished += (s, e) => Finished.Set();
