@@ -2158,9 +2158,10 @@ class MainForm : Form
 			return;
 		}
 
-		// The saved bounds are only restored if they fit entirely inside the working area of that
-		// screen. Otherwise the default placement is kept.
-		if (configuration.WindowPosition.Left >= 0 &&
+		// Saved bounds are only restored if they fit entirely inside the working area of that
+		// screen. Otherwise, or before any bounds were saved, the default placement is kept.
+		if (!configuration.WindowPosition.IsEmpty &&
+			configuration.WindowPosition.Left >= 0 &&
 			configuration.WindowPosition.Left + configuration.WindowPosition.Width <= screen.WorkingArea.Left + screen.WorkingArea.Width &&
 			configuration.WindowPosition.Top >= 0 &&
 			configuration.WindowPosition.Top + configuration.WindowPosition.Height <= screen.WorkingArea.Top + screen.WorkingArea.Height)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -31,6 +32,8 @@ public class MainFormTests
         SpaghettiConfiguration configuration = SpaghettiConfiguration.Load(configPath);
         configuration.ProjectorConfigs = new[] { new ProjectorConfiguration { Name = "Stage" } };
         configuration.ILDAPath = directory;
+        // As on a first start, no window bounds have been saved yet.
+        configuration.WindowPosition = Rectangle.Empty;
         configuration.Save();
         try
         {
@@ -47,6 +50,10 @@ public class MainFormTests
                 FileNode thumbnail = Assert.IsType<FileNode>(Assert.Single(thumbnails));
                 Assert.Equal(Path.Combine(directory, "circle.ild"), thumbnail.IldaFile.SourcePath);
                 Assert.Equal(3, thumbnail.IldaFile.StripCount);
+
+                Size designed = form.Size;
+                form.Show();
+                Assert.Equal(designed, form.Size);
             }
         }
         finally
