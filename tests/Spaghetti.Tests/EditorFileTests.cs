@@ -21,10 +21,11 @@ public class EditorFileTests
 
         using (ProjectFileBrowser browser = new ProjectFileBrowser())
         {
-            browser.RootPath = project;
+            // The project points the browser at its folder, and answers a copy as MainForm does.
+            Spaghetti.Projects.Project owner = new Spaghetti.Projects.Project(30) { FileName = Path.Combine(project, "p.xml") };
+            owner.FileWriter = browser;
             List<string> copied = new List<string>();
-            // The program's project answers a copy by loading the file and listing it.
-            browser.FileCopied += (s, e) => { copied.Add(e.FilePath); browser.AddFiles(new[] { StripSet.LoadFile(e.FilePath) }); };
+            browser.FileCopied += (s, e) => { copied.Add(e.FilePath); owner.AddIldaFile(e.FilePath); };
             browser.FileRemoveRequested += (s, e) => browser.RefreshItem(Path.GetFileName(e.FilePath));
 
             // A folder is picked, its file is selected and "copy into the project" is chosen.
@@ -36,6 +37,7 @@ public class EditorFileTests
             string target = Path.Combine(project, "show.ild");
             Assert.Equal(new[] { target }, copied);
             Assert.True(File.Exists(target));
+            Assert.Equal(new[] { "show.ild:2" }, owner.IldaFileCache);
             Control.ControlCollection thumbnails = Field<FlowLayoutPanel>(Field<ThumbnailBrowser>(browser, "projectFilesDisplay"), "flpThumbnails").Controls;
             FileNode thumbnail = Assert.IsType<FileNode>(Assert.Single(thumbnails));
             Assert.Equal(2, thumbnail.IldaFile.StripCount);
