@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using HI.Common.Configuration;
+using Spaghetti.Effects;
 using Spaghetti.Projects;
 using Xunit;
 using static EditorTestSupport;
@@ -50,6 +51,10 @@ public class MainFormTests
                 FileNode thumbnail = Assert.IsType<FileNode>(Assert.Single(thumbnails));
                 Assert.Equal(Path.Combine(directory, "circle.ild"), thumbnail.IldaFile.SourcePath);
                 Assert.Equal(3, thumbnail.IldaFile.StripCount);
+
+                // Selecting any effect finds its editor among those the form creates.
+                foreach (System.Type type in typeof(Effect).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Effect)) && !t.IsAbstract))
+                    Assert.NotNull(Call(form, "FindEffectEditor", ((Effect)System.Activator.CreateInstance(type, true)).ConfigPanelType));
 
                 Size designed = form.Size;
                 form.Show();
