@@ -815,6 +815,7 @@ internal class MapRenderControl : UserControl
       if (routes == null || routes.Length == 0)
       {
         owner.playTimer.Enabled = false;
+        owner.routes.Clear();
         owner.currentIndex = owner.lastIndex = 0;
         owner.SetPoints((ColoredPoint[]) null);
         owner.toolStrip.Visible = false;

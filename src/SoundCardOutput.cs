@@ -77,8 +77,8 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
 
                     for (int halfStep = lastIndex + 1; halfStep < i; halfStep++)
                     {
-                        samples[length + chMap[0]] = (short)Math.Round(lastDot.X + xStep);
-                        samples[length + chMap[1]] = (short)Math.Round(lastDot.Y + yStep);
+                        samples[length + chMap[0]] = (short)Math.Round(lastDot.X + xStep * (halfStep - lastIndex));
+                        samples[length + chMap[1]] = (short)Math.Round(lastDot.Y + yStep * (halfStep - lastIndex));
                         // Colors scale from 0..255 to 0..32640 by shifting left 7. A factor of -1
                         // flips polarity for an inverted channel.
                         samples[length + chMap[2]] = (short)(rInvert * (dot.Tint.R << 7));

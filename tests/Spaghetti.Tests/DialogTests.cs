@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using HI.Common.Configuration;
+using HI.Common.Dmx.Library;
 using Spaghetti;
 using Spaghetti.Dmx;
 using Spaghetti.Projects;
@@ -186,6 +187,37 @@ public class DialogTests
         Assert.Equal(new[] { 0, 128 }, channel.DmxValues.Select(v => v.Start));
         Assert.Equal("Full", channel.DmxValues[1].Name);
         Assert.Equal("bright", channel.DmxValues[1].Description);
+    }
+
+    [Fact]
+    public void DmxDeviceBuilderFormAddsDevicesToTheCatalogueOneAfterAnother()
+    {
+        string folder = Path.Combine(AppDataPaths.DataFolder, "dmx");
+        string aside = folder + "-" + Guid.NewGuid().ToString("N");
+        bool had = Directory.Exists(folder);
+        if (had)
+            Directory.Move(folder, aside);
+        try
+        {
+            using (DmxDeviceBuilderForm form = new DmxDeviceBuilderForm())
+            {
+                form.Show();
+                foreach (string name in new[] { "Spot", "Wash" })
+                {
+                    Call(form, "OnNew", null, EventArgs.Empty);
+                    Field<TextBox>(form, "nameTextBox").Text = name;
+                    Call(form, "OnAddToCatalog", null, EventArgs.Empty);
+                }
+            }
+            Company company = Assert.Single(DmxCatalog.UserCatalog.Companies);
+            Assert.Equal(new[] { "Spot", "Wash" }, company.Devices.Select(d => d.Name).OrderBy(n => n));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+            if (had)
+                Directory.Move(aside, folder);
+        }
     }
 
     [Fact]

@@ -34,6 +34,21 @@ namespace Spaghetti.Tests
                 // audio frame.
                 short[] expected = { 32640, 0, -16384, 0, -2000, 1000, 1280, 2560, -3840, 0, 400, -300 };
                 Assert.True(WaitFor(output, samples => IndexOf(samples, expected) >= 0), "frame not found in the sound buffer");
+
+                // At 10000 pps the next point is five audio frames on; the four in between ramp
+                // evenly towards it.
+                projector.SendFrame(new ColorStrip(new ColoredPoint[]
+                {
+                    new ColoredPoint(0, 300, 0, Color.Black),
+                    new ColoredPoint(-750, -300, 0, Color.Black),
+                }), 10000, null);
+                short[] ramp = new short[36];
+                for (int k = 0; k < 6; k++)
+                {
+                    ramp[k * 6 + 4] = (short)(300 - 120 * k);
+                    ramp[k * 6 + 5] = (short)(-150 * k);
+                }
+                Assert.True(WaitFor(output, samples => IndexOf(samples, ramp) >= 0), "ramp not found in the sound buffer");
             });
         }
 

@@ -176,6 +176,14 @@ public class EditorFileTests
             previous.PerformClick();
 
             Assert.Equal(new[] { frames[1], frames[2], frames[0], frames[2] }, shown);
+
+            // A file that is not ILDA, picked next, leaves the preview blank (as MainForm shows it).
+            string bad = Path.Combine(directory, "bad.ild");
+            File.WriteAllText(bad, "not ilda");
+            preview.Route = StripSet.LoadFile(bad).Strips;
+            preview.Playing = true;
+            Assert.Empty(preview.Route);
+            Assert.False(Field<Timer>(preview, "playTimer").Enabled);
         }
     }
 }

@@ -491,7 +491,7 @@ namespace Spaghetti.Dmx
 
 		private void BuildCatalog(string folder, string catalogFileName)
 		{
-			// The catalog is rebuilt from every .dmx file in the folder. A device that has no
+			// The catalog is rebuilt from every .dmx file in the folder but itself. A device that has no
 			// company is grouped under "UNKNOWN". Company keys are compared case-sensitively here,
 			// although the form's own lookup ignores case.
 			string[] files = Directory.GetFiles(folder, "*.dmx");
@@ -500,6 +500,10 @@ namespace Spaghetti.Dmx
 			string[] array = files;
 			foreach (string text in array)
 			{
+				if (Path.GetFileName(text) == catalogFileName)
+				{
+					continue;
+				}
 				DmxDeviceDef device = LoadDevice(text);
 				if (string.IsNullOrEmpty(device.Company))
 				{
