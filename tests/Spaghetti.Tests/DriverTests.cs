@@ -1,11 +1,9 @@
 using System;
 using System.Drawing;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using HI.Common.Configuration;
-using SharpDX.DirectSound;
 using Xunit;
+using static EditorTestSupport;
 
 namespace Spaghetti.Tests
 {
@@ -33,7 +31,7 @@ namespace Spaghetti.Tests
                 // (always 0), y 4, x 5; colours scaled by 128. At 48000 pps one point is one
                 // audio frame.
                 short[] expected = { 32640, 0, -16384, 0, -2000, 1000, 1280, 2560, -3840, 0, 400, -300 };
-                Assert.True(WaitFor(output, samples => IndexOf(samples, expected) >= 0), "frame not found in the sound buffer");
+                Assert.True(WaitForSamples(output, samples => IndexOf(samples, expected) >= 0), "frame not found in the sound buffer");
 
                 // At 10000 pps the next point is five audio frames on; the four in between ramp
                 // evenly towards it.
@@ -48,7 +46,7 @@ namespace Spaghetti.Tests
                     ramp[k * 6 + 4] = (short)(300 - 120 * k);
                     ramp[k * 6 + 5] = (short)(-150 * k);
                 }
-                Assert.True(WaitFor(output, samples => IndexOf(samples, ramp) >= 0), "ramp not found in the sound buffer");
+                Assert.True(WaitForSamples(output, samples => IndexOf(samples, ramp) >= 0), "ramp not found in the sound buffer");
             });
         }
 
@@ -58,11 +56,11 @@ namespace Spaghetti.Tests
             RunSoundCard((projector, output) =>
             {
                 projector.SendFrame(new ColorStrip(new ColoredPoint[] { new ColoredPoint(5000, 5000, 0, Color.White) }), 48000, null);
-                Assert.True(WaitFor(output, samples => Array.IndexOf(samples, (short)5000) >= 0), "frame not played");
+                Assert.True(WaitForSamples(output, samples => Array.IndexOf(samples, (short)5000) >= 0), "frame not played");
 
                 projector.Blackout();
 
-                Assert.True(WaitFor(output, samples => Array.TrueForAll(samples, s => s == 0)), "output not silent");
+                Assert.True(WaitForSamples(output, samples => Array.TrueForAll(samples, s => s == 0)), "output not silent");
             });
         }
 
@@ -146,46 +144,6 @@ namespace Spaghetti.Tests
                     manager.Release(output);
                 }
             }
-        }
-
-        /// <summary>
-        /// Polls the output's secondary sound buffer for up to two seconds.
-        /// </summary>
-        private static bool WaitFor(DeviceHandle output, Predicate<short[]> condition)
-        {
-            object buffer = typeof(SoundCardOutput).GetField("secondaryBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(output);
-            for (int tries = 0; tries < 100; tries++)
-            {
-                byte[] bytes = (byte[])typeof(SoundBuffer).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(buffer);
-                short[] samples = new short[bytes.Length / 2];
-                Buffer.BlockCopy(bytes, 0, samples, 0, bytes.Length);
-                if (condition(samples))
-                {
-                    return true;
-                }
-                Thread.Sleep(20);
-            }
-            return false;
-        }
-
-        /// <summary>
-        /// Finds pattern at a whole audio frame (6 samples) in samples.
-        /// </summary>
-        private static int IndexOf(short[] samples, short[] pattern)
-        {
-            for (int start = 0; start + pattern.Length <= samples.Length; start += 6)
-            {
-                int i = 0;
-                while (i < pattern.Length && samples[start + i] == pattern[i])
-                {
-                    i++;
-                }
-                if (i == pattern.Length)
-                {
-                    return start;
-                }
-            }
-            return -1;
         }
     }
 }

@@ -1,12 +1,16 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
+using SharpDX.DirectSound;
 
 /// <summary>
 /// Shared by the editor tests: writes small ILDA files and reaches the designer fields and
-/// handlers that the editors keep private.
+/// handlers that the editors keep private. The driver and playback tests read the sound card's
+/// buffer through it.
 /// </summary>
 internal static class EditorTestSupport
 {
@@ -80,5 +84,37 @@ internal static class EditorTestSupport
     {
         MethodInfo method = target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         return method.Invoke(target, args);
+    }
+
+    /// <summary>
+    /// Polls the output's secondary sound buffer for up to five seconds.
+    /// </summary>
+    public static bool WaitForSamples(DeviceHandle output, Predicate<short[]> condition)
+    {
+        object buffer = typeof(SoundCardOutput).GetField("secondaryBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(output);
+        FieldInfo data = typeof(SoundBuffer).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance);
+        for (int tries = 0; tries < 250; tries++)
+        {
+            byte[] bytes = (byte[])data.GetValue(buffer);
+            short[] samples = new short[bytes.Length / 2];
+            Buffer.BlockCopy(bytes, 0, samples, 0, bytes.Length);
+            if (condition(samples))
+                return true;
+            Thread.Sleep(20);
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Where pattern starts at a whole audio frame (6 samples) in samples, or -1.
+    /// </summary>
+    public static int IndexOf(short[] samples, short[] pattern)
+    {
+        for (int start = 0; start + pattern.Length <= samples.Length; start += 6)
+        {
+            if (Enumerable.Range(0, pattern.Length).All(i => samples[start + i] == pattern[i]))
+                return start;
+        }
+        return -1;
     }
 }

@@ -9,7 +9,6 @@ using System.Threading;
 using System.Windows.Forms;
 using AxWMPLib;
 using HI.Common.Configuration;
-using SharpDX.DirectSound;
 using Spaghetti;
 using Spaghetti.Projects;
 using Xunit;
@@ -384,38 +383,6 @@ public class PlaybackTests
                 manager.Release(output);
             }
         }
-    }
-
-    /// <summary>
-    /// Polls the output's secondary sound buffer for up to five seconds.
-    /// </summary>
-    private static bool WaitForSamples(DeviceHandle output, Predicate<short[]> condition)
-    {
-        object buffer = typeof(SoundCardOutput).GetField("secondaryBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(output);
-        FieldInfo data = typeof(SoundBuffer).GetField("data", BindingFlags.NonPublic | BindingFlags.Instance);
-        for (int tries = 0; tries < 250; tries++)
-        {
-            byte[] bytes = (byte[])data.GetValue(buffer);
-            short[] samples = new short[bytes.Length / 2];
-            Buffer.BlockCopy(bytes, 0, samples, 0, bytes.Length);
-            if (condition(samples))
-                return true;
-            Thread.Sleep(20);
-        }
-        return false;
-    }
-
-    /// <summary>
-    /// Where pattern starts at a whole audio frame (6 samples) in samples, or -1.
-    /// </summary>
-    private static int IndexOf(short[] samples, short[] pattern)
-    {
-        for (int start = 0; start + pattern.Length <= samples.Length; start += 6)
-        {
-            if (Enumerable.Range(0, pattern.Length).All(i => samples[start + i] == pattern[i]))
-                return start;
-        }
-        return -1;
     }
 
     /// <summary>
