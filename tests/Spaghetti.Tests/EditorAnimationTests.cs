@@ -112,6 +112,8 @@ public class EditorAnimationTests
             Assert.Equal(FitType.BestFit, source.FitType);
             Assert.True(bestFit.Checked);
             Assert.Equal(2, changes);
+            // The marker draw that the change started renders text; it stops before the next test.
+            animation.DisposeMarker();
         }
     }
 }

@@ -44,7 +44,13 @@ public class ModelTests
         string path = Path.Combine(directory, "show.xml");
         File.WriteAllText(path, "<?xml version=\"1.0\"?><Project " + XsiNamespace + " id=\"p1\" frameRate=\"30\" version=\"20613\">"
             + "<IldaFileCache><string>anim.ild:3</string></IldaFileCache><Layers>" + layers + "</Layers></Project>");
-        return (Project)SpaghettiFile.Load(path);
+        Project project = (Project)SpaghettiFile.Load(path);
+        // Each element draws its timeline marker on a thread, a text one through its TextSource.
+        // Mono crashes when two threads draw text at once, so the draws are stopped first.
+        foreach (Layer layer in project.Layers)
+            foreach (TimedElement element in layer.Elements)
+                element.DisposeMarker();
+        return project;
     }
 
     private static void AssertPoints(IEnumerable<(int x, int y, Color c)> expected, ColorStrip frame)

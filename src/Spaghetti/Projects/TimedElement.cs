@@ -8,7 +8,9 @@ namespace Spaghetti.Projects
     /// <summary>
     /// Something that sits on a layer from StartTime (inclusive) to EndTime (exclusive), in ms.
     /// Each element keeps a marker bitmap for the timeline, drawn on a background thread by
-    /// CreateMarkerBitmap; the layer raises ElementRedrawn when a new one is ready.
+    /// CreateMarkerBitmap; the layer raises ElementRedrawn when a new one is ready. The marker's
+    /// text is drawn by DrawMarker on the painting thread, since Mono's text drawing crashes
+    /// when several threads draw text at once.
     /// </summary>
     [XmlInclude(typeof(Animation))]
     [XmlInclude(typeof(EffectElement))]
@@ -22,6 +24,9 @@ namespace Spaghetti.Projects
         protected Layer _layer;
         protected Bitmap _elementBitmap;
         protected object _bitmapLock = new object();
+        // The text DrawMarker writes on the marker; set with the bitmap, none for an Animation.
+        private string _markerBitmapText;
+        private static readonly Font MarkerFont = SystemFonts.DefaultFont;
         // Set to ask a running draw thread to stop; the draw loop polls it.
         protected ManualResetEvent _drawAbortEvent = new ManualResetEvent(false);
         private Thread _drawThread;
@@ -89,8 +94,8 @@ namespace Spaghetti.Projects
         }
 
         /// <summary>
-        /// Draws the marker bitmap: a block as long as the element at the timeline's zoom, with
-        /// the element's name. Runs on the draw thread.
+        /// Draws the marker bitmap: a block as long as the element at the timeline's zoom, whose
+        /// text DrawMarker adds. Runs on the draw thread.
         /// </summary>
         protected virtual void CreateMarkerBitmapThread()
         {
@@ -106,7 +111,6 @@ namespace Spaghetti.Projects
                     {
                         graphics.FillRectangle(backgroundBrush, 0, 0, imageWidth - 1, imageHeight - 1);
                         graphics.DrawRectangle(borderPen, 0, 0, imageWidth - 1, imageHeight - 1);
-                        graphics.DrawString(MarkerText, SystemFonts.DefaultFont, Brushes.White, 2, 2);
                     }
                     if (_drawAbortEvent.WaitOne(0, false))
                         return;
@@ -115,6 +119,7 @@ namespace Spaghetti.Projects
                         if (_elementBitmap != null)
                             _elementBitmap.Dispose();
                         _elementBitmap = (Bitmap)bitmap.Clone();
+                        _markerBitmapText = MarkerText;
                     }
                     OnElementRedrawn();
                 }
@@ -131,8 +136,8 @@ namespace Spaghetti.Projects
         protected virtual string MarkerText { get { return Name; } }
 
         /// <summary>
-        /// Draws the marker bitmap into bounds, under the bitmap lock so a draw thread cannot
-        /// swap it meanwhile. Returns false when there is no marker yet.
+        /// Draws the marker bitmap and its text into bounds, under the bitmap lock so a draw
+        /// thread cannot swap it meanwhile. Returns false when there is no marker yet.
         /// </summary>
         public bool DrawMarker(Graphics graphics, Rectangle bounds)
         {
@@ -141,6 +146,8 @@ namespace Spaghetti.Projects
                 if (_elementBitmap == null)
                     return false;
                 graphics.DrawImage(_elementBitmap, bounds);
+                if (_markerBitmapText != null)
+                    graphics.DrawString(_markerBitmapText, MarkerFont, Brushes.White, bounds.X + 2, bounds.Y + 2);
                 return true;
             }
         }
