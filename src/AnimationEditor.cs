@@ -68,7 +68,9 @@ internal class AnimationEditor : BaseForm
             _layer = _timeline.OwnerLayer;
             // Set the maximum before any value. Assigning a value above the current maximum would
             // throw.
-            numericUpDownAnimationStart.Maximum = numericUpDownAnimationEnd.Maximum = _source.IldaFile.StripCount;
+            numericUpDownAnimationStart.Maximum = _source.IldaFile.StripCount;
+            numericUpDownAnimationEnd.Maximum = _source.Morph == null || _source.Morph.IldaFile == null
+                ? _source.IldaFile.StripCount : _source.Morph.IldaFile.StripCount;
 
             // Index 0 is shown as frame 1, so a file with 10 strips gives values 1 to 10.
             numericUpDownAnimationStart.Value = (_source.FirstIldaFrame + 1);
