@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
     internal class AutoSizeListView : System.Windows.Forms.ListView
 {
-    const int WM_SIZE = 0x0015; // in Winuser.h
+    const int WM_SIZE = 0x0005; // in Winuser.h
 
     /// <summary>
     /// Width -2 makes the last column fill the remaining width on every resize, in Details view
