@@ -123,7 +123,10 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
             GroupEndColor.Enabled = !SameAsStartCheckBox.Checked;
             
             PercentDurationRadio.CheckedChanged -= DisplayByRadio_CheckedChanged;
+            ManualRadio.CheckedChanged -= DisplayByRadio_CheckedChanged;
             PercentDurationRadio.Checked = effect.DisplayByCount;
+            ManualRadio.Checked = !effect.DisplayByCount;
+            ManualRadio.CheckedChanged += DisplayByRadio_CheckedChanged;
             PercentDurationRadio.CheckedChanged += DisplayByRadio_CheckedChanged;
 
             NumPercent.ValueChanged -= NumPercent_ValueChanged;
