@@ -348,6 +348,16 @@ internal partial class DeviceMappingForm : Form
             }
         }
 
+        ProjectorConfiguration renamed = lvProjectConfigs.Items[e.Item].Tag as ProjectorConfiguration;
+        if (e.Label != null && renamed != null)
+            renamed.Name = e.Label;
+        TtlDeviceConfiguration renamedTtl = lvProjectConfigs.Items[e.Item].Tag as TtlDeviceConfiguration;
+        if (e.Label != null && renamedTtl != null)
+            renamedTtl.InstanceName = e.Label;
+        DmxDeviceConfiguration renamedDmx = lvProjectConfigs.Items[e.Item].Tag as DmxDeviceConfiguration;
+        if (e.Label != null && renamedDmx != null)
+            renamedDmx.InstanceName = e.Label;
+
         return;
     }
 
@@ -423,7 +433,8 @@ internal partial class DeviceMappingForm : Form
             using (DmxAddressForm getBit = new DmxAddressForm(DmxAddressForm.PromptKind.Primary))
             {
                 // Address is read after the dialog closes and becomes the start bit.
-                getBit.ShowDialog();
+                if (getBit.ShowDialog() == DialogResult.Cancel)
+                    return;
 
                 ttlDevConfig.TtlDeviceController = new TtlDeviceController (devCon.Name, devCon.InstanceNumber);
                 ttlDevConfig.TtlDeviceController.StartBit = getBit.Address;
@@ -450,8 +461,9 @@ internal partial class DeviceMappingForm : Form
                         int otherStop = otherttlDevCont.StartBit + otherTtlDef.BitLength -1 ;
 
                         // is the new one within the ranage of the other?
-                        if ((otherttlDevCont.StartBit >= newStart && otherttlDevCont.StartBit <= newStop ) ||
-                            (newStart >= otherttlDevCont.StartBit && newStart <= otherStop))
+                        if (otherttlDevCont.Name == devCon.Name && otherttlDevCont.InstanceNumber == devCon.InstanceNumber &&
+                            ((otherttlDevCont.StartBit >= newStart && otherttlDevCont.StartBit <= newStop ) ||
+                            (newStart >= otherttlDevCont.StartBit && newStart <= otherStop)))
                         {
                             otherTtlConf.TtlDeviceController = null;
                             // Only the text is blanked here; the fillList call at the end redraws
@@ -472,7 +484,8 @@ internal partial class DeviceMappingForm : Form
             // ask what channel to start using...
             using (DmxAddressForm getChannel = new DmxAddressForm(DmxAddressForm.PromptKind.Secondary))
             {
-                getChannel.ShowDialog();
+                if (getChannel.ShowDialog() == DialogResult.Cancel)
+                    return;
 
                 dmxDevConfig.DmxDeviceController = new DmxDeviceController(devCon.Name, devCon.InstanceNumber);
                 dmxDevConfig.DmxDeviceController.StartChannel = getChannel.Address;
@@ -500,8 +513,9 @@ internal partial class DeviceMappingForm : Form
                         int otherStop = otherDmxDevCont.StartChannel + otherDmxDef.Channels.Count - 1;
 
                         // is the new one within the ranage of the other?
-                        if ((otherDmxDevCont.StartChannel >= newStart && otherDmxDevCont.StartChannel <= newStop) ||
-                            (newStart >= otherDmxDevCont.StartChannel && newStart <= otherStop))
+                        if (otherDmxDevCont.Name == devCon.Name && otherDmxDevCont.InstanceNumber == devCon.InstanceNumber &&
+                            ((otherDmxDevCont.StartChannel >= newStart && otherDmxDevCont.StartChannel <= newStop) ||
+                            (newStart >= otherDmxDevCont.StartChannel && newStart <= otherStop)))
                         {
                             otherDmxConf.DmxDeviceController = null;
                             item.SubItems[1].Text = String.Empty;
