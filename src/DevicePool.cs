@@ -108,6 +108,7 @@ using System.Collections.Generic;
         {
             spotlight.Close();
         }
+        devices.Clear();
         SetConnected(false);
     }
 
