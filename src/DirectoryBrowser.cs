@@ -283,6 +283,10 @@ class DirectoryBrowser : UserControl
         {
             // A folder that is gone (or a desktop that the system does not have) lists nothing.
         }
+        catch (IOException)
+        {
+            /* Device error while reading contents */
+        }
 
         // The drive list is inserted after the folders so it always sits at index 0.
         if (top)
