@@ -22,7 +22,7 @@ internal class DmxOutput : DeviceHandle, DmxDeviceHandle
 
         System.Array.Clear(_labels, 0, 0x200);
 
-        FtdiNative.Open(0u, ref nDevice);
+        FtdiNative.Open(_id, ref nDevice);
 
         // The worker thread runs InitializePort before its loop, so the port is set up on the same
         // thread that writes.
@@ -52,6 +52,8 @@ internal class DmxOutput : DeviceHandle, DmxDeviceHandle
     {
         exitEvent.Set();
         _th.Join();
+        FtdiNative.Close(nDevice);
+        nDevice = 0;
     }
 
     /// <summary>
