@@ -62,6 +62,8 @@ class DmxUsbProHandle : DeviceHandle, DmxDeviceHandle
         stopEvent.Set();
         if (worker != null)
             worker.Join();
+        FtdiNative.Close(handle);
+        handle = 0;
     }
 
     /// <summary>
