@@ -41,6 +41,7 @@ class FtdiDriver : DeviceDriver
 
         foreach (DmxUsbProHandle dev in handles.Values)
             dev.Close();
+        handles.Clear();
 
         SetConnected(false);
     }
