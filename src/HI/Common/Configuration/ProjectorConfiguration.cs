@@ -313,6 +313,7 @@ namespace HI.Common.Configuration
 			Clone.BlankedPointSpacing = BlankedPointSpacing;
 			Clone.LightBeforeBlank = LightBeforeBlank;
 			Clone.Name = Name;
+			Clone.RotationAngle = RotationAngle;
 			Clone.BlindSpots = (BlindSpot[])BlindSpots.Clone();
 			if (ProjectorController != null)
 			{
@@ -659,9 +660,9 @@ namespace HI.Common.Configuration
 				double angle = ((double)RotationIndex) / 10.0 * Math.PI / 180.0;
 				Sin = Math.Sin(angle);
 				Cos = Math.Cos(angle);
-				// The scale is cos45°/cos(45°-|θ|). It is 1 at 0°, about 0.707 at 45° and 1 again
+				// The scale is cos45°/cos(45°-(|θ| mod 90°)). It is 1 at 0°, about 0.707 at 45° and 1 again
 				// at 90°.
-				angle = (double)Math.PI * 1 / 4 - (double)Math.Abs(angle);
+				angle = (double)Math.PI * 1 / 4 - ((double)Math.Abs(angle) % ((double)Math.PI / 2));
 				RotationScale = (double)Math.Cos((double)Math.PI * 1 / 4) / (double)Math.Cos(angle);
 			}
 		}
@@ -819,9 +820,9 @@ namespace HI.Common.Configuration
 			List<ColoredPoint> TempList = new List<ColoredPoint>(coordinates);
 			Color B = Color.FromArgb(0, 0, 0);
 			Color C;
-			// Each outline begins with a dark path from the frame's last point, so this loop
-			// requires at least one point.
-			ColoredPoint Init = coordinates[coordinates.Length - 1];
+			// Each outline begins with a dark path from the frame's last point, or from the
+			// origin when the frame is empty.
+			ColoredPoint Init = coordinates.Length > 0 ? coordinates[coordinates.Length - 1] : new ColoredPoint(0, 0, 0, B);
 			Init.Tint = B;
 			foreach (BlindSpot spot in BlindSpots)
 			{
