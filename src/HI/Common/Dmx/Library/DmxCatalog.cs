@@ -49,18 +49,24 @@ namespace HI.Common.Dmx.Library
             return catalog;
         }
 		/// <summary>
-		/// Overwrites fileName; errors are swallowed, so a failed save gives no signal to the
-		/// caller.
+		/// Overwrites fileName; errors are passed on to the caller and the previous file is kept
+		/// when writing fails.
 		/// </summary>
 		public void Save(string fileName) {
+            string tempName = fileName + ".tmp";
             try {
-                using (FileStream fs = File.Open(fileName, FileMode.Create, FileAccess.Write, FileShare.None))
+                using (FileStream fs = File.Open(tempName, FileMode.Create, FileAccess.Write, FileShare.None))
                 using (DeflateStream ds = new DeflateStream(fs, CompressionMode.Compress))
                 {
                 	XmlSerializer xs = new XmlSerializer(typeof(DmxCatalog));
                     xs.Serialize(ds, this);
     	       }
-            } catch { }
+                File.Copy(tempName, fileName, true);
+                File.Delete(tempName);
+            } catch {
+                try { File.Delete(tempName); } catch { }
+                throw;
+            }
 		}
 
         /// <summary>
