@@ -220,11 +220,15 @@ using System.IO;
                         if (VerNumber != VersionNumber)
                             bMatch = false;
 
-                    // A rejected device's handle is closed here, while hObj still holds its stale
-                    // value until the next CreateFile overwrites it.
+                    // A rejected device's handle is closed here and hObj is cleared.
                     if(!bMatch)
+                    {
                         CloseHandle(hObj);
+                        hObj = System.IntPtr.Zero;
+                    }
                 }
+                else
+                    hObj = System.IntPtr.Zero;
 
                 Index++;
 
