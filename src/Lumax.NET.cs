@@ -41,13 +41,14 @@ internal class LumaxDeviceManager : DeviceDriver
         {
             return;
         }
-        // Devices are closed here but kept in the dictionary, so their reference counts survive a
-        // reopen.
+        // Devices are closed and forgotten here, so a reopen creates fresh devices with fresh
+        // handles.
         this.universeCount = 0;
         foreach (LumaxDevice device in this.instances.Values)
         {
             device.Close();
         }
+        this.instances.Clear();
         SetConnected(false);
     }
 
@@ -395,6 +396,11 @@ internal class LumaxDriverCache : DeviceDriver
         {
             return;
         }
+        foreach (DeviceHandle device in this.devices.Values)
+        {
+            device.Close();
+        }
+        this.devices.Clear();
         try
         {
             // Shutdown runs here and again inside Unload; exceptions from either call are
@@ -405,6 +411,20 @@ internal class LumaxDriverCache : DeviceDriver
         {
         }
         this.ildaEnum.Unload();
+        this.ildaEnum = null;
+        SetConnected(false);
+        string key = null;
+        foreach (KeyValuePair<string, LumaxDriverCache> pair in instances)
+        {
+            if (pair.Value == this)
+            {
+                key = pair.Key;
+            }
+        }
+        if (key != null)
+        {
+            instances.Remove(key);
+        }
     }
 
     public string Description
@@ -449,6 +469,10 @@ internal class LumaxDriverCache : DeviceDriver
     /// </summary>
     public override void Release(DeviceHandle device)
     {
+        if (!base.IsConnected)
+        {
+            return;
+        }
         device.RefCount = device.RefCount - 1;
         if (device.RefCount == 0)
         {
@@ -573,7 +597,10 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             num3 += num5;
             this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, destinationArray, num5);
         }
-        this.ildaEnum.Flush.Invoke(this.laserDevice);
+        if (this.ildaEnum.Flush != null)
+        {
+            this.ildaEnum.Flush.Invoke(this.laserDevice);
+        }
         return 0;
     }
 
@@ -605,7 +632,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             this.ildaEnum.SetParameters.Invoke(this.laserDevice, 0, ref mlParams);
         }
         this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, this._blankOnly.Pixels, 1);
-        if (this.moglich)
+        if (this.moglich && (this.ildaEnum.Flush != null))
         {
             this.ildaEnum.Flush.Invoke(this.laserDevice);
         }
