@@ -826,7 +826,10 @@ class MainForm : Form
 		// If the first read returned fewer than 100 frames, the whole file is already loaded and
 		// no background loader is needed.
 		if (mPreview.Route.Length != 100)
+		{
+			mImageReader.Close();
 			return;
+		}
 
 		mLoaderThread = new Thread(new ThreadStart(LoaderThreadProc));
 		mLoaderThread.Name = StringTable.Get(20503);
@@ -1458,7 +1461,14 @@ class MainForm : Form
 			if (mState == PlaybackMode.ShowPlaying)
 			{
 				mPreview.Route = null;
-				mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+				if (mShow.FrameRate > 0)
+				{
+					mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+				}
+				else
+				{
+					mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
+				}
 				mPlayer.OutputEnabled = mOutputMenu.Checked;
 				mPlayer.Finished += PlayerFinished;
 				mPlayer.TimeChanged += PlayerTimeChanged;
@@ -2516,7 +2526,7 @@ class MainForm : Form
 	{
 		// Undo is also reachable by shortcut, so the edit menu's enabled state acts as the guard
 		// outside project editing.
-		if (!mEditMenu.Enabled)
+		if (!mEditMenu.Enabled || mProject.UndoHistory.Count == 0)
 			return;
 
 		HistoryState state = mProject.UndoHistory.Pop();
