@@ -213,9 +213,11 @@ internal class MapRenderControl : UserControl
     {
       device.Clear(ClearFlags.Target, SharpDX.Color.Black, 1f, 0);
     }
+    bool sceneBegun = false;
     try
     {
       device.BeginScene();
+      sceneBegun = true;
       device.SetRenderState(RenderState.ZEnable, ZBufferType.DontUseZBuffer);
       device.SetRenderState(RenderState.CullMode, Cull.None);
       device.SetTextureStageState(0, TextureStage.ColorOperation, TextureOperation.SelectArg1);
@@ -244,11 +246,23 @@ internal class MapRenderControl : UserControl
             break;
         }
       }
+      sceneBegun = false;
       device.EndScene();
       device.Present();
     }
-    catch
+    catch (Exception ex)
     {
+      Logger.Debug(ex.ToString(), (Exception) null);
+      if (sceneBegun)
+      {
+        try
+        {
+          device.EndScene();
+        }
+        catch
+        {
+        }
+      }
     }
   }
 
@@ -278,6 +292,8 @@ internal class MapRenderControl : UserControl
     // No bounds check is made against these ranges, so a route longer than the reserved vertex
     // counts would write past its region.
     DataStream pointStream = screenVertexBuffer.Lock(screenVertexSize*20000, screenVertexSize*10000, LockFlags.Discard);
+    try
+    {
     // Each point is drawn relative to the one before it, so the first point never draws on its own
     // and an array of zero or one point draws nothing.
     for (int index = 1; index < points.Length; ++index)
@@ -330,8 +346,12 @@ internal class MapRenderControl : UserControl
       device.SetStreamSource(0, screenVertexBuffer, 0, Marshal.SizeOf(typeof (MapRenderControl.ScreenVertex)));
       device.DrawPrimitives(PrimitiveType.LineList, 0, lineCount);
     }
-    screenVertexBuffer.Unlock();
-    screenVertexBuffer.Unlock();
+    }
+    finally
+    {
+      screenVertexBuffer.Unlock();
+      screenVertexBuffer.Unlock();
+    }
   }
 
   private void DrawPerspective(bool b)
@@ -344,6 +364,8 @@ internal class MapRenderControl : UserControl
     DataStream triangleStream = worldVertexBuffer.Lock(0, worldVertexSize*30000, LockFlags.Discard);
     DataStream pointStream = worldVertexBuffer.Lock(worldVertexSize*30000, worldVertexSize*20000, LockFlags.Discard);
     DataStream outlineStream = worldVertexBuffer.Lock(worldVertexSize*50000, worldVertexSize*20000, LockFlags.Discard);
+    try
+    {
     for (int index = 1; index < points.Length; ++index)
     {
       ColoredPoint previous = points[index - 1];
@@ -395,9 +417,13 @@ internal class MapRenderControl : UserControl
       device.SetStreamSource(0, worldVertexBuffer, worldVertexSize*50000, Marshal.SizeOf(typeof (MapRenderControl.WorldVertex)));
       device.DrawPrimitives(PrimitiveType.LineList, 0, outlineCount);
     }
-    worldVertexBuffer.Unlock();
-    worldVertexBuffer.Unlock();
-    worldVertexBuffer.Unlock();
+    }
+    finally
+    {
+      worldVertexBuffer.Unlock();
+      worldVertexBuffer.Unlock();
+      worldVertexBuffer.Unlock();
+    }
   }
 
   public int ViewMode
@@ -834,6 +860,8 @@ internal class MapRenderControl : UserControl
         owner.positionTrackBar.Maximum = routes.Length;
         owner.positionTrackBar.Value = 1;
         owner.currentIndex = 0;
+        owner.points = routes[0].Points;
+        owner.RaiseRouteChanged(routes[0]);
       }
       owner.lastIndex = routes.Length - 1;
       // Refresh paints at once instead of waiting for the next paint message.

@@ -175,7 +175,7 @@ public class EditorFileTests
             next.PerformClick();
             previous.PerformClick();
 
-            Assert.Equal(new[] { frames[1], frames[2], frames[0], frames[2] }, shown);
+            Assert.Equal(new[] { frames[0], frames[1], frames[2], frames[0], frames[2] }, shown);
 
             // A file that is not ILDA, picked next, leaves the preview blank (as MainForm shows it).
             string bad = Path.Combine(directory, "bad.ild");
