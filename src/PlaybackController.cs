@@ -119,9 +119,14 @@ internal partial class PlaybackController : ControllerBase {
 	}
 	void StopWorker (object state) {
 		PlaybackRequest request = (PlaybackRequest)state;
-		// Every worker polls stopRequested, so setting it first lets the Joins below complete. It
-		// is reset at the end so that a later StartPlayback can reuse it.
+		// Every worker polls stopRequested, so setting it first lets the Joins below complete;
+		// playbackStarted is set too, for workers still waiting for the show time to start. The
+		// playback thread is joined so that it cannot outlive a seek. stopRequested is reset at
+		// the end so that a later StartPlayback can reuse it.
 		stopRequested.Set ();
+		playbackStarted.Set ();
+		if (playbackThread != null)
+			playbackThread.Join ();
 		for (int index = 0;index < projectorCount;index++) {
 			if (projectorThreads [index] != null)
 				projectorThreads [index].Join ();
@@ -208,10 +213,9 @@ internal partial class PlaybackController : ControllerBase {
 			if (useClock && Position > show.Duration)
 				Stop (false);
 		}
-		if (clock != null) {
+		// The clock is stopped, not dropped, as the workers may still read Position.
+		if (clock != null)
 			clock.Stop ();
-			clock = null;
-		}
 	}
 	public override void  Seek (int seconds)  {
 		if (useClock) {
@@ -221,10 +225,10 @@ internal partial class PlaybackController : ControllerBase {
 			controls.pause ();
 			controls.currentPosition = seconds;
 		}
+		StopWorker (new PlaybackRequest (false,true));
 		// The scheduler is refilled from 3 s before the target so that entries near the seek point
 		// are available again. Seeking to 10 gives 7000 ms.
 		scheduler.Refill (seconds * 1000-3000);
-		StopWorker (new PlaybackRequest (false,true));
 		// Workers started for the resume block on this event until the player reports PLAYING
 		// again. In clock mode, RunPlayback sets it itself.
 		playbackStarted.Reset ();
