@@ -26,14 +26,15 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         set {
             playList = value;
             playlistListView.Items.Clear();
-            // Shows that fail to load, or that are not a Show, are skipped silently. From then on,
-            // list rows no longer match playList.Shows one to one, and the index-based move and
-            // remove calls can act on the wrong show.
+            // Shows that fail to load, or that are not a Show, still get a row named by their path,
+            // so list rows match playList.Shows one to one for the index-based move and remove calls.
             for (int i = 0; i < playList.Shows.Length; i++) {
                 try {
                     var show = SpaghettiFile.Load(playList.Shows[i]) as Show;
-                    if (show == null)
+                    if (show == null) {
+                        AddUnloadedItem(playList.Shows[i]);
                         continue;
+                    }
                     var item = new System.Windows.Forms.ListViewItem(show.Name);
                     String duration;
                     // A duration of zero gets a fixed resource text in place of a formatted time.
@@ -51,6 +52,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
                     playlistListView.Items.Add(item);
                 }
                 catch {
+                    AddUnloadedItem(playList.Shows[i]);
                 }
             }
             // All three buttons are disabled before the first item is selected. Selecting it
@@ -63,6 +65,12 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
                 playlistListView.Items[0].Selected = true;
             }
         }
+    }
+    private void AddUnloadedItem(string path) {
+        var item = new System.Windows.Forms.ListViewItem(path);
+        item.SubItems.Add(String.Empty);
+        item.Tag = path;
+        playlistListView.Items.Add(item);
     }
     public String FolderPath {
         set {
@@ -191,9 +199,10 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
             paths.Add((string)listItem.Tag);
         }
         // The playlist is rebuilt from the Tags in list order, so list and playlist stay in step,
-        // and shows that failed to load on display drop out of the playlist here. Unlike the
-        // button moves, this does not set ebn.
+        // and shows that failed to load on display keep their rows and paths. Like the button
+        // moves, this sets ebn.
         playList.Shows = paths.ToArray();
+        playList.ebn = true;
     }
     private void OnPlaylistItemDrag(object b, System.Windows.Forms.ItemDragEventArgs c) {
         var listView = b as System.Windows.Forms.ListView;
