@@ -513,7 +513,8 @@ class ProjectorSettingsForm : Form
 
         // A driver that keeps its last frame needs only one send. For any other driver, the timer
         // resends every 50 ms so the image stays visible.
-        if ((_selectedProjectorController as ProjectorDriver).RetainsFrame)
+        ProjectorDriver driver = _selectedProjectorController as ProjectorDriver;
+        if (driver != null && driver.RetainsFrame)
         {
             UpdateController();
         }
@@ -815,6 +816,8 @@ class ProjectorSettingsForm : Form
     private void RemoveBlindSpotClick(object sender, EventArgs e)
     {
         int selection = _blindSpotListBox.SelectedIndex;
+        if (-1 == selection)
+            return;
 
         List<BlindSpot> blindSpotList = new List<BlindSpot>(_selectedProjector.BlindSpots);
         blindSpotList.RemoveAt(selection);
