@@ -43,6 +43,7 @@ class RiyaServerDevice : DeviceDriver
 		{
 			channel.Close();
 		}
+		dictHandles.Clear();
 
 		RiCloseDevices();
 		SetConnected(false);
