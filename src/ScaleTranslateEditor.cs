@@ -161,6 +161,39 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
         this.OnChanged();
     }
 
+    private void comboBoxRepeats_SelectedIndexChanged(object sender, EventArgs e)
+    {
+        if (this.comboBoxRepeats.SelectedIndex < 0)
+        {
+            return;
+        }
+        ScaleTranslate.ScaleTranslateRepeatType type = (ScaleTranslate.ScaleTranslateRepeatType)this.comboBoxRepeats.SelectedIndex;
+        bool repeats = type != ScaleTranslate.ScaleTranslateRepeatType.None;
+        this.numericUpDownRepeatValue.Visible = repeats;
+        this.labelRepeatValue.Visible = repeats;
+        this.labelRepeatValue.Text = type == ScaleTranslate.ScaleTranslateRepeatType.Frames ? "IntervalInFrames" : "IntervalInMsec";
+        if (this.currentEffect.repeatType != type)
+        {
+            this.currentEffect.repeatType = type;
+            if (repeats)
+            {
+                this.currentEffect.repeatValue = (int)this.numericUpDownRepeatValue.Value;
+            }
+            this.parentElement.CreateMarkerBitmap();
+            this.OnChanged();
+        }
+    }
+
+    private void numericUpDownRepeatValue_ValueChanged(object sender, EventArgs e)
+    {
+        if (this.currentEffect.repeatValue != (int)this.numericUpDownRepeatValue.Value)
+        {
+            this.currentEffect.repeatValue = (int)this.numericUpDownRepeatValue.Value;
+            this.parentElement.CreateMarkerBitmap();
+            this.OnChanged();
+        }
+    }
+
     private void ScaleTranslateEditor_Resize(object sender, EventArgs e)
     {
         // Width is set from the pad's height to keep each pad square, for example a 120 px high
@@ -211,6 +244,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
         // numericUpDownRepeatValue
         resources.ApplyResources(this.numericUpDownRepeatValue, "numericUpDownRepeatValue");
         this.numericUpDownRepeatValue.Name = "numericUpDownRepeatValue";
+        this.numericUpDownRepeatValue.ValueChanged += new EventHandler(this.numericUpDownRepeatValue_ValueChanged);
         // comboBoxRepeats
         this.comboBoxRepeats.FormattingEnabled = true;
         this.comboBoxRepeats.Items.AddRange(new object[] {
@@ -219,6 +253,7 @@ internal class ScaleTranslateEditor : BaseForm, IEffectEditor
             resources.GetString("comboBoxRepeats.Items2")});
         resources.ApplyResources(this.comboBoxRepeats, "comboBoxRepeats");
         this.comboBoxRepeats.Name = "comboBoxRepeats";
+        this.comboBoxRepeats.SelectedIndexChanged += new EventHandler(this.comboBoxRepeats_SelectedIndexChanged);
         // checkBoxSameSize
         this.checkBoxSameSize.Checked = true;
         this.checkBoxSameSize.CheckState = CheckState.Checked;
