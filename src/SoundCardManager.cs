@@ -56,7 +56,7 @@ class SoundCardManager : DeviceDriver
     }
 
     /// <summary>
-    /// Closes every open output but leaves the map entries in place.
+    /// Closes every open output and removes its map entry.
     /// </summary>
     public override void Close()
     {
@@ -70,6 +70,7 @@ class SoundCardManager : DeviceDriver
         {
             output.Close();
         }
+        outputs.Clear();
         SetConnected(false);
     }
 
@@ -111,7 +112,8 @@ class SoundCardManager : DeviceDriver
     public override void Release(DeviceHandle output)
     {
         output.RefCount = output.RefCount - 1;
-        if (output.RefCount == 0)
+        DeviceHandle current;
+        if (output.RefCount == 0 && outputs.TryGetValue(output.Id, out current) && object.ReferenceEquals(current, output))
         {
             output.Close();
             outputs.Remove(output.Id);
