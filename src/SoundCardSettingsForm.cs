@@ -38,7 +38,7 @@ internal class SoundCardSettingsForm : Form
 						// Cards below 5.1 are left out entirely; one that fails to open or report
 						// its speaker setup is also skipped. A repeated description makes Add
 						// throw, and that card is skipped too.
-						if (speakerConfig >= SpeakerConfiguration.SevenPointOne)
+						if (speakerConfig >= SpeakerConfiguration.SevenPointOne && speakerConfig != SpeakerConfiguration.FivePointOneSurround)
 							cardInfo.Add (device.Description, 8);
 						else if (speakerConfig >= SpeakerConfiguration.FivePointOne)
 							cardInfo.Add (device.Description, 6);
@@ -71,13 +71,18 @@ internal class SoundCardSettingsForm : Form
 	#region Event Handlers
 	
 	/// <summary>
-	/// Stores zero-based channel indexes, so item "1" is saved as 0. This assumes a card was
-	/// selected and SoundCardConfig exists.
+	/// Stores zero-based channel indexes, so item "1" is saved as 0. With no card selected the
+	/// dialog closes without storing anything.
 	/// </summary>
 	private void OkButtonClick
 	(object sender, EventArgs e)
 	{
 		var config                                   = SpaghettiConfiguration.Instance;
+		if (cardCB.SelectedItem == null)
+		{
+			Close();
+			return;
+		}
                                                      config.SoundCardConfig.deviceChannel      = xCB.SelectedIndex;
                                                      config.SoundCardConfig.masterChannel      = yCB.SelectedIndex;
                                                      config.SoundCardConfig.redChannel         = rCB.SelectedIndex;

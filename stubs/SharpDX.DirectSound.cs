@@ -22,7 +22,8 @@ namespace SharpDX.DirectSound
         Stereo = 4,
         Surround = 5,
         FivePointOne = 6,
-        SevenPointOne = 7
+        SevenPointOne = 7,
+        FivePointOneSurround = 9
     }
 
     public enum SpeakerGeometry
