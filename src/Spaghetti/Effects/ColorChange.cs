@@ -407,9 +407,9 @@ namespace Spaghetti.Effects
                     index++;
                 }
 
-                // Bounded only by the strip length, so this ramp fills all remaining points.
+                // On the last cycle this ramp fills all remaining points.
                 // Math.Max holds blue at 0 once r goes negative.
-                for (float r = 255; (index < 1500); r -= toCalc)
+                for (float r = 255; (r >= 0 || i == rainbowCount - 1) && (index < 1500); r -= toCalc)
                 {
                     temp[index] = new ColoredPoint(0, 0, 0, Color.FromArgb(255, 0, (byte)Math.Max(0f, r)));
                     index++;
