@@ -612,9 +612,9 @@ namespace Spaghetti.Projects
                     mProgramWidth = pathAlignedBounds.Width;
 
                     m.Reset();
-                    // The strip starts at −32768, the left end of the display range, at the
+                    // The strip starts at the field's left edge, at the
                     // field's top. Scroll then moves it by a per-frame X offset.
-                    m.Translate(-32768, rect.Top);
+                    m.Translate(xLoc, rect.Top);
                     pathAligned.Transform(m);
 
 
