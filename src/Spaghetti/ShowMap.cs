@@ -262,12 +262,19 @@ namespace Spaghetti
             List<string> list = new List<string>();
             for (int i = 0; i < showProjectorNames.Length; i++)
             {
+                string taken = GetMappedProjectorName(showProjectorNames[i]);
+                if (taken != null)
+                {
+                    list.Add(taken);
+                }
+            }
+            for (int i = 0; i < showProjectorNames.Length; i++)
+            {
                 // The list collects local projector names already taken, so two show projectors
                 // never receive the same auto-assigned local projector.
                 string mapped = GetMappedProjectorName(showProjectorNames[i]);
                 if (mapped != null)
                 {
-                    list.Add(mapped);
                     continue;
                 }
 
@@ -293,6 +300,14 @@ namespace Spaghetti
             List<TtlDeviceConfiguration> list2 = new List<TtlDeviceConfiguration>();
             for (int i = 0; i < showTtlConfigs.Length; i++)
             {
+                TtlDeviceConfiguration taken = GetTtlMapping(showTtlConfigs[i]);
+                if (taken != null)
+                {
+                    list2.Add(taken);
+                }
+            }
+            for (int i = 0; i < showTtlConfigs.Length; i++)
+            {
                 TtlDeviceConfiguration ttlDeviceConfiguration = GetTtlMapping(showTtlConfigs[i]);
                 if (ttlDeviceConfiguration == null)
                 {
@@ -312,10 +327,6 @@ namespace Spaghetti
                         }
                     }
                 }
-                else
-                {
-                    list2.Add(ttlDeviceConfiguration);
-                }
             }
             if (list2.Count != showTtlConfigs.Length)
             {
@@ -323,6 +334,14 @@ namespace Spaghetti
             }
 
             List<DmxDeviceConfiguration> list3 = new List<DmxDeviceConfiguration>();
+            for (int i = 0; i < showDmxConfigs.Length; i++)
+            {
+                DmxDeviceConfiguration taken = GetDmxMapping(showDmxConfigs[i]);
+                if (taken != null)
+                {
+                    list3.Add(taken);
+                }
+            }
             for (int i = 0; i < showDmxConfigs.Length; i++)
             {
                 DmxDeviceConfiguration dmxDeviceConfiguration = GetDmxMapping(showDmxConfigs[i]);
@@ -340,10 +359,6 @@ namespace Spaghetti
                             break;
                         }
                     }
-                }
-                else
-                {
-                    list3.Add(dmxDeviceConfiguration);
                 }
             }
             if (list3.Count != showDmxConfigs.Length)
