@@ -209,6 +209,7 @@ internal abstract class Timeline : System.Windows.Forms.Control {
         if (e.Button == System.Windows.Forms.MouseButtons.Right) {
             int time = this.PixelToTime(e.X);
             Spaghetti.Projects.TimedElement element = this.ActiveLayer.GetElement(time);
+            this.ElementContextMenu.MenuItems.Clear();
             if (element != null) {
                 this.ElementContextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text026 + StringTable.Get(28582) + element.Name, new System.EventHandler(this.CopyElementMenuClicked)) {
                     Tag = element
