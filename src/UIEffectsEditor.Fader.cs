@@ -64,9 +64,9 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
             // lines then throw.
             fade = (value as FadeOptions);
             rbarFadeInByTime.Checked = lblarFadeInTime.Enabled = nudarFadeInTime.Enabled = fade.fadeInByTime;
-            lblarFadeInDistance.Enabled = nudarFadeInDistance.Enabled = !fade.fadeInByTime;
+            lblarFadeInDistance.Enabled = nudarFadeInDistance.Enabled = rbarFadeInByDistance.Checked = !fade.fadeInByTime;
             rbarFadeOutByTime.Checked = lblarFadeOutTime.Enabled = nudarFadeOutTime.Enabled = fade.fadeOutByTime;
-            lblarFadeOutDistance.Enabled = nudarFadeOutDistance.Enabled = !fade.fadeOutByTime;
+            lblarFadeOutDistance.Enabled = nudarFadeOutDistance.Enabled = rbarFadeOutByDistance.Checked = !fade.fadeOutByTime;
 
 			// Only the active input gets the stored amount; the inactive one is reset to zero so
 			// that switching modes later starts from zero.
