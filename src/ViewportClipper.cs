@@ -64,10 +64,16 @@ using Color = System.Drawing.Color;
                 {
                     if (i > 0)
                     {
+                        Vector2 inPoint, outPoint;
                         if (last.X >= xMin && last.X <= xMax && last.Y >= yMin && last.Y <= yMax)
                         {
                             Vector2 curPoint = findPoint(last, cur);
                             points.Add(new ColoredPoint((short)curPoint.X, (short)curPoint.Y, 0, c[i]));
+                        }
+                        else if (clipSegment(last, cur, out inPoint, out outPoint))
+                        {
+                            points.Add(new ColoredPoint((short)inPoint.X, (short)inPoint.Y, 0, Color.FromArgb(0, 0, 0)));
+                            points.Add(new ColoredPoint((short)outPoint.X, (short)outPoint.Y, 0, c[i]));
                         }
 
                         short actualX, actualY;
@@ -94,6 +100,40 @@ using Color = System.Drawing.Color;
             }
 
             return points.ToArray();
+        }
+
+        private bool clipSegment(Vector3 a, Vector3 b, out Vector2 p0, out Vector2 p1)
+        {
+            p0 = p1 = new Vector2();
+            float t0 = 0, t1 = 1;
+            float dx = b.X - a.X, dy = b.Y - a.Y;
+            float[] p = { -dx, dx, -dy, dy };
+            float[] q = { a.X - xMin, xMax - a.X, a.Y - yMin, yMax - a.Y };
+            for (int k = 0; k < 4; k++)
+            {
+                if (p[k] == 0)
+                {
+                    if (q[k] < 0)
+                        return false;
+                }
+                else
+                {
+                    float r = q[k] / p[k];
+                    if (p[k] < 0)
+                    {
+                        if (r > t1) return false;
+                        if (r > t0) t0 = r;
+                    }
+                    else
+                    {
+                        if (r < t0) return false;
+                        if (r < t1) t1 = r;
+                    }
+                }
+            }
+            p0 = new Vector2(a.X + t0 * dx, a.Y + t0 * dy);
+            p1 = new Vector2(a.X + t1 * dx, a.Y + t1 * dy);
+            return true;
         }
 
         /// <summary>
