@@ -109,26 +109,29 @@ internal class WmpProjectorPlayer : ControllerBase
 
         // Any null here (name, configuration or controller) leaves the device handle null, and
         // that stream then hands its frames to DisplayFrame.
-        this.mappedProjectorNames[0] = showMap.GetMappedProjectorName(_show.ProjectorNames[0]);
-        if (this.mappedProjectorNames[0] != null)
+        for (int i = 0; i < this.projectorCount; i++)
         {
-            this.projectorConfigurations[0] = SpaghettiConfiguration.Instance.GetProjectorConfig(this.mappedProjectorNames[0]);
-            if (this.projectorConfigurations[0] != null)
+            this.mappedProjectorNames[i] = showMap.GetMappedProjectorName(_show.ProjectorNames[i]);
+            if (this.mappedProjectorNames[i] != null)
             {
-                ProjectorController controller = this.projectorConfigurations[0].ProjectorController;
-                if (controller != null)
+                this.projectorConfigurations[i] = SpaghettiConfiguration.Instance.GetProjectorConfig(this.mappedProjectorNames[i]);
+                if (this.projectorConfigurations[i] != null)
                 {
-                    this.deviceHandles[0] = DeviceFactory.Create(controller.Name, controller.InstanceNumber);
+                    ProjectorController controller = this.projectorConfigurations[i].ProjectorController;
+                    if (controller != null)
+                    {
+                        this.deviceHandles[i] = DeviceFactory.Create(controller.Name, controller.InstanceNumber);
+                    }
                 }
             }
         }
 
-        // Build the frame scheduler.
+        // Build the frame scheduler, with one queue per projector.
         //
         this.scheduler = new PacketScheduler(
             Path.Combine(_show.Directory, _show.FrameFile),
             _show.FrameRate,
-            1,
+            this.projectorCount,
             0,
             0,
             new int[] { });
@@ -198,6 +201,7 @@ internal class WmpProjectorPlayer : ControllerBase
     {
         // Stays set, so the stream loops and the position loop all exit and stay stopped.
         this.stopReset.Set();
+        this.streamsStartReset.Set();
 
         // Wait for the stream threads to clean up.
         // Close any projectors.
@@ -338,6 +342,14 @@ internal class WmpProjectorPlayer : ControllerBase
             this.OnPositionChanged(this.TimeStamp);
         }
 
+        foreach (Thread thread in this.streamThreads)
+        {
+            if (thread != null)
+            {
+                thread.Join();
+            }
+        }
+
         if (this.stopWatch != null)
         {
             this.stopWatch.Stop();
@@ -352,7 +364,7 @@ internal class WmpProjectorPlayer : ControllerBase
         int index = (int)_object;
         // The first frame is read before signalling, so Start returns only once frames are
         // available.
-        ColorStrip toSend = this.scheduler.Dequeue2(0);
+        ColorStrip toSend = this.scheduler.Dequeue2(index);
         ColorStrip previous = toSend;
 
         // Let the main thread know that the frame file was
