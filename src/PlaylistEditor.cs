@@ -83,8 +83,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         currentFolder = c.Path;
         showsListView.Items.Clear();
         try {
-            // The whole listing is abandoned if the folder cannot be read. Other exceptions from
-            // GetFiles are not caught here.
+            // The whole listing is abandoned if the folder cannot be read or is gone.
             foreach (var filename in System.IO.Directory.GetFiles(currentFolder, StringTable.dlf(20298))) {
                 try {
                     var show = SpaghettiFile.Load(filename) as Show;
@@ -110,6 +109,8 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
             }
         }
         catch (System.UnauthorizedAccessException) {
+        }
+        catch (System.IO.IOException) {
         }
     }
     private void OnAddShowClick(object n, System.EventArgs f) {

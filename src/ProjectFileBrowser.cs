@@ -136,11 +136,14 @@ class ProjectFileBrowser : UserControl
         selectedPath = e.Path;
         try
         {
-            // Folders the user can not read leave the list empty instead of failing the pick.
+            // Folders the user can not read, or that are gone, leave the list empty instead of failing the pick.
             string[] files = Directory.GetFiles(selectedPath, "*");
             folderTreeView.adk(files);
         }
         catch (UnauthorizedAccessException)
+        {
+        }
+        catch (IOException)
         {
         }
 
