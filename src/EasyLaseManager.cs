@@ -77,7 +77,7 @@ internal class EasyLaseManager : DeviceDriver
     }
 
     /// <summary>
-    /// Closes the projectors before the library they depend on. The map entries stay in place.
+    /// Closes the projectors before the library they depend on and removes their map entries.
     /// </summary>
     public override void Close()
     {
@@ -91,6 +91,7 @@ internal class EasyLaseManager : DeviceDriver
         {
             projector.Close();
         }
+        projectors.Clear();
         EasyLaseClose();
         SetConnected(false);
     }

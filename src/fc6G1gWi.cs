@@ -35,12 +35,12 @@ sealed class IShowHost : DeviceDriver
 		if (!IsConnected)
 			return;
 
-		// The cast requires every stored handle to be an IShowProjector. Entries are not removed
-		// here.
+		// The cast requires every stored handle to be an IShowProjector.
 		foreach (IShowProjector item in devices.Values)
 		{
 			item.Close();
 		}
+		devices.Clear();
 
 		SetConnected(false);
 	}
