@@ -1302,7 +1302,10 @@ class MainForm : Form
 					mPreview.Route = null;
 					mShowTimeTrackbar.Maximum = mShow.Duration / 1000;
 					mShowTimeTrackbar.Value = 0;
-					mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+					if (mShow.FrameRate > 0)
+						mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+					else
+						mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
 					loaded = true;
 				}
 				catch
@@ -1440,7 +1443,10 @@ class MainForm : Form
 					mPreview.Route = null;
 					mShowTimeTrackbar.Maximum = mShow.Duration / 1000;
 					mShowTimeTrackbar.Value = 0;
-					mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+					if (mShow.FrameRate > 0)
+						mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
+					else
+						mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
 					// This path takes output from the toolbar button, while the other paths read
 					// the Output menu item.
 					mPlayer.OutputEnabled = mOutputButton.Checked;
