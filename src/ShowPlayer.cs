@@ -396,8 +396,10 @@ internal class ShowPlayer : ControllerBase
         try
         {
             // The stop signal must be set before any Join. Every worker loop exits only when its
-            // WaitOne on stopSignal returns true.
+            // WaitOne on stopSignal returns true; the start signal releases workers still waiting
+            // for the player to start.
             this.stopSignal.Set();
+            this.startSignal.Set();
             for (int i = 0; i < this.projectorCount; i++)
             {
                 // The thread slot can be null, so it is checked before the Join.
