@@ -426,7 +426,8 @@ internal class WmpProjectorPlayer : ControllerBase
                 {
                     // Drops one frame and loops to test the next one against the clock; an
                     // exception is treated as the end of the file.
-                    toSend = this.scheduler.Dequeue2(index);
+                    lock (this.scheduler)
+                        toSend = this.scheduler.Dequeue2(index);
                     previous = toSend;
                 }
                 catch
@@ -488,7 +489,8 @@ internal class WmpProjectorPlayer : ControllerBase
                     // Read the next frame.
                     //
                     previous = toSend;
-                    toSend = this.scheduler.Dequeue2(index);
+                    lock (this.scheduler)
+                        toSend = this.scheduler.Dequeue2(index);
                 }
                 catch
                 {
@@ -535,7 +537,9 @@ internal class WmpProjectorPlayer : ControllerBase
     /// </summary>
     public override void Seek(int _position)
     {
-        this.scheduler.Refill(_position);
+        // The streams keep dequeuing, so the refill waits for the scheduler's lock.
+        lock (this.scheduler)
+            this.scheduler.Refill(_position);
         // The streams never stopped, so the seek is complete.
         this.OnPlaybackStarted();
     }
