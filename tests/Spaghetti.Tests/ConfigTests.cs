@@ -111,6 +111,11 @@ public class ConfigTests
         copy.TtlDeviceController.StartBit = 5;
         Assert.Equal(0, config.TtlDeviceController.StartBit);
 
+        // A projector's copy, which the settings dialog puts back on Cancel, turns points alike.
+        ProjectorConfiguration projector = new ProjectorConfiguration { XScale = 1, YScale = 1, BlankingOptimizationEnabled = false, RotationAngle = 900 };
+        ColoredPoint[] points = { new ColoredPoint(1000, 0, 0, Color.Red) };
+        Assert.Equal(projector.AdjustCoordinates(points).Select(p => p.Y), projector.Clone().AdjustCoordinates(points).Select(p => p.Y));
+
         TtlDeviceDefinition definition = DeviceDefinitions.Instance.GetTtlDefinition("OnOff").Clone();
         definition.Assignments[1].Value = 7;
         Assert.Equal(1u, DeviceDefinitions.Instance.GetTtlDefinition("OnOff").Assignments[1].Value);

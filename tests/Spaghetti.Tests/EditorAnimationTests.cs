@@ -89,6 +89,13 @@ public class EditorAnimationTests
             NumericUpDown end = Field<NumericUpDown>(editor, "numericUpDownAnimationEnd");
             Assert.Equal(3m, end.Maximum);
             Assert.Equal(1m, end.Value);
+
+            // A target longer than the source keeps its end frame when the element is bound again.
+            using (FileNode longer = new FileNode { IldaFile = StripSet.LoadFile(WriteFrames(directory, "long.ild", 7)) })
+                Call(endFrame, "OnDragDrop", new DragEventArgs(new DataObject(longer), 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link));
+            end.Value = 7;
+            editor.BoundElement = new EffectsElementHost(animation, strip);
+            Assert.Equal(7m, end.Value);
         }
     }
 

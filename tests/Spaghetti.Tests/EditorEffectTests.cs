@@ -85,6 +85,20 @@ public class EditorEffectTests
     }
 
     [Fact]
+    public void ScaleTranslateEditorSetsTheRepeatTypeAndInterval()
+    {
+        ScaleTranslateEditor editor = new ScaleTranslateEditor();
+        ScaleTranslate effect = new ScaleTranslate(1f, 1f, new Point(0, 0), 1f, 1f, new Point(0, 0), true, ScaleTranslate.ScaleTranslateRepeatType.None, 0);
+        Assert.Equal(2, Edit(editor, effect, () =>
+        {
+            Field<ComboBox>(editor, "comboBoxRepeats").SelectedIndex = (int)ScaleTranslate.ScaleTranslateRepeatType.Frames;
+            Field<NumericUpDown>(editor, "numericUpDownRepeatValue").Value = 5;
+        }));
+        Assert.Equal(ScaleTranslate.ScaleTranslateRepeatType.Frames, effect.repeatType);
+        Assert.Equal(5, effect.repeatValue);
+    }
+
+    [Fact]
     public void DrawEffectPanelSetsTheStartHold()
     {
         DrawEffectPanel editor = new DrawEffectPanel();

@@ -68,6 +68,18 @@ public class EditorFileTests
     }
 
     [Fact]
+    public void AFolderThatIsGoneListsNothing()
+    {
+        string gone = NewTempDirectory();
+        Directory.Delete(gone);
+        using (ProjectFileBrowser browser = new ProjectFileBrowser())
+        {
+            Call(browser, "OnDirectoryPathChanged", browser, new PathEventArgs(gone));
+            Assert.Equal(0, Field<FolderTreeView>(browser, "folderTreeView").Nodes.Count);
+        }
+    }
+
+    [Fact]
     public void FolderTreeListsFilesSortedAndOpensTheSelectedOne()
     {
         using (FolderTreeView tree = new FolderTreeView())

@@ -289,6 +289,11 @@ public class FilesTests
             Assert.Equal("Right", map.GetMappedProjectorName("Back"));
             Assert.Same(config.TtlDeviceConfigs[0], map.GetTtlMapping(ShowTtl));
             Assert.Same(config.DmxDeviceConfigs[0], map.GetDmxMapping(ShowDmx));
+
+            // A show projector listed before one that is already mapped takes the other one.
+            ShowMap earlier = new ShowMap { ProjectorMappings = new[] { new ProjectorMapping("Back", "Left") } };
+            Assert.True(earlier.IsComplete(showID, ShowProjectors, new TtlDeviceConfiguration[0], new DmxDeviceConfiguration[0]));
+            Assert.Equal("Right", earlier.GetMappedProjectorName("Front"));
         });
     }
 

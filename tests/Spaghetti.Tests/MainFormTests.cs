@@ -52,6 +52,10 @@ public class MainFormTests
                 Assert.Equal(Path.Combine(directory, "circle.ild"), thumbnail.IldaFile.SourcePath);
                 Assert.Equal(3, thumbnail.IldaFile.StripCount);
 
+                // Undo with nothing done yet changes nothing.
+                Call(form, "UndoMenuClick", null, System.EventArgs.Empty);
+                Assert.Equal(2, tracks.Count);
+
                 // Selecting any effect finds its editor among those the form creates.
                 foreach (System.Type type in typeof(Effect).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Effect)) && !t.IsAbstract))
                     Assert.NotNull(Call(form, "FindEffectEditor", ((Effect)System.Activator.CreateInstance(type, true)).ConfigPanelType));

@@ -52,6 +52,8 @@ public class ModelEffectTests
         // Halfway through the one change; black points stay black.
         PointColorBuffer result = effect.Apply(Frame((0, 0, Color.Black), (0, 0, Color.White)), 30, 15, 30);
         Assert.Equal(new[] { Color.Black.ToArgb(), Color.FromArgb(127, 0, 128).ToArgb() }, result.Colors.Select(c => c.ToArgb()));
+        // Two rainbows: the second begins halfway along, from red towards yellow again.
+        Assert.Equal(Color.FromArgb(255, 204, 0).ToArgb(), effect.GetSpectrumFrame(2).Points[850].Tint.ToArgb());
     }
 
     [Fact]

@@ -207,6 +207,23 @@ public class PlaybackTests
     }
 
     [Fact]
+    public void APlaylistRowIsRemovedWithItsOwnShowWhenAnEarlierOneFailsToLoad()
+    {
+        string missing = Path.Combine(NewTempDirectory(), "missing.xml");
+        PlayList list = new PlayList();
+        list.AddShow(missing);
+        list.AddShow(CompileShow(NewProject(300), 300).FileName);
+        using (PlaylistEditor editor = new PlaylistEditor())
+        {
+            editor.CreateControl();
+            editor.CurrentPlayList = list;
+            editor.SelectItem(1);
+            Call(editor, "OnRemoveClick", null, EventArgs.Empty);
+        }
+        Assert.Equal(new[] { missing }, list.Shows);
+    }
+
+    [Fact]
     public void AShowsFramesReachTheSoundCardThroughThePlaybackLoop()
     {
         Project project = NewProject(10000);
