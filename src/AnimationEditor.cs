@@ -90,7 +90,7 @@ internal class AnimationEditor : BaseForm
 
             panelStartFrame.AllowDrop = panelEndFrame.AllowDrop = isCurve;
 
-            // The repeat box is given a neutral value first, then set from the source at line 110.
+            // The repeat box is given a neutral value first, then set from the source further down.
             // This comes after the mode switch has set its minimum, so a stored 0 is accepted in
             // fixed-speed mode.
             numericUpDownRepeat.Value = 1;
