@@ -12,7 +12,7 @@ internal class FolderTreeView : TreeView
     /// <summary>
     /// Raised with the full path of a file once it is selected.
     /// </summary>
-    public event EventHandler<PathEventArgs2> duf;
+    public event EventHandler<PathEventArgs2> FileSelected;
 
     public FolderTreeView()
     {
@@ -26,7 +26,7 @@ internal class FolderTreeView : TreeView
     /// <summary>
     /// Empties the list.
     /// </summary>
-    public void adk()
+    public void ClearFiles()
     {
         Nodes.Clear();
     }
@@ -35,7 +35,7 @@ internal class FolderTreeView : TreeView
     /// Adds the given files, sorted by name whatever the case.
     /// </summary>
     /// <param name="files">Full paths of the files.</param>
-    public void adk(string[] files)
+    public void AddFiles(string[] files)
     {
         List<string> sorted = new List<string>(files);
         sorted.Sort(StringComparer.OrdinalIgnoreCase);
@@ -53,7 +53,7 @@ internal class FolderTreeView : TreeView
     /// <summary>
     /// Clears the selection without opening anything.
     /// </summary>
-    public void adm()
+    public void ClearSelection()
     {
         SelectedNode = null;
     }
@@ -61,7 +61,7 @@ internal class FolderTreeView : TreeView
     /// <summary>
     /// Full path of the selected file, or null when none is selected.
     /// </summary>
-    public string due
+    public string SelectedPath
     {
         get
         {
@@ -87,7 +87,7 @@ internal class FolderTreeView : TreeView
         base.OnAfterSelect(e);
         if (e.Node == null)
             return;
-        if (duf != null)
-            duf(this, new PathEventArgs2(e.Node.Tag as string));
+        if (FileSelected != null)
+            FileSelected(this, new PathEventArgs2(e.Node.Tag as string));
     }
 }

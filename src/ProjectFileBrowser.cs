@@ -132,13 +132,13 @@ class ProjectFileBrowser : UserControl
     /// <param name="e">Event arguments.</param>
     private void OnDirectoryPathChanged(object sender, PathEventArgs e)
     {
-        folderTreeView.adk();
+        folderTreeView.ClearFiles();
         selectedPath = e.Path;
         try
         {
             // Folders the user can not read, or that are gone, leave the list empty instead of failing the pick.
             string[] files = Directory.GetFiles(selectedPath, "*");
-            folderTreeView.adk(files);
+            folderTreeView.AddFiles(files);
         }
         catch (UnauthorizedAccessException)
         {
@@ -186,12 +186,12 @@ class ProjectFileBrowser : UserControl
         FolderTreeView treeView = sender as FolderTreeView;
         // The check reads the field folderTreeView, while the path comes from sender; both are the
         // same control only while this handler is wired just to it.
-        if (folderTreeView.due == null)
+        if (folderTreeView.SelectedPath == null)
         {
             return;
         }
 
-        string fileName = Path.GetFileName(treeView.due).ToLower();
+        string fileName = Path.GetFileName(treeView.SelectedPath).ToLower();
         // Files already in the project get no copy menu.
         if (ignoreForDelete.Contains(fileName))
         {
@@ -225,7 +225,7 @@ class ProjectFileBrowser : UserControl
     private void OnImportFile(object sender, EventArgs e)
     {
         FolderTreeView item = (FolderTreeView)((MenuItem)sender).Tag;
-        string sourceFilePath = item.due;
+        string sourceFilePath = item.SelectedPath;
         DirectoryInfo rootDirectory = new DirectoryInfo(rootPath);
         DirectoryInfo sourceDirectory = Directory.GetParent(sourceFilePath);
 
@@ -261,7 +261,7 @@ class ProjectFileBrowser : UserControl
     private void OnRemoveFile(object sender, EventArgs e)
     {
         FileNode selectedItem = (FileNode)((MenuItem)sender).Tag;
-        string sourceFilePath = selectedItem.eea.SourcePath;
+        string sourceFilePath = selectedItem.IldaFile.SourcePath;
 
         if (FileRemoveRequested != null)
         {
@@ -301,7 +301,7 @@ class ProjectFileBrowser : UserControl
     private void OnPanelClicked(object sender, MouseEventArgs e)
     {
         OnFileOpened(new PathEventArgs2(null));
-        folderTreeView.adm();
+        folderTreeView.ClearSelection();
     }
 
     /// <summary>
@@ -316,7 +316,7 @@ class ProjectFileBrowser : UserControl
         if (alternativeTabs.SelectedTab == projectFilesTabPage)
         {
             OnFileOpened(new PathEventArgs2(null));
-            folderTreeView.adm();
+            folderTreeView.ClearSelection();
         }
         else
         {
@@ -435,7 +435,7 @@ class ProjectFileBrowser : UserControl
         this.folderTreeView.BackColor = System.Drawing.Color.LightSteelBlue;
         resources.ApplyResources(this.folderTreeView, "folderTreeView");
         this.folderTreeView.Name = "folderTreeView";
-        this.folderTreeView.duf += new System.EventHandler<PathEventArgs2>(this.OnFileSelected);
+        this.folderTreeView.FileSelected += new System.EventHandler<PathEventArgs2>(this.OnFileSelected);
         this.folderTreeView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnFolderTreeMouseClick);
         // 
         // filesTabPageSplitter

@@ -84,15 +84,15 @@ public class EditorFileTests
     {
         using (FolderTreeView tree = new FolderTreeView())
         {
-            tree.adk(new[] { "/x/b.ild", "/x/A.ild" });
+            tree.AddFiles(new[] { "/x/b.ild", "/x/A.ild" });
             Assert.Equal(new[] { "A.ild", "b.ild" }, new[] { tree.Nodes[0].Text, tree.Nodes[1].Text });
-            Assert.Null(tree.due);
+            Assert.Null(tree.SelectedPath);
 
             tree.SelectedNode = tree.Nodes[1];
-            Assert.Equal("/x/b.ild", tree.due);
-            tree.adm();
-            Assert.Null(tree.due);
-            tree.adk();
+            Assert.Equal("/x/b.ild", tree.SelectedPath);
+            tree.ClearSelection();
+            Assert.Null(tree.SelectedPath);
+            tree.ClearFiles();
             Assert.Equal(0, tree.Nodes.Count);
         }
     }
