@@ -21,7 +21,7 @@ internal static class AngleMath
     /// Degrees to radians, with the angle first brought into 0..360 so that long runs of turns
     /// keep their precision (e.g. 450 is taken as 90).
     /// </summary>
-    public static float ua(float degrees)
+    public static float ConvertToRadiansWrapped(float degrees)
     {
         float angle = degrees % 360f;
         if (angle < 0)

@@ -71,15 +71,6 @@ internal class FileNode : Control
     }
 
     /// <summary>
-    /// The shown file, as the remove menu reads its path.
-    /// </summary>
-    [Browsable(false)]
-    public StripSet eea
-    {
-        get { return ildaFile; }
-    }
-
-    /// <summary>
     /// Zero-based index of the shown frame; an index outside the file shows an empty frame.
     /// </summary>
     public int SelectedIldaFrameIndex

@@ -124,7 +124,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         playlistListView.Items.Add(item);
         item.Selected = true;
         playList.AddShow(item.Tag.ToString());
-        playList.ebn = true;
+        playList.IsModified = true;
     }
     private void OnShowsMouseDown(object a, System.Windows.Forms.MouseEventArgs e) {
         if (e.Button != System.Windows.Forms.MouseButtons.Right)
@@ -155,7 +155,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         playlistListView.Items.RemoveAt(i);
         playlistListView.Items.Insert(i - 1, show);
         show.Selected = true;
-        playList.ebn = true;
+        playList.IsModified = true;
     }
     private void OnMoveDownClick(object o, System.EventArgs e) {
         // The button is enabled only when a row below exists, so i + 1 stays within the list.
@@ -165,7 +165,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         playlistListView.Items.RemoveAt(i);
         playlistListView.Items.Insert(i + 1, show);
         show.Selected = true;
-        playList.ebn = true;
+        playList.IsModified = true;
     }
     private void OnRemoveClick(object o, System.EventArgs e) {
         int i = playlistListView.SelectedIndices[0];
@@ -173,7 +173,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
             playList.Remove(i);
             playlistListView.Items.RemoveAt(i);
         }
-        playList.ebn = true;
+        playList.IsModified = true;
     }
     private void OnPlaylistSelectedIndexChanged(object o, System.EventArgs e) {
         bool selected = playlistListView.SelectedIndices.Count > 0;
@@ -201,9 +201,9 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         }
         // The playlist is rebuilt from the Tags in list order, so list and playlist stay in step,
         // and shows that failed to load on display keep their rows and paths. Like the button
-        // moves, this sets ebn.
+        // moves, this sets IsModified.
         playList.Shows = paths.ToArray();
-        playList.ebn = true;
+        playList.IsModified = true;
     }
     private void OnPlaylistItemDrag(object b, System.Windows.Forms.ItemDragEventArgs c) {
         var listView = b as System.Windows.Forms.ListView;

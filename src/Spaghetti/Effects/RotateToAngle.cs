@@ -66,9 +66,9 @@ namespace Spaghetti.Effects
             float yMagnitude = (float)(yDegreesFinal - yDegreesOffset) / (float)totalFrames;
             float zMagnitude = (float)(zDegreesFinal - zDegreesOffset) / (float)totalFrames;
             
-            float xRotation = AngleMath.ua(xDegreesOffset + (xMagnitude * frameNumber));
-            float yRotation = AngleMath.ua(yDegreesOffset + (yMagnitude * frameNumber));
-            float zRotation = AngleMath.ua(zDegreesOffset + (zMagnitude * frameNumber));
+            float xRotation = AngleMath.ConvertToRadiansWrapped(xDegreesOffset + (xMagnitude * frameNumber));
+            float yRotation = AngleMath.ConvertToRadiansWrapped(yDegreesOffset + (yMagnitude * frameNumber));
+            float zRotation = AngleMath.ConvertToRadiansWrapped(zDegreesOffset + (zMagnitude * frameNumber));
 
             // Y drives yaw, X pitch and Z roll; every angle is negated.
             Matrix rotationMatrix = Matrix.RotationYawPitchRoll(-yRotation, -xRotation, -zRotation);

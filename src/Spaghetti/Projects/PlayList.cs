@@ -32,7 +32,7 @@ namespace Spaghetti.Projects
         /// True once the list was edited and not saved since.
         /// </summary>
         [XmlIgnore]
-        public bool ebn { get { return modified; } set { modified = value; } }
+        public bool IsModified { get { return modified; } set { modified = value; } }
 
         public void AddShow(string path)
         {
