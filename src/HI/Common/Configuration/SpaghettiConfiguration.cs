@@ -12,19 +12,19 @@ namespace HI.Common.Configuration
         /// <summary>
         /// Backing store for Instance; stays null until a loaded configuration is assigned.
         /// </summary>
-        static SpaghettiConfiguration dfp;
+        static SpaghettiConfiguration instance;
 
         /// <summary>
         /// File path set by Load; it has no public accessor, so it is not written into the XML.
         /// </summary>
-        string dfw;
-        bool dfx;
-        bool dfy;
-        Languages dfz;
-        string dga;
+        string filePath;
+        bool repeatShows;
+        bool screenBlackOut;
+        Languages language;
+        string videoDisplay;
 
-        FormWindowState dgb;
-        Rectangle dgc;
+        FormWindowState windowState;
+        Rectangle windowPosition;
 
         public string ILDAPath;
 
@@ -32,27 +32,27 @@ namespace HI.Common.Configuration
         /// Arrays start empty rather than null so loops over them work on a fresh instance; the XML
         /// may still set them to null if an element is present but empty.
         /// </summary>
-        ProjectorConfiguration[] dfq = new ProjectorConfiguration[0];
-        ProjectorController[] dfr = new ProjectorController[0];
-        TtlDeviceConfiguration[] dfs = new TtlDeviceConfiguration[0];
-        TtlDeviceController[] dft = new TtlDeviceController[0];
-        DmxDeviceConfiguration[] dfu = new DmxDeviceConfiguration[0];
-        DmxDeviceController[] dfv = new DmxDeviceController[0];
+        ProjectorConfiguration[] projectorConfigs = new ProjectorConfiguration[0];
+        ProjectorController[] projectorControllers = new ProjectorController[0];
+        TtlDeviceConfiguration[] ttlDeviceConfigs = new TtlDeviceConfiguration[0];
+        TtlDeviceController[] ttlDeviceControllers = new TtlDeviceController[0];
+        DmxDeviceConfiguration[] dmxDeviceConfigs = new DmxDeviceConfiguration[0];
+        DmxDeviceController[] dmxDeviceControllers = new DmxDeviceController[0];
         public bool ShowAudioPanel = true;
         public string[] RecentFiles = new string[0];
         public SoundCardConfig SoundCardConfig = new SoundCardConfig();
 
         [XmlAttribute("videoDisplay")]
-        public string VideoDisplay { get { return dga; } set { dga = value; } }
+        public string VideoDisplay { get { return videoDisplay; } set { videoDisplay = value; } }
 
         [XmlAttribute("repeatShows")]
-        public bool RepeatShows { get { return dfx; } set { dfx = value; } }
+        public bool RepeatShows { get { return repeatShows; } set { repeatShows = value; } }
 
         [XmlAttribute("screenBlackOut")]
-        public bool ScreenBlackOut { get { return dfy; } set { dfy = value; } }
+        public bool ScreenBlackOut { get { return screenBlackOut; } set { screenBlackOut = value; } }
 
         [XmlAttribute("language")]
-        public Languages Language { get { return dfz; } set { dfz = value; } }
+        public Languages Language { get { return language; } set { language = value; } }
 
         public SpaghettiConfiguration()
         {
@@ -70,7 +70,7 @@ namespace HI.Common.Configuration
             {
                 // FileMode.Create truncates an existing file, so a serialization error partway
                 // through can leave a partial file that the next Load will treat as unreadable.
-                using (FileStream stream = File.Open(dfw, FileMode.Create, FileAccess.Write, FileShare.None))
+                using (FileStream stream = File.Open(filePath, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(SpaghettiConfiguration));
                     serializer.Serialize(stream, this);
@@ -110,7 +110,7 @@ namespace HI.Common.Configuration
             {
                 // The path is assigned on every exit, including after a failed read, so a later
                 // Save writes back to the same file even when defaults were returned.
-                configuration.dfw = fileName;
+                configuration.filePath = fileName;
             }
         }
 
@@ -123,12 +123,12 @@ namespace HI.Common.Configuration
             {
                 // Reading before assignment is treated as a startup ordering error, not as a
                 // reason to create defaults.
-                if (dfp == null)
+                if (instance == null)
                     throw new Exception("Custom Configuration has not been initialized.");
 
-                return dfp;
+                return instance;
             }
-            set { dfp = value; }
+            set { instance = value; }
         }
 
         /// <summary>
@@ -137,34 +137,34 @@ namespace HI.Common.Configuration
         /// </summary>
         public ProjectorConfiguration GetProjectorConfig(string instanceName)
         {
-            for (int i = 0; i < dfq.Length; i++)
+            for (int i = 0; i < projectorConfigs.Length; i++)
             {
-                if (dfq[i].Name == instanceName)
-                    return dfq[i];
+                if (projectorConfigs[i].Name == instanceName)
+                    return projectorConfigs[i];
             }
 
             return null;
         }
 
-        public ProjectorConfiguration[] ProjectorConfigs { get { return dfq; } set { dfq = value; } }
-        public TtlDeviceConfiguration[] TtlDeviceConfigs { get { return dfs; } set { dfs = value; } }
-        public DmxDeviceConfiguration[] DmxDeviceConfigs { get { return dfu; } set { dfu = value; } }
+        public ProjectorConfiguration[] ProjectorConfigs { get { return projectorConfigs; } set { projectorConfigs = value; } }
+        public TtlDeviceConfiguration[] TtlDeviceConfigs { get { return ttlDeviceConfigs; } set { ttlDeviceConfigs = value; } }
+        public DmxDeviceConfiguration[] DmxDeviceConfigs { get { return dmxDeviceConfigs; } set { dmxDeviceConfigs = value; } }
 
-        public ProjectorController[] ProjectorControllers { get { return dfr; } set { dfr = value; } }
-        public TtlDeviceController[] TtlDeviceControllers { get { return dft; } set { dft = value; } }
-        public DmxDeviceController[] DmxDeviceControllers { get { return dfv; } set { dfv = value; } }
+        public ProjectorController[] ProjectorControllers { get { return projectorControllers; } set { projectorControllers = value; } }
+        public TtlDeviceController[] TtlDeviceControllers { get { return ttlDeviceControllers; } set { ttlDeviceControllers = value; } }
+        public DmxDeviceController[] DmxDeviceControllers { get { return dmxDeviceControllers; } set { dmxDeviceControllers = value; } }
 
-        public FormWindowState WindowState { get { return dgb; } set { dgb = value; } }
-        public Rectangle WindowPosition { get { return dgc; } set { dgc = value; } }
+        public FormWindowState WindowState { get { return windowState; } set { windowState = value; } }
+        public Rectangle WindowPosition { get { return windowPosition; } set { windowPosition = value; } }
     }
 
     public class TtlDeviceConfiguration : IEquatable<TtlDeviceConfiguration>
     {
         [XmlAttribute("id")]
-        public string ID { get { return dgd; } set { dgd = value; } }
+        public string ID { get { return id; } set { id = value; } }
 
         [XmlAttribute("instanceName")]
-        public string InstanceName { get { return dge; } set { dge = value; } }
+        public string InstanceName { get { return instanceName; } set { instanceName = value; } }
 
         public TtlDeviceController TtlDeviceController;
 
@@ -187,20 +187,20 @@ namespace HI.Common.Configuration
             if (other == null)
                 return false;
 
-            return (other.dgd == dgd && other.dge == dge);
+            return (other.id == id && other.instanceName == instanceName);
         }
 
-        string dgd = string.Empty;
-        string dge = string.Empty;
+        string id = string.Empty;
+        string instanceName = string.Empty;
     }
 
     public class DmxDeviceConfiguration : IEquatable<DmxDeviceConfiguration>
     {
         [XmlAttribute("id")]
-        public string ID { get { return dgf; } set { dgf = value; } }
+        public string ID { get { return id; } set { id = value; } }
 
         [XmlAttribute("instanceName")]
-        public string InstanceName { get { return dgg; } set { dgg = value; } }
+        public string InstanceName { get { return instanceName; } set { instanceName = value; } }
 
         public DmxDeviceController DmxDeviceController;
 
@@ -219,55 +219,55 @@ namespace HI.Common.Configuration
             if (other == null)
                 return false;
 
-            return (other.dgf == dgf && other.dgg == dgg);
+            return (other.id == id && other.instanceName == instanceName);
         }
 
-        string dgf = string.Empty;
-        string dgg = string.Empty;
+        string id = string.Empty;
+        string instanceName = string.Empty;
     }
 
     public class TtlDeviceDefinition
     {
-        private string dgh;
+        private string name;
         [XmlAttribute("id")]
-        public string ID { get { return dgm; } set { dgm = value; } } 
+        public string ID { get { return id; } set { id = value; } } 
 
         [XmlAttribute("bitLength")]
-        public int BitLength { get { return dgi; } set { dgi = value; } }
-        public Assignment[] Assignments { get { return dgj; } set { dgj = value; } }
-        public Exclusion[] Exclusions { get { return dgk; } set { dgk = value; } }
+        public int BitLength { get { return bitLength; } set { bitLength = value; } }
+        public Assignment[] Assignments { get { return assignments; } set { assignments = value; } }
+        public Exclusion[] Exclusions { get { return exclusions; } set { exclusions = value; } }
 
         [XmlAttribute("offValue")]
-        public uint OffValue { get { return dgl; } set { dgl = value; } }
+        public uint OffValue { get { return offValue; } set { offValue = value; } }
 
         [XmlAttribute("name")]
-        public string Name { get { return dgh; } set { dgh = value; } }
+        public string Name { get { return name; } set { name = value; } }
 
-        private uint dgl = 0;
+        private uint offValue = 0;
         /// <summary>
         /// A new definition defaults to a one-bit width with an off value of zero.
         /// </summary>
-        private int dgi = 1;
-        private Assignment[] dgj = new Assignment[0];
-        private Exclusion[] dgk = new Exclusion[0];
-        private string dgm;
+        private int bitLength = 1;
+        private Assignment[] assignments = new Assignment[0];
+        private Exclusion[] exclusions = new Exclusion[0];
+        private string id;
 
         public TtlDeviceDefinition Clone()
         {
             // Assignments and exclusions are cloned element by element so the copy owns its own
             // arrays; a null element in either array would throw here.
             TtlDeviceDefinition e = MemberwiseClone() as TtlDeviceDefinition;
-            if (dgj != null)
+            if (assignments != null)
             {
-                e.dgj = new Assignment[dgj.Length];
-                for (int i = 0; i < dgj.Length; i++)
-                    e.dgj[i] = dgj[i].Clone();
+                e.assignments = new Assignment[assignments.Length];
+                for (int i = 0; i < assignments.Length; i++)
+                    e.assignments[i] = assignments[i].Clone();
             }
-            if (dgk != null)
+            if (exclusions != null)
             {
-                e.dgk = new Exclusion[dgk.Length];
-                for (int i = 0; i < dgk.Length; i++)
-                    e.dgk[i] = dgk[i].Clone();
+                e.exclusions = new Exclusion[exclusions.Length];
+                for (int i = 0; i < exclusions.Length; i++)
+                    e.exclusions[i] = exclusions[i].Clone();
             }
             return e;
         }
@@ -287,18 +287,18 @@ namespace HI.Common.Configuration
 
         public Assignment(string name, uint value)
         {
-            this.dgn = name;
-            this.dgo = value;
+            this.name = name;
+            this.value = value;
         }
 
-        private string dgn;
-        private uint dgo;
+        private string name;
+        private uint value;
 
         [XmlAttribute("name")]
-        public string Name { get { return dgn; } set { dgn = value; } }
+        public string Name { get { return name; } set { name = value; } }
 
         [XmlAttribute("value")]
-        public uint Value { get { return dgo; } set { dgo = value; } }
+        public uint Value { get { return this.value; } set { this.value = value; } }
 
         public Assignment Clone()
         {
@@ -317,18 +317,18 @@ namespace HI.Common.Configuration
         /// </summary>
         public Exclusion(uint startValue, uint endValue)
         {
-            this.dgp = startValue;
-            this.dgq = endValue;
+            this.startValue = startValue;
+            this.endValue = endValue;
         }
 
-        private uint dgp;
-        private uint dgq;
+        private uint startValue;
+        private uint endValue;
 
         [XmlAttribute("startValue")]
-        public uint StartValue { get { return dgp; } set { dgp = value; } }
+        public uint StartValue { get { return startValue; } set { startValue = value; } }
 
         [XmlAttribute("endValue")]
-        public uint EndValue { get { return dgq; } set { dgq = value; } }
+        public uint EndValue { get { return endValue; } set { endValue = value; } }
 
         public Exclusion Clone()
         {
