@@ -227,9 +227,9 @@ namespace Spaghetti.Dmx
 				{
 					DmxValueDef dmxValueDef = new DmxValueDef
 					{
-						Name = valueForm.dsi,
-						Description = valueForm.dsj,
-						Start = valueForm.dsk
+						Name = valueForm.ValueName,
+						Description = valueForm.Description,
+						Start = valueForm.Start
 					};
 					DmxChannelDef dmxChannelDef = channelList.SelectedItems[0].Tag as DmxChannelDef;
 					bool flag = true;
@@ -281,7 +281,7 @@ namespace Spaghetti.Dmx
 						// The current Start is excluded, so saving a value with its start
 						// unchanged does not collide with itself. Only a move onto another range's
 						// start is rejected.
-						if (valueForm.dsk != dmxValueDef.Start && valueForm.dsk == dmxValue.Start)
+						if (valueForm.Start != dmxValueDef.Start && valueForm.Start == dmxValue.Start)
 						{
 							MessageBox.Show("That starting value already exists. Select a different starting value.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 							flag = false;
@@ -290,9 +290,9 @@ namespace Spaghetti.Dmx
 					}
 					if (flag)
 					{
-						dmxValueDef.Name = valueForm.dsi;
-						dmxValueDef.Start = valueForm.dsk;
-						dmxValueDef.Description = valueForm.dsj;
+						dmxValueDef.Name = valueForm.ValueName;
+						dmxValueDef.Start = valueForm.Start;
+						dmxValueDef.Description = valueForm.Description;
 					}
 					ShowValues(dmxChannelDef.DmxValues);
 				}

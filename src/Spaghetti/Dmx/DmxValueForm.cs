@@ -7,7 +7,7 @@ namespace Spaghetti.Dmx
 	/// <summary>
 	/// Asks for one named range of a DMX channel: where it starts (0 to 255; it ends below the next
 	/// range's start), its name and its description. The titles of the two ends are shown for
-	/// reference. dsi is the name, dsj the description and dsk the start.
+	/// reference.
 	/// </summary>
 	public class DmxValueForm : Form
 	{
@@ -33,7 +33,7 @@ namespace Spaghetti.Dmx
 			}
 		}
 
-		public string dsi
+		public string ValueName
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace Spaghetti.Dmx
 			}
 		}
 
-		public string dsj
+		public string Description
 		{
 			get
 			{
@@ -49,7 +49,7 @@ namespace Spaghetti.Dmx
 			}
 		}
 
-		public int dsk
+		public int Start
 		{
 			get
 			{
