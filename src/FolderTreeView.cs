@@ -12,7 +12,7 @@ internal class FolderTreeView : TreeView
     /// <summary>
     /// Raised with the full path of a file once it is selected.
     /// </summary>
-    public event EventHandler<PathEventArgs2> FileSelected;
+    public event EventHandler<FilePathEventArgs> FileSelected;
 
     public FolderTreeView()
     {
@@ -88,6 +88,6 @@ internal class FolderTreeView : TreeView
         if (e.Node == null)
             return;
         if (FileSelected != null)
-            FileSelected(this, new PathEventArgs2(e.Node.Tag as string));
+            FileSelected(this, new FilePathEventArgs(e.Node.Tag as string));
     }
 }

@@ -754,7 +754,7 @@ class MainForm : Form
 		mImageReader.Close();
 	}
 
-	void FileBrowserRemoveRequested(object sender, PathEventArgs2 e)
+	void FileBrowserRemoveRequested(object sender, FilePathEventArgs e)
 	{
 		string fileName = Path.GetFileName(e.FilePath);
 		// For a file that is still referenced, confirmation also removes every animation element
@@ -798,7 +798,7 @@ class MainForm : Form
 	/// Opening a file stops and joins any loader still feeding the previous file before its reader
 	/// is replaced.
 	/// </summary>
-	void FileBrowserFileOpened(object sender, PathEventArgs2 e)
+	void FileBrowserFileOpened(object sender, FilePathEventArgs e)
 	{
 		mOutputState = OutputStateKind.FilePreview;
 		if (mLoaderThread != null)
@@ -844,7 +844,7 @@ class MainForm : Form
 		SpaghettiConfiguration.Instance.Save();
 	}
 
-	void FileBrowserFileCopied(object sender, PathEventArgs2 e)
+	void FileBrowserFileCopied(object sender, FilePathEventArgs e)
 	{
 		try
 		{
@@ -2850,9 +2850,9 @@ class MainForm : Form
 		this.mFileBrowser.SelectedPath = null;
 		this.mFileBrowser.FolderPicked += new System.EventHandler<PathEventArgs>(this.FileBrowserFolderPicked);
 		this.mFileBrowser.RefreshRequested += new System.EventHandler(this.FileBrowserRefreshRequested);
-		this.mFileBrowser.FileCopied += new System.EventHandler<PathEventArgs2>(this.FileBrowserFileCopied);
-		this.mFileBrowser.FileOpened += new System.EventHandler<PathEventArgs2>(this.FileBrowserFileOpened);
-		this.mFileBrowser.FileRemoveRequested += new System.EventHandler<PathEventArgs2>(this.FileBrowserRemoveRequested);
+		this.mFileBrowser.FileCopied += new System.EventHandler<FilePathEventArgs>(this.FileBrowserFileCopied);
+		this.mFileBrowser.FileOpened += new System.EventHandler<FilePathEventArgs>(this.FileBrowserFileOpened);
+		this.mFileBrowser.FileRemoveRequested += new System.EventHandler<FilePathEventArgs>(this.FileBrowserRemoveRequested);
 		// 
 		// mShowControlTablet
 		// 

@@ -233,7 +233,7 @@ internal class PacketScheduler
     /// <summary>
     /// Returns null when this lane's queue is empty.
     /// </summary>
-    public ColorStrip Dequeue2(int queueId)
+    public ColorStrip Dequeue(int queueId)
     {
         ColorStrip strip = null;
         // This spins until at least one strip exists somewhere or the schedule has been fully

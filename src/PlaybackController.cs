@@ -241,7 +241,7 @@ internal partial class PlaybackController : ControllerBase {
 	}
 	void RunProjector (object state) {
 		int index = (int)state;
-		ColorStrip next = scheduler.Dequeue2 (index), previous = next, current;
+		ColorStrip next = scheduler.Dequeue (index), previous = next, current;
 		ColorStrip output = new ColorStrip (new ColoredPoint [0]);
 		// Half a frame period in milliseconds, using integer division. At 25 fps this is 20 ms;
 		// above 500 fps it becomes 0, so only an exact match counts as due.
@@ -273,7 +273,7 @@ internal partial class PlaybackController : ControllerBase {
 			else {
 				if (ahead < -tolerance) {
 					try {
-						next = scheduler.Dequeue2 (index);
+						next = scheduler.Dequeue (index);
 						previous = next;
 					}
 					catch {
@@ -306,7 +306,7 @@ internal partial class PlaybackController : ControllerBase {
 			if (due) {
 				try{
 					previous = next;
-					next = scheduler.Dequeue2 (index);
+					next = scheduler.Dequeue (index);
 				}catch{return;}
 			}
 		}

@@ -21,15 +21,15 @@ class ProjectFileBrowser : UserControl
     /// <summary>
     /// Raised when a file has been copied into the root path.
     /// </summary>
-    public event EventHandler<PathEventArgs2> FileCopied;
+    public event EventHandler<FilePathEventArgs> FileCopied;
     /// <summary>
     /// Raised when a file is opened, or with no path when the selection is cleared.
     /// </summary>
-    public event EventHandler<PathEventArgs2> FileOpened;
+    public event EventHandler<FilePathEventArgs> FileOpened;
     /// <summary>
     /// Raised when a project file should be removed.
     /// </summary>
-    public event EventHandler<PathEventArgs2> FileRemoveRequested;
+    public event EventHandler<FilePathEventArgs> FileRemoveRequested;
     /// <summary>
     /// The root path of the project files.
     /// </summary>
@@ -166,7 +166,7 @@ class ProjectFileBrowser : UserControl
     /// </summary>
     /// <param name="sender">Sender item.</param>
     /// <param name="e">Event arguments.</param>
-    private void OnFileSelected(object sender, PathEventArgs2 e)
+    private void OnFileSelected(object sender, FilePathEventArgs e)
     {
         OnFileOpened(e);
     }
@@ -245,7 +245,7 @@ class ProjectFileBrowser : UserControl
         {
             try
             {
-                FileCopied.Invoke(this, new PathEventArgs2(destFilePath));
+                FileCopied.Invoke(this, new FilePathEventArgs(destFilePath));
             }
             catch
             {
@@ -267,7 +267,7 @@ class ProjectFileBrowser : UserControl
         {
             try
             {
-                FileRemoveRequested.Invoke(this, new PathEventArgs2(sourceFilePath));
+                FileRemoveRequested.Invoke(this, new FilePathEventArgs(sourceFilePath));
             }
             catch
             {
@@ -300,7 +300,7 @@ class ProjectFileBrowser : UserControl
     /// <param name="e">Mouse event arguments.</param>
     private void OnPanelClicked(object sender, MouseEventArgs e)
     {
-        OnFileOpened(new PathEventArgs2(null));
+        OnFileOpened(new FilePathEventArgs(null));
         folderTreeView.ClearSelection();
     }
 
@@ -315,7 +315,7 @@ class ProjectFileBrowser : UserControl
         // files clears the opened file.
         if (alternativeTabs.SelectedTab == projectFilesTabPage)
         {
-            OnFileOpened(new PathEventArgs2(null));
+            OnFileOpened(new FilePathEventArgs(null));
             folderTreeView.ClearSelection();
         }
         else
@@ -345,7 +345,7 @@ class ProjectFileBrowser : UserControl
     /// Raises the opening of a file.
     /// </summary>
     /// <param name="e">Event arguments.</param>
-    protected void OnFileOpened(PathEventArgs2 e)
+    protected void OnFileOpened(FilePathEventArgs e)
     {
         if (FileOpened != null)
         {
@@ -435,7 +435,7 @@ class ProjectFileBrowser : UserControl
         this.folderTreeView.BackColor = System.Drawing.Color.LightSteelBlue;
         resources.ApplyResources(this.folderTreeView, "folderTreeView");
         this.folderTreeView.Name = "folderTreeView";
-        this.folderTreeView.FileSelected += new System.EventHandler<PathEventArgs2>(this.OnFileSelected);
+        this.folderTreeView.FileSelected += new System.EventHandler<FilePathEventArgs>(this.OnFileSelected);
         this.folderTreeView.MouseClick += new System.Windows.Forms.MouseEventHandler(this.OnFolderTreeMouseClick);
         // 
         // filesTabPageSplitter

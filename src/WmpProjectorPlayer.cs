@@ -364,7 +364,7 @@ internal class WmpProjectorPlayer : ControllerBase
         int index = (int)_object;
         // The first frame is read before signalling, so Start returns only once frames are
         // available.
-        ColorStrip toSend = this.scheduler.Dequeue2(index);
+        ColorStrip toSend = this.scheduler.Dequeue(index);
         ColorStrip previous = toSend;
 
         // Let the main thread know that the frame file was
@@ -427,7 +427,7 @@ internal class WmpProjectorPlayer : ControllerBase
                     // Drops one frame and loops to test the next one against the clock; an
                     // exception is treated as the end of the file.
                     lock (this.scheduler)
-                        toSend = this.scheduler.Dequeue2(index);
+                        toSend = this.scheduler.Dequeue(index);
                     previous = toSend;
                 }
                 catch
@@ -490,7 +490,7 @@ internal class WmpProjectorPlayer : ControllerBase
                     //
                     previous = toSend;
                     lock (this.scheduler)
-                        toSend = this.scheduler.Dequeue2(index);
+                        toSend = this.scheduler.Dequeue(index);
                 }
                 catch
                 {

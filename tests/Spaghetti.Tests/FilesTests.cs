@@ -174,7 +174,7 @@ public class FilesTests
     {
         Stopwatch clock = Stopwatch.StartNew();
         ColorStrip strip;
-        while ((strip = scheduler.Dequeue2(lane)) == null && clock.ElapsedMilliseconds < 5000)
+        while ((strip = scheduler.Dequeue(lane)) == null && clock.ElapsedMilliseconds < 5000)
             System.Threading.Thread.Sleep(1);
         return strip;
     }

@@ -174,7 +174,7 @@ public class ModelTests
             for (int frame = 0; frame < 3; frame++)
             {
                 ColorStrip expected = project.GetFrame("P1", (int)Math.Round(frame * 1000 / 30.0));
-                AssertPoints(expected.Points.Select(p => ((int)p.X, (int)p.Y, p.Tint)), scheduler.Dequeue2(0));
+                AssertPoints(expected.Points.Select(p => ((int)p.X, (int)p.Y, p.Tint)), scheduler.Dequeue(0));
             }
         }
         finally

@@ -3,11 +3,11 @@ using System;
 /// <summary>
 /// Carries one file path; a null path means no file.
 /// </summary>
-class PathEventArgs2 : EventArgs
+class FilePathEventArgs : EventArgs
 {
     private string path;
 
-    public PathEventArgs2(string filePath)
+    public FilePathEventArgs(string filePath)
     {
         path = filePath;
     }
