@@ -27,14 +27,14 @@ partial class ThumbnailBrowser {
     this.flpThumbnails.TabIndex = 0;
     this.flpThumbnails.MouseClick += new System.Windows.Forms.MouseEventHandler(FlpThumbnails_MouseClick);
     // 
-    // HistoryViewer
+    // ThumbnailBrowser
     // 
     this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
     this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
     this.AutoScroll = true;
     this.Controls.Add(this.flpThumbnails);
     this.DoubleBuffered = true;
-    this.Name = "cq";
+    this.Name = "ThumbnailBrowser";
     this.Size = new System.Drawing.Size(187, 180);
     this.ResumeLayout(false);
     this.PerformLayout();

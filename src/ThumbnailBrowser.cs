@@ -43,14 +43,14 @@ internal partial class ThumbnailBrowser : UserControl {
     }
     // Copying keeps the caller's array unsorted; ordinal ignore-case sorting gives one fixed order
     // whatever the culture.
-    List<string> láSortedFileNames = new List<string>(b);
-    láSortedFileNames.Sort(StringComparer.OrdinalIgnoreCase);
+    List<string> sortedFileNames = new List<string>(b);
+    sortedFileNames.Sort(StringComparer.OrdinalIgnoreCase);
     flpThumbnails.SuspendLayout();
-    for (int i = 0; i < láSortedFileNames.Count; i++) {
+    for (int i = 0; i < sortedFileNames.Count; i++) {
       FileNode lItem = new FileNode();
       lItem.Loading = true;
       // The worker loads each file from this lowercased path.
-      lItem.Tag = láSortedFileNames[i].ToLower();
+      lItem.Tag = sortedFileNames[i].ToLower();
       lItem.Height =lItem.Width = 50;
       lItem.MouseDown += Thumbnail_MouseDown;
       lItem.MouseUp += Thumbnail_MouseUp;

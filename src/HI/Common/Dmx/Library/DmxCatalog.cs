@@ -3,7 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using WTRG = HI.Common.Properties.Resources;
+using HI.Common.Properties;
 using System.IO.Compression;
 
 namespace HI.Common.Dmx.Library
@@ -22,8 +22,8 @@ namespace HI.Common.Dmx.Library
         {
             DmxCatalog catalog;
             string path = spaghettiCatalog ?
-                System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, WTRG.dmxFolderName, WTRG.spaghettiSubFolderName, WTRG.dmxCatalogFileName) :
-                System.IO.Path.Combine(AppDataPaths.DataFolder, WTRG.dmxFolderName, WTRG.dmxCatalogFileName);
+                System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, Resources.dmxFolderName, Resources.spaghettiSubFolderName, Resources.dmxCatalogFileName) :
+                System.IO.Path.Combine(AppDataPaths.DataFolder, Resources.dmxFolderName, Resources.dmxCatalogFileName);
  
 
             try
