@@ -28,8 +28,7 @@ using System.Collections.Generic;
         }
         try
         {
-            int ret = OpenHardware();
-            if (ret == 0)
+            if (OpenHardware() == 0)
             {
                 universeCount = 0;
                 return;
@@ -51,25 +50,23 @@ using System.Collections.Generic;
     /// Port numbers are 1-based, from 1 to universeCount. An out-of-range number or a failed open
     /// yields a null handle.
     /// </summary>
-    public override DeviceHandle Acquire(int v)
+    public override DeviceHandle Acquire(int portNumber)
     {
-        DevicePool thismdi = this;
-
-        thismdi.Open();
+        Open();
         
         if (!IsConnected)
         {
             return default(DeviceHandle);
         }
-        if (v < 1 || v > universeCount)
+        if (portNumber < 1 || portNumber > universeCount)
         {
             return default(DeviceHandle);
         }
         DeviceHandle device;
-        if (!devices.TryGetValue(v, out device))
+        if (!devices.TryGetValue(portNumber, out device))
         {
-            device = new DeviceConnection(v);
-            devices.Add(v, device);
+            device = new DeviceConnection(portNumber);
+            devices.Add(portNumber, device);
         }
         device.RefCount++;
         return device;
@@ -79,17 +76,15 @@ using System.Collections.Generic;
     /// The connection is closed and dropped only when its count reaches zero, and the whole pool is
     /// closed after the last one.
     /// </summary>
-    public override void Release(DeviceHandle sd)
+    public override void Release(DeviceHandle handle)
     {
-        DeviceHandle d = sd;
-        int singleC = (sd.RefCount) - 1;
-        d.RefCount = singleC;
-        if (sd.RefCount != 0)
+        handle.RefCount--;
+        if (handle.RefCount != 0)
         {
             return;
         }
-        sd.Close();
-        devices.Remove(sd.Id);
+        handle.Close();
+        devices.Remove(handle.Id);
         if (devices.Count != 0)
         {
             return;
@@ -104,9 +99,9 @@ using System.Collections.Generic;
             return;
         }
         universeCount = 0;
-        foreach (DeviceConnection spotlight in devices.Values)
+        foreach (DeviceConnection connection in devices.Values)
         {
-            spotlight.Close();
+            connection.Close();
         }
         devices.Clear();
         SetConnected(false);
