@@ -11,7 +11,7 @@ using Spaghetti.Projects;
 internal class FadeEffectPanel : BaseForm, IEffectEditor
 {
 	private FadeOptions fade;
-    private EffectsElementBase effectValid;
+    private EffectsElementBase element;
 	private System.ComponentModel.IContainer components = null;
     private System.Windows.Forms.GroupBox gbarFadeIn;
     private System.Windows.Forms.RadioButton rbarFadeInByTime;
@@ -50,8 +50,8 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 			// Detach the handlers before loading the controls, or each programmatic Checked or
 			// Value assignment below would write back into the effect, rebuild the marker and
 			// report a change. The early return on null leaves them detached.
-			rbarFadeInByTime.CheckedChanged -= rbarFadeInByDistance_CheckedChanged;
-			rbarFadeOutByTime.CheckedChanged -= rbarFadeOutByDistance_CheckedChanged;
+			rbarFadeInByTime.CheckedChanged -= rbarFadeInByTime_CheckedChanged;
+			rbarFadeOutByTime.CheckedChanged -= rbarFadeOutByTime_CheckedChanged;
 			nudarFadeInTime.ValueChanged -= nudarFadeInTime_ValueChanged;
 			nudarFadeOutTime.ValueChanged -= nudarFadeOutTime_ValueChanged;
 			nudarFadeInDistance.ValueChanged -= nudarFadeInDistance_ValueChanged;
@@ -77,8 +77,8 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 
 			// Reattach in the same pairs as detached above; a handler left attached twice would
 			// fire twice per change.
-			rbarFadeInByTime.CheckedChanged += rbarFadeInByDistance_CheckedChanged;
-			rbarFadeOutByTime.CheckedChanged += rbarFadeOutByDistance_CheckedChanged;
+			rbarFadeInByTime.CheckedChanged += rbarFadeInByTime_CheckedChanged;
+			rbarFadeOutByTime.CheckedChanged += rbarFadeOutByTime_CheckedChanged;
 			nudarFadeInTime.ValueChanged += nudarFadeInTime_ValueChanged;
 			nudarFadeOutTime.ValueChanged += nudarFadeOutTime_ValueChanged;
 			nudarFadeInDistance.ValueChanged += nudarFadeInDistance_ValueChanged;
@@ -89,22 +89,22 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	[Browsable(false)]
 	public EffectsElementHost Host
 	{
-		// Value changes call CreateMarkerBitmap on effectValid, so this must be set to a host
+		// Value changes call CreateMarkerBitmap on element, so this must be set to a host
 		// whose Element is an EffectsElementBase before the user edits.
-		set{effectValid = value.Element as EffectsElementBase;}
+		set{element = value.Element as EffectsElementBase;}
 	}
 
 	private void nudarFadeInTime_ValueChanged(object sender, EventArgs e)
 	{
 		fade.fadeIn = (float)nudarFadeInTime.Value;
-        effectValid.CreateMarkerBitmap();
+        element.CreateMarkerBitmap();
 		OnChanged();
 	}
 
 	private void nudarFadeOutTime_ValueChanged(object sender, EventArgs e)
 	{            
         fade.fadeOut = (float)nudarFadeOutTime.Value;
-        effectValid.CreateMarkerBitmap();
+        element.CreateMarkerBitmap();
 		OnChanged();
 	}
 
@@ -112,7 +112,7 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	/// Bound only to the "by time" button. Since both buttons share one group, its CheckedChanged
 	/// also fires when "by distance" is chosen, so this one handler covers both directions.
 	/// </summary>
-	private void rbarFadeInByDistance_CheckedChanged(object sender, EventArgs e)
+	private void rbarFadeInByTime_CheckedChanged(object sender, EventArgs e)
 	{
 		bool byTimeChecked = rbarFadeInByTime.Checked;
 		fade.fadeInByTime = byTimeChecked;
@@ -127,18 +127,18 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	private void nudarFadeInDistance_ValueChanged(object sender, EventArgs e)
 	{
 		fade.fadeIn = (float)nudarFadeInDistance.Value;
-		effectValid.CreateMarkerBitmap();
+		element.CreateMarkerBitmap();
 		OnChanged();
 	}
 
 	private void nudarFadeOutDistance_ValueChanged(object sender, EventArgs e)
 	{
         fade.fadeOut = (float)nudarFadeOutDistance.Value;
-        effectValid.CreateMarkerBitmap();
+        element.CreateMarkerBitmap();
 		OnChanged();
 	}
 
-	private void rbarFadeOutByDistance_CheckedChanged(object sender, EventArgs e)
+	private void rbarFadeOutByTime_CheckedChanged(object sender, EventArgs e)
 	{
 		bool byTimeChecked = rbarFadeOutByTime.Checked;
 		fade.fadeOutByTime = byTimeChecked;
@@ -159,8 +159,7 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
 	{
 		NumericUpDown nud = sender as NumericUpDown;
 		
-		object o = nud.Value;
-		nud.Value = (decimal)o;
+		nud.Value = nud.Value;
 		OnChanged();
 	}
 
@@ -294,7 +293,7 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
         this.rbarFadeInByTime.Name = "rbarFadeInByTime";
         this.rbarFadeInByTime.TabStop = true;
         this.rbarFadeInByTime.UseVisualStyleBackColor = false;
-        this.rbarFadeInByTime.CheckedChanged += new System.EventHandler(this.rbarFadeInByDistance_CheckedChanged);
+        this.rbarFadeInByTime.CheckedChanged += new System.EventHandler(this.rbarFadeInByTime_CheckedChanged);
         // 
         // gbarFadeOut
         // 
@@ -376,7 +375,7 @@ internal class FadeEffectPanel : BaseForm, IEffectEditor
         this.rbarFadeOutByTime.Name = "rbarFadeOutByTime";
         this.rbarFadeOutByTime.TabStop = true;
         this.rbarFadeOutByTime.UseVisualStyleBackColor = true;
-        this.rbarFadeOutByTime.CheckedChanged += new System.EventHandler(this.rbarFadeOutByDistance_CheckedChanged);
+        this.rbarFadeOutByTime.CheckedChanged += new System.EventHandler(this.rbarFadeOutByTime_CheckedChanged);
         // 
         // FadeEffectPanel
         // 
