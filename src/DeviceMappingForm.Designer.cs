@@ -95,8 +95,8 @@ partial class DeviceMappingForm
         this.lvProjectConfigs.View = System.Windows.Forms.View.Details;
         this.lvProjectConfigs.AfterLabelEdit += new System.Windows.Forms.LabelEditEventHandler(this.listView1_AfterLabelEdit);
         this.lvProjectConfigs.SelectedIndexChanged += new System.EventHandler(this.lvProjectConfigs_SelectedIndexChanged);
-        this.lvProjectConfigs.DragDrop += new System.Windows.Forms.DragEventHandler(this.lv1_DragDrop);
-        this.lvProjectConfigs.DragOver += new System.Windows.Forms.DragEventHandler(this.lvTtlDevices_DragOver);
+        this.lvProjectConfigs.DragDrop += new System.Windows.Forms.DragEventHandler(this.lvProjectConfigs_DragDrop);
+        this.lvProjectConfigs.DragOver += new System.Windows.Forms.DragEventHandler(this.lvProjectConfigs_DragOver);
         // 
         // columnHeaderClass
         // 
@@ -126,7 +126,7 @@ partial class DeviceMappingForm
         this.lvDevices.Sorting = System.Windows.Forms.SortOrder.Ascending;
         this.lvDevices.UseCompatibleStateImageBehavior = false;
         this.lvDevices.View = System.Windows.Forms.View.Details;
-        this.lvDevices.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.listView1_DragEnter);
+        this.lvDevices.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.lvDevices_ItemDrag);
         this.lvDevices.SelectedIndexChanged += new System.EventHandler(this.lvDevices_SelectedIndexChanged);
         // 
         // columnHeader2

@@ -372,9 +372,9 @@ internal partial class DeviceMappingForm : Form
 
     /// <summary>
     /// Wired to lvDevices.ItemDrag. It starts a Move drag that carries the ListViewItem, and
-    /// lv1_DragDrop reads that item back by type.
+    /// lvProjectConfigs_DragDrop reads that item back by type.
     /// </summary>
-    private void listView1_DragEnter(object sender, ItemDragEventArgs e)
+    private void lvDevices_ItemDrag(object sender, ItemDragEventArgs e)
     {
         ListView lv = sender as ListView;
         lv.DoDragDrop(e.Item, DragDropEffects.Move);
@@ -385,7 +385,7 @@ internal partial class DeviceMappingForm : Form
     /// has already refused drops with no target row or with a mismatched group, so lviTarget and
     /// the kind of configuration agree here.
     /// </summary>
-    private void lv1_DragDrop(object sender, DragEventArgs e)
+    private void lvProjectConfigs_DragDrop(object sender, DragEventArgs e)
     {
         ListViewItem lvi =
            (ListViewItem)e.Data.GetData(typeof(ListViewItem));
@@ -534,7 +534,7 @@ internal partial class DeviceMappingForm : Form
     /// onto TTL configs, DMX onto DMX, and projector controllers onto projector configs. Anything
     /// else, including empty space, shows no drop effect, so the DragDrop handler is never reached.
     /// </summary>
-    private void lvTtlDevices_DragOver(Object sender, DragEventArgs e)
+    private void lvProjectConfigs_DragOver(Object sender, DragEventArgs e)
     {
         // determine which list we are droping in.
         Point cp = lvProjectConfigs.PointToClient(new Point(e.X, e.Y));
@@ -590,12 +590,12 @@ internal partial class DeviceMappingForm : Form
 
     private void lvProjectConfigs_SelectedIndexChanged(object sender, EventArgs e)
     {
-        btnDelete.Enabled = lvProjectConfigs.SelectedItems.Count > 0 ? true : false;
+        btnDelete.Enabled = lvProjectConfigs.SelectedItems.Count > 0;
     }
 
     private void lvDevices_SelectedIndexChanged(object sender, EventArgs e)
     {
-        btnAddAsProjector.Enabled = lvDevices.SelectedItems.Count > 0 ? true : false;
+        btnAddAsProjector.Enabled = lvDevices.SelectedItems.Count > 0;
         
         // you have to do a catch all beacuse doing -1 on enabled
         // doesnt disable the button...
@@ -684,8 +684,7 @@ internal partial class DeviceMappingForm : Form
 
         using (DeviceSelectionForm dmxChooser = new DeviceSelectionForm(false, dmxDevInstanceNames.ToArray()))
         {
-            DialogResult dr = dmxChooser.ShowDialog(); 
-            if (dr == DialogResult.OK)
+            if (dmxChooser.ShowDialog() == DialogResult.OK)
             {
                 // As for TTL, the new DMX configuration starts unlinked.
                 DmxDeviceConfiguration dmxDevConf = dmxChooser.DmxConfiguration;

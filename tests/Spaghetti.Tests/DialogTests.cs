@@ -37,9 +37,9 @@ public class DialogTests
 
             // A TTL controller is refused over a projector row.
             Assert.Equal(DragDropEffects.None, DragOver(form, Strings.TtlDevicesInUseGroup, Strings.ProjectorConfigHeaderLabel).Effect);
-            Call(form, "lv1_DragDrop", null, DragOver(form, Strings.InUseGroup, Strings.ProjectorConfigHeaderLabel));
+            Call(form, "lvProjectConfigs_DragDrop", null, DragOver(form, Strings.InUseGroup, Strings.ProjectorConfigHeaderLabel));
             using (Answer<DmxAddressForm>(d => { Field<NumericUpDown>(d, "addressUpDown").Value = 4; Click(d, "okButton"); }))
-                Call(form, "lv1_DragDrop", null, DragOver(form, Strings.TtlDevicesInUseGroup, Strings.TtlDeviceHeaderLabel));
+                Call(form, "lvProjectConfigs_DragDrop", null, DragOver(form, Strings.TtlDevicesInUseGroup, Strings.TtlDeviceHeaderLabel));
 
             Click(form, "btnSave");
         }
@@ -86,7 +86,7 @@ public class DialogTests
         Rectangle bounds = configs.Groups[configGroup].Items[0].Bounds;
         Point screen = configs.PointToScreen(new Point(bounds.X + 4, bounds.Y + bounds.Height / 2));
         DragEventArgs e = new DragEventArgs(new DataObject(device), 0, screen.X, screen.Y, DragDropEffects.Move, DragDropEffects.None);
-        Call(form, "lvTtlDevices_DragOver", null, e);
+        Call(form, "lvProjectConfigs_DragOver", null, e);
         return e;
     }
 
