@@ -465,7 +465,7 @@ internal class MappingEditorForm : Form
         this.FormBorderStyle = FormBorderStyle.FixedDialog;
         this.MaximizeBox = false;
         this.MinimizeBox = false;
-        this.Name = "bo";
+        this.Name = "MappingEditorForm";
         this.ShowInTaskbar = false;
         this.showGroupBox.ResumeLayout(false);
         this.spaghettiGroupBox.ResumeLayout(false);
