@@ -10,13 +10,13 @@ using System.Text;
 /// sections, so sections must be read in file order.
 /// </summary>
 internal class ImageReader {
-    private bool isCompressed;
+    private bool atEnd;
     private BinaryReader reader;
     private PaletteHolder pendingTints;
     private Color[] palette = PaletteLookup.Palette;
-    public bool IsCompressed {
-        get { return isCompressed; }
-        set { isCompressed = value; }
+    public bool AtEnd {
+        get { return atEnd; }
+        set { atEnd = value; }
     }
 
     /// <summary>
@@ -38,7 +38,7 @@ internal class ImageReader {
         List<ColorStrip> strips = new List<ColorStrip>();
         ColorStrip strip = null;
         int read = 0;
-        // When count is zero or less, no strip is read and strip stays null, so IsCompressed is
+        // When count is zero or less, no strip is read and strip stays null, so AtEnd is
         // still set.
         while (read++ < count) {
             if ((strip = this.ReadNextStrip()) == null) {
@@ -52,7 +52,7 @@ internal class ImageReader {
         // A null strip here means the last header had size 0 (end of data or an unreadable
         // header), not that count was reached.
         if (strip == null) {
-            this.isCompressed = true;
+            this.atEnd = true;
         }
         return strips.ToArray();
     }

@@ -736,14 +736,14 @@ class MainForm : Form
 
 	/// <summary>
 	/// Keeps loading frames in batches of 100 until it is asked to stop or the reader reports
-	/// IsCompressed. Read errors just end the loop. The reader is always closed on this thread.
+	/// AtEnd. Read errors just end the loop. The reader is always closed on this thread.
 	/// </summary>
 	void LoaderThreadProc()
 	{
 		try
 		{
 			// WaitOne(0) polls the stop event without blocking between batches.
-			while (!mStopLoader.WaitOne(0, false) && !mImageReader.IsCompressed)
+			while (!mStopLoader.WaitOne(0, false) && !mImageReader.AtEnd)
 			{
 				mPreview.AppendRoutes(mImageReader.ReadLayers(100));
 			}

@@ -206,38 +206,37 @@ class SelectionBox : Control
 					rightX = x; if (rightX > 0xFFFF) rightX = 0xFFFF; if (rightX < leftX + grip) rightX = (int)Math.Round(leftX + grip);
 					break;
 				case DragHandle.Move:
-					// hw holds the box's vertical extent and hh its horizontal one; the names are
-					// swapped, but each one is used only with its own axis, so the size is kept
-					// while moving.
-					int hw = bottomY - topY;
-					int hh = rightX - leftX;
+					// height holds the box's vertical extent and width its horizontal one, so the size
+					// is kept while moving.
+					int height = bottomY - topY;
+					int width = rightX - leftX;
 
 					topY = y - dragOffset.Y;
-					bottomY = topY + hw;
+					bottomY = topY + height;
 					leftX = x - dragOffset.X;
-					rightX = leftX + hh;
+					rightX = leftX + width;
 
 					// Each clamp shifts the opposite edge by the same amount, so a move that
 					// reaches the border slides the box along it without resizing it.
 					if (topY < 0)
 					{
 						topY = 0;
-						bottomY = topY + hw;
+						bottomY = topY + height;
 					}
 					if (bottomY > 0xFFFF)
 					{
 						bottomY = 0xFFFF;
-						topY = bottomY - hw;
+						topY = bottomY - height;
 					}
 					if (leftX < 0)
 					{
 						leftX = 0;
-						rightX = leftX + hh;
+						rightX = leftX + width;
 					}
 					if (rightX > 0xFFFF)
 					{
 						rightX = 0xFFFF;
-						leftX = rightX - hh;
+						leftX = rightX - width;
 					}
 
 					break;

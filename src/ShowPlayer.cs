@@ -23,7 +23,7 @@ internal class ShowPlayer : ControllerBase
     private AutoResetEvent[] projectorReady;
     private AutoResetEvent[] ttlReady;
     private AutoResetEvent[] dmxReady;
-    private bool isPaused;
+    private bool useClock;
     private Stopwatch playbackClock;
     private EventHandler finished;
 
@@ -186,10 +186,10 @@ internal class ShowPlayer : ControllerBase
     {
         get
         {
-            // isPaused is true when there is no media. The position then comes from the stopwatch
+            // useClock is true when there is no media. The position then comes from the stopwatch
             // plus the start offset, read under the same lock that Pause and Resume use. For
             // example, 1200 ms elapsed with a start offset of 5000 gives 6000.
-            if (this.isPaused)
+            if (this.useClock)
             {
                 lock (this.positionLock)
                 {
@@ -210,7 +210,7 @@ internal class ShowPlayer : ControllerBase
         // and sets startSignal itself.
         if (this.mediaPath == null)
         {
-            this.isPaused = true;
+            this.useClock = true;
             if (this.playbackClock == null)
             {
                 this.playbackClock = new Stopwatch();
@@ -469,7 +469,7 @@ internal class ShowPlayer : ControllerBase
     {
         // Without media, pausing freezes the stopwatch, so CurrentPosition holds still. With
         // media, pausing the player has the same effect.
-        if (this.isPaused)
+        if (this.useClock)
         {
             lock (this.positionLock)
             {
@@ -485,7 +485,7 @@ internal class ShowPlayer : ControllerBase
     public override void Resume()
     {
         // Restarting the stopwatch continues from the elapsed time, so no show time is skipped.
-        if (this.isPaused)
+        if (this.useClock)
         {
             lock (this.positionLock)
             {

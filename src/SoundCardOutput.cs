@@ -134,17 +134,17 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
 
     Thread playThread;
 
-    bool executing;
+    bool stopRequested;
 
     /// <summary>
     /// Signals startedEvent first so the constructor only starts playback once this thread is
-    /// waiting. The loop ends when executing is set, or when no half-buffer notification arrives
+    /// waiting. The loop ends when stopRequested is set, or when no half-buffer notification arrives
     /// within one second.
     /// </summary>
     private void PlayCallBack()
     {
         startedEvent.Set();
-        while (!executing)
+        while (!stopRequested)
         {
             if (!firstHalfEvent.WaitOne(1000, false)) return;
             bool flag = true;
@@ -292,12 +292,12 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
 
             if (sndbuffer.sampleCount > 0)
             {
-                int something = Math.Min(count - i, sndbuffer.sampleCount - bufferPos);
+                int chunk = Math.Min(count - i, sndbuffer.sampleCount - bufferPos);
 
-                Array.Copy(sndbuffer.samples, bufferPos, audioData, i, something);
+                Array.Copy(sndbuffer.samples, bufferPos, audioData, i, chunk);
 
-                i += something;
-                bufferPos += something;
+                i += chunk;
+                bufferPos += chunk;
                 continue;
             }
 
@@ -369,7 +369,7 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
 
         x = ClearData();
 
-        executing = true;
+        stopRequested = true;
         if (playThread != null)
         {
             playThread.Join();
