@@ -41,11 +41,11 @@ internal class DmxOutput : DeviceHandle, DmxDeviceHandle
     {
         FtdiNative.ResetDevice(nDevice);
         FtdiNative.SetDivisor(nDevice, '\u000C');
-        FtdiNative.SetDataCharacteristics(nDevice, 8, 2, 0);
+        FtdiNative.SetDataCharacteristics(nDevice, FtdiNative.DataBits, FtdiNative.StopBits, FtdiNative.ParityNone);
         FtdiNative.SetFlowControl(nDevice, '\0', 0, 0);
         FtdiNative.ClrRts(nDevice);
-        FtdiNative.Purge(nDevice, 2u);
-        FtdiNative.Purge(nDevice, 1u);
+        FtdiNative.Purge(nDevice, FtdiNative.PurgeTransmit);
+        FtdiNative.Purge(nDevice, FtdiNative.PurgeReceive);
     }
 
     public override void Close()

@@ -17,9 +17,8 @@ class FtdiDriver : DeviceDriver
 
         try {
             uint DevCount = 0;
-            // The 0x80000000 flag, also named GenericRead above, goes as the flags argument; with
-            // this call DevCount receives the device count.
-            FtdiNative.FtStatus Status = FtdiNative.ListDevices(ref DevCount, 0, 0x80000000);
+            // With this flag DevCount receives the device count.
+            FtdiNative.FtStatus Status = FtdiNative.ListDevices(ref DevCount, 0, FtdiNative.ListNumberOnly);
 
             if (Status == FtdiNative.FtStatus.Ok) {
                 universeCount = (int)DevCount;

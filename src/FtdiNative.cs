@@ -12,7 +12,7 @@ class FtdiNative
     internal const ushort FlowControlNone = 0;
     internal const byte PurgeReceive = 1;
     internal const byte PurgeTransmit = 2;
-    internal const uint GenericRead = 0x80000000;
+    internal const uint ListNumberOnly = 0x80000000;
 
     [DllImport("FTD2XX.dll", EntryPoint = "FT_Open")]
     internal static extern FtStatus Open(uint deviceNumber, ref uint handle);

@@ -169,13 +169,12 @@ internal partial class PlaybackController : ControllerBase {
 	}
 	public override event System.EventHandler Finished;
 	void OnPlayStateChange (object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e) {
-		int state = e.newState;
-		switch (state) {
-		case 3 /* PLAYING */:
+		switch (e.newState) {
+		case (int)WMPLib.WMPPlayState.wmppsPlaying:
 			playbackStarted.Set ();
 			OnPlaybackStarted ();
 			break;
-		case 8 /* ENDED */:
+		case (int)WMPLib.WMPPlayState.wmppsMediaEnded:
 			Stop (false);
 			break;
 		}
