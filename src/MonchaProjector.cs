@@ -44,7 +44,7 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
             pps = 30000;
         }
 
-        if ((int)LumaxSharedMemory.WriteFrame(this._buffer.points, (uint)pps) == 0)
+        if (LumaxSharedMemory.WriteFrame(this._buffer.points, (uint)pps) == 0)
         {
             return 0;
         }
@@ -70,7 +70,7 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
 
     public int ClearData()
     {
-        if ((int)LumaxSharedMemory.WriteFrame(new LumaxColorPoint[0], 1000u) == 0)
+        if (LumaxSharedMemory.WriteFrame(new LumaxColorPoint[0], 1000u) == 0)
         {
             return 0;
         }

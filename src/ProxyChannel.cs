@@ -11,7 +11,7 @@ class ProxyChannel : DeviceDriver
 			return;
 
 		LumaxSharedMemory.MapResult result = LumaxSharedMemory.Map();
-		if (result != 0)
+		if (result != LumaxSharedMemory.MapResult.Mapped)
 			return;
 
 		// The shared memory interface always exposes a single universe.
