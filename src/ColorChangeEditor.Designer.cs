@@ -63,7 +63,7 @@ partial class ColorChangeEditor
         this.BtnEndColor.Font = null;
         this.BtnEndColor.Name = "BtnEndColor";
         this.BtnEndColor.UseVisualStyleBackColor = false;
-        this.BtnEndColor.Click += new System.EventHandler(this.SelectDisplayColorHandler);
+        this.BtnEndColor.Click += new System.EventHandler(this.SelectEndColorHandler);
         // 
         // NumDisplayTime
         // 

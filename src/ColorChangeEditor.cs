@@ -35,7 +35,7 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
         RadioEndSpectrum.Tag = ColorChange.ColorTypes.Spectrum;
     }
 
-    private void SelectDisplayColorHandler (object sender, EventArgs e)
+    private void SelectEndColorHandler (object sender, EventArgs e)
     {
         ColorDialog dlg = new ColorDialog();
         dlg.AnyColor = true;
@@ -157,12 +157,12 @@ internal partial class ColorChangeEditor : BaseForm, IEffectEditor
             NumDisplayTime.Enabled = ManualRadio.Checked;
 
             NumStartSpectrum.ValueChanged -= NumStartSpectrum_ValueChanged;
-            NumStartSpectrum.Value = (decimal)effect.StartSpectrumCount;
+            NumStartSpectrum.Value = effect.StartSpectrumCount;
             NumStartSpectrum.ValueChanged += NumStartSpectrum_ValueChanged;
             NumStartSpectrum.Enabled = RadioStartSpectrum.Checked;
             
             NumEndSpectrum.ValueChanged -= NumEndSpectrum_ValueChanged;
-            NumEndSpectrum.Value = (decimal)effect.EndSpectrumCount;
+            NumEndSpectrum.Value = effect.EndSpectrumCount;
             NumEndSpectrum.ValueChanged += NumEndSpectrum_ValueChanged;
             NumEndSpectrum.Enabled = RadioEndSpectrum.Checked;
         } 

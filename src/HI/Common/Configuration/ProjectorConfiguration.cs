@@ -662,8 +662,8 @@ namespace HI.Common.Configuration
 				Cos = Math.Cos(angle);
 				// The scale is cos45°/cos(45°-(|θ| mod 90°)). It is 1 at 0°, about 0.707 at 45° and 1 again
 				// at 90°.
-				angle = (double)Math.PI * 1 / 4 - ((double)Math.Abs(angle) % ((double)Math.PI / 2));
-				RotationScale = (double)Math.Cos((double)Math.PI * 1 / 4) / (double)Math.Cos(angle);
+				angle = Math.PI * 1 / 4 - (Math.Abs(angle) % (Math.PI / 2));
+				RotationScale = Math.Cos(Math.PI * 1 / 4) / Math.Cos(angle);
 			}
 		}
 
