@@ -3,76 +3,76 @@ using System.Collections.Generic;
 using System.Threading;
 
 /// <summary>
-/// Reads strips from a compressed file into one queue per lane and keeps the queues
+/// Reads strips from a compressed file into one queue per projector and keeps the queues
 /// filled from a background thread while they are drained.
 /// </summary>
 internal class PacketScheduler
 {
     /* how many strips the queues hold together when full */
-    private int m_VersionTag;
+    private int m_Capacity;
     private int m_ElementsCount;
-    private StripFileReader m_ArlConnector;
-    /* mQueueId[i] holds the strips read for the i-th lane */
-    private Queue<ColorStrip>[] mQueueId;
-    /* m_ArlLoadedSignal used to alert the thread that it's time to refill the queues */
-    private AutoResetEvent m_ArlLoadedSignal;
-    private bool m_ListCompleted;
+    private StripFileReader m_Reader;
+    /* m_Queues[i] holds the strips read for the i-th projector */
+    private Queue<ColorStrip>[] m_Queues;
+    /* m_RefillSignal used to alert the thread that it's time to refill the queues */
+    private AutoResetEvent m_RefillSignal;
+    private bool m_ScheduleDone;
     /* Thread used as an asynchronous loader */
     private Thread m_Thread;
-    private int m_ListThreshold;
-    private string m_PakName;
-    private int m_QueueCount;
-    private int m_GroupCount;
-    private int m_LaneCount;
-    private int[] m_EntriesPerGroup;
+    private int m_FrameRate;
+    private string m_FileName;
+    private int m_ProjectorCount;
+    private int m_TtlCount;
+    private int m_DmxCount;
+    private int[] m_DmxChannelCounts;
     /* number of strips currently waiting in the queues */
     private int m_QueuedCount;
-    private List<HeaderEntry>[] m_CMap;
-    private List<DataBlock>[] m_CMapV1;
+    private List<HeaderEntry>[] m_TtlEvents;
+    private List<DataBlock>[] m_DmxEvents;
     /* schedule entries, sorted by file position */
-    private List<IntVector3> m_FreshRequests;
+    private List<IntVector3> m_Schedule;
     /* index of the next schedule entry to read */
-    private int m_ListFirst;
+    private int m_NextEntry;
     private bool m_TimeToStop;
 
-    public PacketScheduler(string PakName, int ListThreshold, int QueueCount, int GroupCount, int LaneCount, int[] EntriesPerGroup)
+    public PacketScheduler(string fileName, int frameRate, int projectorCount, int ttlCount, int dmxCount, int[] dmxChannelCounts)
     {
         /* apply inputs */
-        m_PakName = PakName;
-        m_ListThreshold = ListThreshold; 
-        m_QueueCount = QueueCount;
-        m_GroupCount = GroupCount;
-        m_LaneCount = LaneCount;
-        m_EntriesPerGroup = EntriesPerGroup;
+        m_FileName = fileName;
+        m_FrameRate = frameRate; 
+        m_ProjectorCount = projectorCount;
+        m_TtlCount = ttlCount;
+        m_DmxCount = dmxCount;
+        m_DmxChannelCounts = dmxChannelCounts;
 
         /* initialize other data */
-        if (ListThreshold == 0)
+        if (frameRate == 0)
         {
-            ListThreshold = 60;
+            frameRate = 60;
         }
 
-        // With ListThreshold 60 the queues hold 600 strips together when full, and m_ElementsCount
+        // With frameRate 60 the queues hold 600 strips together when full, and m_ElementsCount
         // is 600 - 240 = 360. The zero check above replaces only the local copy, so
-        // m_ListThreshold keeps the 0 that was passed in.
-        m_VersionTag      = 10*ListThreshold; 
-        m_ElementsCount   = m_VersionTag - ListThreshold*4;
-        mQueueId          = new Queue<ColorStrip>[QueueCount];
-        for (int i = 0; i < QueueCount; i++)
+        // m_FrameRate keeps the 0 that was passed in.
+        m_Capacity        = 10*frameRate; 
+        m_ElementsCount   = m_Capacity - frameRate*4;
+        m_Queues          = new Queue<ColorStrip>[projectorCount];
+        for (int i = 0; i < projectorCount; i++)
         {
-            mQueueId[i] = new Queue<ColorStrip>();
+            m_Queues[i] = new Queue<ColorStrip>();
         }
-        m_FreshRequests   = new List<IntVector3>();
-        m_CMap            = new List<HeaderEntry>[GroupCount];
-        for (int i = 0; i < GroupCount; i++)
+        m_Schedule   = new List<IntVector3>();
+        m_TtlEvents            = new List<HeaderEntry>[ttlCount];
+        for (int i = 0; i < ttlCount; i++)
         {
-            m_CMap[i]     = new List<HeaderEntry>();
+            m_TtlEvents[i]     = new List<HeaderEntry>();
         }
-        m_CMapV1          = new List<DataBlock>[LaneCount];
-        for (int i = 0; i < LaneCount; i++)
+        m_DmxEvents          = new List<DataBlock>[dmxCount];
+        for (int i = 0; i < dmxCount; i++)
         {
-            m_CMapV1[i]   = new List<DataBlock>();
+            m_DmxEvents[i]   = new List<DataBlock>();
         }
-        m_ArlLoadedSignal = new AutoResetEvent(false);
+        m_RefillSignal = new AutoResetEvent(false);
         Load();
     }
 
@@ -86,9 +86,9 @@ internal class PacketScheduler
     {
         int position = 0;
         int lastRank = -1;
-        m_ListFirst = 0;
+        m_NextEntry = 0;
         int index = 0;
-        foreach (IntVector3 entry in m_FreshRequests)
+        foreach (IntVector3 entry in m_Schedule)
         {
             if (entry.CoordY > rank)
             {
@@ -99,7 +99,7 @@ internal class PacketScheduler
                 lastRank = entry.CoordY;
                 position = entry.CoordZ;
                 // The list position of the first entry of this rank, whose strip lies at position.
-                m_ListFirst = index;
+                m_NextEntry = index;
             }
             index++;
         }
@@ -107,7 +107,7 @@ internal class PacketScheduler
         if (m_Thread != null)
         {
             m_TimeToStop = true;
-            m_ArlLoadedSignal.Set();
+            m_RefillSignal.Set();
             m_Thread.Join();
             // The flag has to be cleared before a new thread starts, or that thread would return
             // on its first wake-up.
@@ -115,31 +115,31 @@ internal class PacketScheduler
             m_Thread = null;
         }
         // A file without projector entries has nothing to queue.
-        m_ListCompleted = m_FreshRequests.Count == 0;
-        m_ArlConnector.SeekToMark(position);
-        foreach (Queue<ColorStrip> queue in mQueueId)
+        m_ScheduleDone = m_Schedule.Count == 0;
+        m_Reader.SeekToMark(position);
+        foreach (Queue<ColorStrip> queue in m_Queues)
         {
             queue.Clear();
         }
         m_QueuedCount = 0;
-        while (m_QueuedCount < m_VersionTag && !m_ListCompleted)
+        while (m_QueuedCount < m_Capacity && !m_ScheduleDone)
         {
-            ColorStrip strip = m_ArlConnector.ReadStrip();
-            strip.Rank = m_FreshRequests[m_ListFirst].CoordY;
-            mQueueId[m_FreshRequests[m_ListFirst].CoordX].Enqueue(strip);
+            ColorStrip strip = m_Reader.ReadStrip();
+            strip.Rank = m_Schedule[m_NextEntry].CoordY;
+            m_Queues[m_Schedule[m_NextEntry].CoordX].Enqueue(strip);
             m_QueuedCount++;
-            m_ListFirst++;
-            if (m_ListFirst == m_FreshRequests.Count)
+            m_NextEntry++;
+            if (m_NextEntry == m_Schedule.Count)
             {
-                m_ListCompleted = true;
+                m_ScheduleDone = true;
             }
         }
-        m_ArlLoadedSignal.Reset();
+        m_RefillSignal.Reset();
         // The loader runs only when the queues were filled to capacity. If the schedule ran out
-        // first, m_ListCompleted is already true and no thread is needed.
-        if (m_QueuedCount == m_VersionTag)
+        // first, m_ScheduleDone is already true and no thread is needed.
+        if (m_QueuedCount == m_Capacity)
         {
-            m_Thread = new Thread(new ThreadStart(this.ThreadStart_Method));
+            m_Thread = new Thread(new ThreadStart(this.LoaderLoop));
             m_Thread.Name = StringTable.dlf(30143);
             /* make a background thread */
             m_Thread.IsBackground = true;
@@ -154,50 +154,50 @@ internal class PacketScheduler
 
     private void Load()
     {
-        m_ArlConnector = new StripFileReader();
-        m_ArlConnector.LoadCompressed(m_PakName);
-        for (int group = 0; group < m_GroupCount; group++)
+        m_Reader = new StripFileReader();
+        m_Reader.LoadCompressed(m_FileName);
+        for (int group = 0; group < m_TtlCount; group++)
         {
-            int count = m_ArlConnector.ReadInt();
-            m_CMap[group] = m_ArlConnector.ReadHeaderEntries(count);
+            int count = m_Reader.ReadInt();
+            m_TtlEvents[group] = m_Reader.ReadHeaderEntries(count);
         }
-        for (int lane = 0; lane < m_LaneCount; lane++)
+        for (int lane = 0; lane < m_DmxCount; lane++)
         {
-            int count = m_ArlConnector.ReadInt();
-            m_CMapV1[lane] = m_ArlConnector.ReadDataBlocks(count, m_EntriesPerGroup[lane]);
+            int count = m_Reader.ReadInt();
+            m_DmxEvents[lane] = m_Reader.ReadDataBlocks(count, m_DmxChannelCounts[lane]);
         }
-        for (int queue = 0; queue < m_QueueCount; queue++)
+        for (int queue = 0; queue < m_ProjectorCount; queue++)
         {
-            int count = m_ArlConnector.ReadInt();
+            int count = m_Reader.ReadInt();
             for (int j = 0; j < count; j++)
             {
-                int rank = m_ArlConnector.ReadInt();
-                int position = m_ArlConnector.ReadInt();
-                m_FreshRequests.Add(new IntVector3(queue, rank, position));
+                int rank = m_Reader.ReadInt();
+                int position = m_Reader.ReadInt();
+                m_Schedule.Add(new IntVector3(queue, rank, position));
             }
         }
         // Strips lie in the file in position order, so entries are sorted by position and each
         // ReadStrip belongs to the next entry. Strip i goes to the lane and rank of entry i.
-        m_FreshRequests.Sort(new Comparison<IntVector3>(CompareByPosition));
+        m_Schedule.Sort(new Comparison<IntVector3>(CompareByPosition));
         // Refill seeks relative to this mark, which sits just past the header tables.
-        m_ArlConnector.MarkPosition();
-        m_ListCompleted = m_FreshRequests.Count == 0;
-        while (m_QueuedCount < m_VersionTag && !m_ListCompleted)
+        m_Reader.MarkPosition();
+        m_ScheduleDone = m_Schedule.Count == 0;
+        while (m_QueuedCount < m_Capacity && !m_ScheduleDone)
         {
-            ColorStrip strip = m_ArlConnector.ReadStrip();
-            strip.Rank = m_FreshRequests[m_ListFirst].CoordY;
-            mQueueId[m_FreshRequests[m_ListFirst].CoordX].Enqueue(strip);
+            ColorStrip strip = m_Reader.ReadStrip();
+            strip.Rank = m_Schedule[m_NextEntry].CoordY;
+            m_Queues[m_Schedule[m_NextEntry].CoordX].Enqueue(strip);
             m_QueuedCount++;
-            m_ListFirst++;
-            if (m_ListFirst == m_FreshRequests.Count)
+            m_NextEntry++;
+            if (m_NextEntry == m_Schedule.Count)
             {
-                m_ListCompleted = true;
+                m_ScheduleDone = true;
             }
         }
-        m_ArlLoadedSignal.Reset();
-        if (m_QueuedCount == m_VersionTag)
+        m_RefillSignal.Reset();
+        if (m_QueuedCount == m_Capacity)
         {
-            m_Thread = new Thread(new ThreadStart(this.ThreadStart_Method));
+            m_Thread = new Thread(new ThreadStart(this.LoaderLoop));
             m_Thread.Name = StringTable.dlf(30143);
             /* make a background thread */
             m_Thread.IsBackground = true;
@@ -208,14 +208,14 @@ internal class PacketScheduler
 
     public List<HeaderEntry>[] Groups
     {
-        get { return m_CMap; }
-        set { m_CMap = value; }
+        get { return m_TtlEvents; }
+        set { m_TtlEvents = value; }
     }
 
     public List<DataBlock>[] Lanes
     {
-        get { return m_CMapV1; }
-        set { m_CMapV1 = value; }
+        get { return m_DmxEvents; }
+        set { m_DmxEvents = value; }
     }
 
     /// <summary>
@@ -223,9 +223,9 @@ internal class PacketScheduler
     /// </summary>
     public void Reset()
     {
-        if (m_ArlConnector != null)
+        if (m_Reader != null)
         {
-            m_ArlConnector.Close();
+            m_Reader.Close();
         }
         Load();
     }
@@ -238,19 +238,19 @@ internal class PacketScheduler
         ColorStrip strip = null;
         // This spins until at least one strip exists somewhere or the schedule has been fully
         // read. The strip can still land in a different queue, and then null is returned.
-        while (!m_ListCompleted && m_QueuedCount == 0)
+        while (!m_ScheduleDone && m_QueuedCount == 0)
         {
             Thread.Sleep(0);
         }
-        if (mQueueId[queueId].Count > 0)
+        if (m_Queues[queueId].Count > 0)
         {
-            lock (mQueueId[queueId])
+            lock (m_Queues[queueId])
             {
-                strip = mQueueId[queueId].Dequeue();
+                strip = m_Queues[queueId].Dequeue();
                 Interlocked.Decrement(ref m_QueuedCount);
             }
             /* let the loader thread top the queues up again */
-            m_ArlLoadedSignal.Set();
+            m_RefillSignal.Set();
         }
         return strip;
     }
@@ -262,43 +262,43 @@ internal class PacketScheduler
             // The set wakes a loader blocked in WaitOne so that it can see the stop flag. The
             // reader is closed only after Join, so the thread never reads from a closed file.
             m_TimeToStop = true;
-            m_ArlLoadedSignal.Set();
+            m_RefillSignal.Set();
             m_Thread.Join();
             m_Thread = null;
         }
-        if (m_ArlConnector != null)
+        if (m_Reader != null)
         {
-            m_ArlConnector.Close();
+            m_Reader.Close();
         }
     }
 
-    private void ThreadStart_Method()
+    private void LoaderLoop()
     {
         bool reachedEnd = false;
         while (!reachedEnd)
         {
-            m_ArlLoadedSignal.WaitOne();
+            m_RefillSignal.WaitOne();
             if (m_TimeToStop)
             {
                 return;
             }
             // m_QueuedCount may fall further while this loop runs, so one pass tops up only what
             // was missing when the signal arrived. Later dequeues set the signal again.
-            int missing = m_VersionTag - m_QueuedCount;
+            int missing = m_Capacity - m_QueuedCount;
             int added = 0;
             do
             {
-                ColorStrip strip = m_ArlConnector.ReadStrip();
-                strip.Rank = m_FreshRequests[m_ListFirst].CoordY;
-                Queue<ColorStrip> queue = mQueueId[m_FreshRequests[m_ListFirst].CoordX];
+                ColorStrip strip = m_Reader.ReadStrip();
+                strip.Rank = m_Schedule[m_NextEntry].CoordY;
+                Queue<ColorStrip> queue = m_Queues[m_Schedule[m_NextEntry].CoordX];
                 lock (queue)
                 {
                     queue.Enqueue(strip);
                 }
                 Interlocked.Increment(ref m_QueuedCount);
                 added++;
-                m_ListFirst++;
-                if (m_ListFirst == m_FreshRequests.Count)
+                m_NextEntry++;
+                if (m_NextEntry == m_Schedule.Count)
                 {
                     reachedEnd = true;
                     break;
@@ -306,7 +306,7 @@ internal class PacketScheduler
             } while (added < missing);
             if (reachedEnd)
             {
-                m_ListCompleted = true;
+                m_ScheduleDone = true;
             }
         }
     }
