@@ -23,11 +23,11 @@ namespace Spaghetti.Projects
             // The default font is built once only to get its converter string. The Font itself is
             // disposed here; only the string is kept, because that is the form the "font"
             // attribute stores.
-            using (Font xxxFont = new Font(FontFamily.GenericSansSerif, 100))
+            using (Font defaultFont = new Font(FontFamily.GenericSansSerif, 100))
             {
                 // Set default font as Generic Sans Serif 100pt.
                 TypeConverter convfont = TypeDescriptor.GetConverter(typeof(Font));
-                mFont = convfont.ConvertToString(xxxFont);
+                mFont = convfont.ConvertToString(defaultFont);
             }
 
             // These fields are assigned directly rather than through the properties, so no point
@@ -374,7 +374,7 @@ namespace Spaghetti.Projects
 
                             // 200 is the subdivision count handed to SubdivideSegment for each
                             // straight segment.
-                            PointColorBuffer qq = SizeVector(pathAligned.PathData, 200);
+                            PointColorBuffer unclipped = SizeVector(pathAligned.PathData, 200);
 
                             ViewportClipper space = new ViewportClipper();
                             // Only X is clipped, to the field's width. Y is left open over the
@@ -382,7 +382,7 @@ namespace Spaghetti.Projects
                             // inside −32768..32767.
                             space.SetBounds((short)xLoc, (short)(xLoc + width), short.MinValue, short.MaxValue);
 
-                            mPoints = space.ClipPoints(qq);
+                            mPoints = space.ClipPoints(unclipped);
                         }
                     }
 
@@ -618,10 +618,10 @@ namespace Spaghetti.Projects
                     pathAligned.Transform(m);
 
 
-                    PathData derp = pathAligned.PathData;
+                    PathData pathData = pathAligned.PathData;
                     // These are the unclipped strip points. Clipping happens per frame after the
                     // scroll offset is applied.
-                    mProgramPoints = SizeVector(derp, 200);
+                    mProgramPoints = SizeVector(pathData, 200);
                 }
             }
             
@@ -682,14 +682,14 @@ namespace Spaghetti.Projects
                     int animationTimes = (int)Math.Floor((float)animationTime / Timing.REDRAW_INTERVAL);
                     int total = (int)Math.Round(duration / Timing.REDRAW_INTERVAL);
 
-                    PointColorBuffer qq = Scroll(mProgramPoints, total, animationTimes, mFitType == FitType.Scroll);
+                    PointColorBuffer unclipped = Scroll(mProgramPoints, total, animationTimes, mFitType == FitType.Scroll);
 
                     ViewportClipper space = new ViewportClipper();
                     space.SetBounds((short)xLoc, (short)(xLoc + width), short.MinValue, short.MaxValue);
 
                     // mPoints is overwritten on each scroll frame, so it always holds the last
                     // frame produced.
-                    mPoints = space.ClipPoints(qq);
+                    mPoints = space.ClipPoints(unclipped);
                     return new ColorStrip(mPoints);
             }
 
@@ -775,7 +775,7 @@ namespace Spaghetti.Projects
         /// subdivided into TotalSegments pieces, and each curve becomes a midpoint plus its end
         /// point.
         /// </summary>
-        private PointColorBuffer SizeVector(PathData yy, int TotalSegments)
+        private PointColorBuffer SizeVector(PathData pathData, int TotalSegments)
         {
             // Create a list of points.
             List<Vector3> points = new List<Vector3>();
@@ -787,32 +787,32 @@ namespace Spaghetti.Projects
             {
                 PointF previousPoint = PointF.Empty;
                 float xmin = float.MaxValue, xmax = float.MinValue;
-                Vector3 prevv;
+                Vector3 lineEnd;
                 Vector3 v;
                 v = default(Vector3);
-                Color colll = Color.Black;
+                Color segmentColor = Color.Black;
                 // xmin and xmax are collected but not used to build the result.
-                for (int i = 0; i < yy.Points.Length; i++)
+                for (int i = 0; i < pathData.Points.Length; i++)
                 {
-                    xmin = Math.Min(yy.Points[i].X, xmin);
-                    xmax = Math.Max(yy.Points[i].X, xmax);
+                    xmin = Math.Min(pathData.Points[i].X, xmin);
+                    xmax = Math.Max(pathData.Points[i].X, xmax);
 
-                    switch (yy.Types[i] & (byte)PathPointType.PathTypeMask)
+                    switch (pathData.Types[i] & (byte)PathPointType.PathTypeMask)
                     {
                         // MoveTo
                         case (byte)PathPointType.Start:
                             // Hold onto this point in case we need to return to it later.
                             pstate = 0;
-                            previousPoint = yy.Points[i];
+                            previousPoint = pathData.Points[i];
 
 
-                            apoints[0] = yy.Points[i];
+                            apoints[0] = pathData.Points[i];
                             v = new Vector3(apoints[0].X, -apoints[0].Y, 0);
                             points.Add(v);
                             cols.Add(Color.Black);
 
                             // Segments from now on are lit in the source color.
-                            colll = this.Color;
+                            segmentColor = this.Color;
                             pstate++;
 
 
@@ -821,23 +821,23 @@ namespace Spaghetti.Projects
                         case (byte)PathPointType.Line:
                             // pstate is 1 after a Start, so each line point joins the current
                             // vertex v. The end point then becomes the new v.
-                            apoints[pstate] = yy.Points[i];
+                            apoints[pstate] = pathData.Points[i];
                             if (pstate == 1)
                             {
-                                prevv = new Vector3(apoints[1].X, -apoints[1].Y, 0);
-                                Color prevc = this.Color;
-                                Vector3[] derps;
-                                Color[] derc;
+                                lineEnd = new Vector3(apoints[1].X, -apoints[1].Y, 0);
+                                Color lineEndColor = this.Color;
+                                Vector3[] segmentPoints;
+                                Color[] segmentColors;
 
-                                PointColorBuffer.SubdivideSegment(v, colll, prevv, prevc, TotalSegments, out derps, out derc);
-                                points.AddRange(derps);
-                                cols.AddRange(derc);
-                                points.Add(prevv);
-                                cols.Add(prevc);
+                                PointColorBuffer.SubdivideSegment(v, segmentColor, lineEnd, lineEndColor, TotalSegments, out segmentPoints, out segmentColors);
+                                points.AddRange(segmentPoints);
+                                cols.AddRange(segmentColors);
+                                points.Add(lineEnd);
+                                cols.Add(lineEndColor);
 
-                                apoints[0] = yy.Points[i];
-                                v = prevv;
-                                colll = prevc;
+                                apoints[0] = pathData.Points[i];
+                                v = lineEnd;
+                                segmentColor = lineEndColor;
                             }
                             break;
                         // If it's a curve.
@@ -845,16 +845,16 @@ namespace Spaghetti.Projects
                             // Curve points gather in apoints[1..3] behind apoints[0]. When the
                             // third one arrives, the curve is emitted and apoints[3] becomes the
                             // new start.
-                            apoints[pstate] = yy.Points[i];
+                            apoints[pstate] = pathData.Points[i];
                             if (pstate == 3)
                             {
                                 // A curve is drawn as only two vertices, its midpoint and its end,
                                 // with no further subdivision.
-                                PointF hack = Mid(0.5f, apoints[0], apoints[1], apoints[2], apoints[3]);
-                                points.Add(new Vector3(hack.X, -hack.Y, 0));
+                                PointF curvePoint = Mid(0.5f, apoints[0], apoints[1], apoints[2], apoints[3]);
+                                points.Add(new Vector3(curvePoint.X, -curvePoint.Y, 0));
                                 cols.Add(this.Color);
                                 v = new Vector3(apoints[3].X, -apoints[3].Y, 0);
-                                colll = this.Color;
+                                segmentColor = this.Color;
                                 points.Add(v);
                                 cols.Add(this.Color);
                                 apoints[0] = apoints[3];
@@ -869,18 +869,18 @@ namespace Spaghetti.Projects
                     }
 
                     // If a path is closed then we need to walk back and finish it off.
-                    if ((yy.Types[i] & (byte)PathPointType.CloseSubpath) == (byte)PathPointType.CloseSubpath)
+                    if ((pathData.Types[i] & (byte)PathPointType.CloseSubpath) == (byte)PathPointType.CloseSubpath)
                     {
 
                         Vector3 back = new Vector3(previousPoint.X, -previousPoint.Y, 0);
                         Color backc = Color;
 
-                        Vector3[] derps;
-                        Color[] derc;
+                        Vector3[] segmentPoints;
+                        Color[] segmentColors;
 
-                        PointColorBuffer.SubdivideSegment(v, colll, back, backc, TotalSegments, out derps, out derc);
-                        points.AddRange(derps);
-                        cols.AddRange(derc);
+                        PointColorBuffer.SubdivideSegment(v, segmentColor, back, backc, TotalSegments, out segmentPoints, out segmentColors);
+                        points.AddRange(segmentPoints);
+                        cols.AddRange(segmentColors);
                         points.Add(back);
                         cols.Add(backc);
 
