@@ -107,39 +107,39 @@ internal abstract class Timeline : System.Windows.Forms.Control {
             // Any mode other than Move is a resize in progress. The preview span is drawn while
             // the element keeps its old times.
             this.IsResizing = true;
-            int num = this.PixelToTime(e.X);
-            num = Timing.Snap(num);
+            int dragTime = this.PixelToTime(e.X);
+            dragTime = Timing.Snap(dragTime);
             if (this.CurrentDragMode == Timeline.DragMode.ResizeEnd) {
-                if (num <= this.SelectedElement.StartTime) {
+                if (dragTime <= this.SelectedElement.StartTime) {
                     // Dragging the end to or before the start leaves the element MinimumDuration
                     // long (rounded to whole units).
-                    num = this.SelectedElement.StartTime + (int)System.Math.Round(Timing.MinimumDuration);
-                } else if (num > this.SelectedElement.EndTime) {
+                    dragTime = this.SelectedElement.StartTime + (int)System.Math.Round(Timing.MinimumDuration);
+                } else if (dragTime > this.SelectedElement.EndTime) {
                     // Extending the end is capped by the next element's start, or by the project
                     // duration on the last element, so elements never overlap.
                     Spaghetti.Projects.TimedElement elementAfter = this.ActiveLayer.GetElementAfter(this.SelectedElement.StartTime);
-                    int num2 = (elementAfter == null) ? this.ActiveLayer.Project.Duration : elementAfter.StartTime;
-                    if (num > num2) {
-                        num = num2;
+                    int nextStart = (elementAfter == null) ? this.ActiveLayer.Project.Duration : elementAfter.StartTime;
+                    if (dragTime > nextStart) {
+                        dragTime = nextStart;
                     }
                 }
                 this.PreviewStartTime = this.SelectedElement.StartTime;
                 // The clamped value is snapped again, so the preview edge stays on the snap grid
                 // even when limited by a neighbour.
-                this.PreviewEndTime = Timing.Snap(num);
+                this.PreviewEndTime = Timing.Snap(dragTime);
             } else {
                 // Mirror of the end case: the start stays at least MinimumDuration before the end,
                 // and never earlier than the previous element's end or time 0.
-                if (num >= this.SelectedElement.EndTime) {
-                    num = this.SelectedElement.EndTime - (int)System.Math.Round(Timing.MinimumDuration);
-                } else if (num < this.SelectedElement.StartTime) {
+                if (dragTime >= this.SelectedElement.EndTime) {
+                    dragTime = this.SelectedElement.EndTime - (int)System.Math.Round(Timing.MinimumDuration);
+                } else if (dragTime < this.SelectedElement.StartTime) {
                     Spaghetti.Projects.TimedElement elementBefore = this.ActiveLayer.GetElementBefore(this.SelectedElement);
-                    int num3 = (elementBefore == null) ? 0 : elementBefore.EndTime;
-                    if (num < num3) {
-                        num = num3;
+                    int previousEnd = (elementBefore == null) ? 0 : elementBefore.EndTime;
+                    if (dragTime < previousEnd) {
+                        dragTime = previousEnd;
                     }
                 }
-                this.PreviewStartTime = Timing.Snap(num);
+                this.PreviewStartTime = Timing.Snap(dragTime);
                 this.PreviewEndTime = this.SelectedElement.EndTime;
             }
             this.Refresh();
@@ -149,13 +149,13 @@ internal abstract class Timeline : System.Windows.Forms.Control {
             if (element != null) {
                 // Inverse of PixelToTime. For example, ViewStartTime 1000, Zoom 0.5 and StartTime
                 // 1200 give x = 100.
-                int num4 = System.Convert.ToInt32((double)(element.StartTime - this.ViewStartTime) * ShowOptions.Zoom);
-                int num5 = System.Convert.ToInt32((double)(element.EndTime - this.ViewStartTime) * ShowOptions.Zoom);
+                int startX = System.Convert.ToInt32((double)(element.StartTime - this.ViewStartTime) * ShowOptions.Zoom);
+                int endX = System.Convert.ToInt32((double)(element.EndTime - this.ViewStartTime) * ShowOptions.Zoom);
                 // Edge grab tolerance is 2 pixels, or 1 pixel for elements narrower than 4 pixels,
                 // so a middle stays to grab for moving. This test matches OnMouseDown, so the
                 // SizeWE cursor shows exactly where a press would resize.
-                int num6 = (num5 - num4 < 4) ? 1 : 2;
-                if (e.X - num4 <= num6 || num5 - e.X <= num6) {
+                int tolerance = (endX - startX < 4) ? 1 : 2;
+                if (e.X - startX <= tolerance || endX - e.X <= tolerance) {
                     this.Cursor = System.Windows.Forms.Cursors.SizeWE;
                 } else {
                     this.Cursor = System.Windows.Forms.Cursors.Default;
@@ -170,15 +170,14 @@ internal abstract class Timeline : System.Windows.Forms.Control {
     protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e) {
         int time = this.PixelToTime(e.X);
         Spaghetti.Projects.TimedElement element = this.ActiveLayer.GetElement(time);
-        Spaghetti.Projects.TimedElement timedElement = element;
-        if (timedElement != null) {
+        if (element != null) {
             this.IsResizing = false;
-            int num = System.Convert.ToInt32((double)(timedElement.StartTime - this.ViewStartTime) * ShowOptions.Zoom);
-            int num2 = System.Convert.ToInt32((double)(timedElement.EndTime - this.ViewStartTime) * ShowOptions.Zoom);
-            int num3 = (num2 - num < 4) ? 1 : 2;
-            if (e.X - num <= num3) {
+            int startX = System.Convert.ToInt32((double)(element.StartTime - this.ViewStartTime) * ShowOptions.Zoom);
+            int endX = System.Convert.ToInt32((double)(element.EndTime - this.ViewStartTime) * ShowOptions.Zoom);
+            int tolerance = (endX - startX < 4) ? 1 : 2;
+            if (e.X - startX <= tolerance) {
                 this.CurrentDragMode = Timeline.DragMode.ResizeStart;
-            } else if (num2 - e.X <= num3) {
+            } else if (endX - e.X <= tolerance) {
                 this.CurrentDragMode = Timeline.DragMode.ResizeEnd;
             } else {
                 this.CurrentDragMode = Timeline.DragMode.Move;
@@ -189,8 +188,8 @@ internal abstract class Timeline : System.Windows.Forms.Control {
                 this.DragBounds = new System.Drawing.Rectangle(new System.Drawing.Point(e.X - dragSize.Width / 2, e.Y - dragSize.Height / 2), dragSize);
             }
         }
-        if (timedElement != this.SelectedElement) {
-            this.SelectedElement = timedElement;
+        if (element != this.SelectedElement) {
+            this.SelectedElement = element;
             // In resize modes the preview starts as the element's current span.
             if (this.CurrentDragMode != Timeline.DragMode.Move) {
                 this.PreviewStartTime = this.SelectedElement.StartTime;
@@ -219,12 +218,12 @@ internal abstract class Timeline : System.Windows.Forms.Control {
                 });
                 this.ElementContextMenu.MenuItems.Add(StringTable.Get(28580));
             }
-            System.Windows.Forms.MenuItem menuItem = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text005);
-            this.ElementContextMenu.MenuItems.Add(menuItem);
-            menuItem.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text002, new System.EventHandler(this.AddAnimationLayerMenuClicked)));
-            menuItem.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text010, new System.EventHandler(this.AddTtlLayerMenuClicked)));
-            menuItem.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text003, new System.EventHandler(this.AddDmxLayerMenuClicked)));
-            menuItem.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text004, new System.EventHandler(this.AddEffectLayerMenuClicked)));
+            System.Windows.Forms.MenuItem addLayerMenu = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text005);
+            this.ElementContextMenu.MenuItems.Add(addLayerMenu);
+            addLayerMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text002, new System.EventHandler(this.AddAnimationLayerMenuClicked)));
+            addLayerMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text010, new System.EventHandler(this.AddTtlLayerMenuClicked)));
+            addLayerMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text003, new System.EventHandler(this.AddDmxLayerMenuClicked)));
+            addLayerMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text004, new System.EventHandler(this.AddEffectLayerMenuClicked)));
             // Choosing a source layer only makes sense when the project has another layer.
             if (this.ActiveLayer.Project.Layers.Length > 1) {
                 this.ElementContextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text034, new System.EventHandler(this.AddSourceLayerMenuClicked)));
@@ -232,30 +231,30 @@ internal abstract class Timeline : System.Windows.Forms.Control {
             // Projector assignment applies only to projector and source tracks. The layer's
             // current instance name is shown checked.
             if (this is ProjectorTrackControl || this is SourceTrackControl) {
-                System.Windows.Forms.MenuItem menuItem2 = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text016);
-                this.ElementContextMenu.MenuItems.Add(menuItem2);
+                System.Windows.Forms.MenuItem projectorMenu = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text016);
+                this.ElementContextMenu.MenuItems.Add(projectorMenu);
                 string[] projectorNames = this.ActiveLayer.Project.ProjectorNames;
                 for (int i = 0; i < projectorNames.Length; i++) {
-                    System.Windows.Forms.MenuItem menuItem3 = new System.Windows.Forms.MenuItem(projectorNames[i], new System.EventHandler(this.ProjectorMenuClicked));
-                    menuItem3.Tag = projectorNames[i];
+                    System.Windows.Forms.MenuItem projectorItem = new System.Windows.Forms.MenuItem(projectorNames[i], new System.EventHandler(this.ProjectorMenuClicked));
+                    projectorItem.Tag = projectorNames[i];
                     if (projectorNames[i] == this.ActiveLayer.InstanceName) {
-                        menuItem3.Checked = true;
+                        projectorItem.Checked = true;
                     }
-                    menuItem2.MenuItems.Add(menuItem3);
+                    projectorMenu.MenuItems.Add(projectorItem);
                 }
-                System.Windows.Forms.MenuItem menuItem4 = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text063 + StringTable.Get(28586), new System.EventHandler(this.ProjectorMenuClicked));
+                System.Windows.Forms.MenuItem newProjectorItem = new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text063 + StringTable.Get(28586), new System.EventHandler(this.ProjectorMenuClicked));
                 // A null Tag marks the entry that asks for a new projector name instead of picking
                 // an existing one.
-                menuItem4.Tag = null;
-                menuItem2.MenuItems.Add(menuItem4);
+                newProjectorItem.Tag = null;
+                projectorMenu.MenuItems.Add(newProjectorItem);
                 this.ElementContextMenu.MenuItems.Add(new System.Windows.Forms.MenuItem(Spaghetti.Properties.Resources.Text044, new System.EventHandler(this.ProjectorSettingsMenuClicked)));
             }
             if (this is SourceTrackControl) {
-                System.Windows.Forms.MenuItem menuItem5 = new System.Windows.Forms.MenuItem(StringTable.Get(28590));
-                this.ElementContextMenu.MenuItems.Add(menuItem5);
+                System.Windows.Forms.MenuItem sourcesMenu = new System.Windows.Forms.MenuItem(StringTable.Get(28590));
+                this.ElementContextMenu.MenuItems.Add(sourcesMenu);
                 Spaghetti.Projects.Layer[] layers = this.ActiveLayer.Project.Layers;
                 // Copy of the current sources, used only to check the entries already chosen.
-                System.Collections.Generic.List<Spaghetti.Projects.Layer> list = new System.Collections.Generic.List<Spaghetti.Projects.Layer>(this.ActiveLayer.SourceLayers);
+                System.Collections.Generic.List<Spaghetti.Projects.Layer> currentSources = new System.Collections.Generic.List<Spaghetti.Projects.Layer>(this.ActiveLayer.SourceLayers);
                 for (int j = 0; j < layers.Length; j++) {
                     Spaghetti.Projects.LayerTypes layerType = layers[j].LayerType;
                     string text;
@@ -275,12 +274,12 @@ internal abstract class Timeline : System.Windows.Forms.Control {
                     } else {
                         continue;
                     }
-                    System.Windows.Forms.MenuItem menuItem6 = new System.Windows.Forms.MenuItem(text, new System.EventHandler(this.SourceLayerMenuClicked));
-                    menuItem6.Tag = layers[j];
-                    if (list.Contains(layers[j])) {
-                        menuItem6.Checked = true;
+                    System.Windows.Forms.MenuItem sourceItem = new System.Windows.Forms.MenuItem(text, new System.EventHandler(this.SourceLayerMenuClicked));
+                    sourceItem.Tag = layers[j];
+                    if (currentSources.Contains(layers[j])) {
+                        sourceItem.Checked = true;
                     }
-                    menuItem5.MenuItems.Add(menuItem6);
+                    sourcesMenu.MenuItems.Add(sourceItem);
                 }
             }
             this.ElementContextMenu.Show(this, e.Location);
@@ -294,9 +293,8 @@ internal abstract class Timeline : System.Windows.Forms.Control {
     /// end.
     /// </summary>
     private bool IsIndependentOf(Spaghetti.Projects.Layer[] layers, Spaghetti.Projects.Layer target) {
-        Spaghetti.Projects.Layer[] array = layers;
-        for (int i = 0; i < array.Length; i++) {
-            Spaghetti.Projects.Layer layer = array[i];
+        for (int i = 0; i < layers.Length; i++) {
+            Spaghetti.Projects.Layer layer = layers[i];
             if (layer == target || !this.IsIndependentOf(layer.SourceLayers, target)) {
                 return false;
             }
@@ -308,8 +306,7 @@ internal abstract class Timeline : System.Windows.Forms.Control {
         System.Windows.Forms.MenuItem menuItem = (System.Windows.Forms.MenuItem)sender;
         Spaghetti.Projects.Layer layer = (Spaghetti.Projects.Layer)menuItem.Tag;
         // The chosen layer is flagged as a source whether it is being added or removed.
-        bool isSource = true;
-        layer.IsSource = isSource;
+        layer.IsSource = true;
         System.Collections.Generic.List<Spaghetti.Projects.Layer> list = new System.Collections.Generic.List<Spaghetti.Projects.Layer>(this.ActiveLayer.SourceLayers);
         // Checked reflects the state when the menu was built: an unchecked entry adds the layer, a
         // checked one removes it. The Contains checks keep the list free of duplicates.
