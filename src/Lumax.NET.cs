@@ -126,7 +126,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
     private int _handle;
     private SpotBuffer _points;
     private SpotBuffer _blankOnly;
-    private ushort _intensity = 0;
+    private ushort _ttlWord = 0;
     private byte[] _dmxData = new byte[513];
 
     public LumaxDevice(int deviceIndex) : base(deviceIndex)
@@ -163,7 +163,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
     {
         // Clamps the rate to 250..70000 (0x11170) points per second, so a request of 100 becomes
         // 250 and one of 90000 becomes 70000.
-        int num = Math.Min(Math.Max(pps, 250), 0x11170);
+        int clampedPps = Math.Min(Math.Max(pps, 250), 0x11170);
         // An empty path is never sent as a zero-length frame; the output is blanked instead.
         if (path.Points.Length == 0)
         {
@@ -179,7 +179,7 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
         {
             return -1;
         }
-        if (Lumax_SendFrame(this._handle, this._points.Spots, this._points.Spots.Length, num, 0, ref buffer) != 0)
+        if (Lumax_SendFrame(this._handle, this._points.Spots, this._points.Spots.Length, clampedPps, 0, ref buffer) != 0)
         {
             return -1;
         }
@@ -197,10 +197,10 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
 
     public int ClearData()
     {
-        int num3 = 0;
+        int buffer = 0;
         // Sends only the first point of the blank buffer, the black spot at the centre (0x7fff),
         // at 1000 points per second.
-        if (Lumax_SendFrame(this._handle, this._blankOnly.Spots, 1, 0x3e8, 0, ref num3) == 0)
+        if (Lumax_SendFrame(this._handle, this._blankOnly.Spots, 1, 0x3e8, 0, ref buffer) == 0)
         {
             return 0;
         }
@@ -223,22 +223,22 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
     {
         // Builds a mask of channelCount ones, e.g. channelCount 3 gives (2 << 2) - 1 = 7. The mask
         // is then moved to start at the 1-based indexOfBit, so indexOfBit 2 gives 0b1110.
-        ushort num2 = (ushort) ((2 << (channelCount - 1)) - 1);
-        ushort b = (ushort) (num2 << (indexOfBit - 1));
-        ushort num = (ushort) ~b;
+        ushort fieldMask = (ushort) ((2 << (channelCount - 1)) - 1);
+        ushort shiftedMask = (ushort) (fieldMask << (indexOfBit - 1));
+        ushort keepMask = (ushort) ~shiftedMask;
         // Value is shifted into place without being masked, so any bits above channelCount also
         // land in the result.
-        ushort num3 = (ushort) (value << (indexOfBit - 1));
+        ushort word = (ushort) (value << (indexOfBit - 1));
         // Keeps all lines outside the target field as they were last written, so separate callers
         // can each own a field of the shared TTL word.
-        ushort kept = (ushort) (this._intensity & num);
-        num3 = (ushort) (num3 | kept);
-        // The driver is only called when the word actually changes; _intensity caches the last
+        ushort kept = (ushort) (this._ttlWord & keepMask);
+        word = (ushort) (word | kept);
+        // The driver is only called when the word actually changes; _ttlWord caches the last
         // value sent, which is why it must be updated together with the call.
-        if (this._intensity != num3)
+        if (this._ttlWord != word)
         {
-            Lumax_SetTTL(this._handle, num3);
-            this._intensity = num3;
+            Lumax_SetTTL(this._handle, word);
+            this._ttlWord = word;
         }
     }
 
@@ -306,9 +306,9 @@ internal class LumaxDevice : DeviceHandle, IChannelOutput, DmxDeviceHandle, Proj
                 // Shifts signed coordinates into the unsigned device range: X = -32768 gives 0, X
                 // = 0 gives 32768 (centre), X = 32767 gives 65535. Values outside the short range
                 // wrap on the ushort cast.
-                int num3 = 0x8000 + point.X;
-                int num4 = 0x8000 + point.Y;
-                this.Spots[i] = new LumaxDevice.LumaxSpot((ushort) num3, (ushort) num4, point.Tint);
+                int x = 0x8000 + point.X;
+                int y = 0x8000 + point.Y;
+                this.Spots[i] = new LumaxDevice.LumaxSpot((ushort) x, (ushort) y, point.Tint);
             }
         }
     }
@@ -490,7 +490,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
     private PixelBuffer _points;
     private ushort laserDevice;
     private LumaxNativeLibrary ildaEnum;
-    private bool moglich;
+    private bool isHermos;
 
     public LumaxFrameDevice(int deviceIndex, LumaxNativeLibrary ildaDevice) : base(deviceIndex)
     {
@@ -504,8 +504,8 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
         {
             throw new Exception("ILDA::SetMultiplexer( dev, 0, 0 ) failed.");
         }
-        this.moglich = ildaDevice.DriverDescription.StartsWith("Hermos");
-        if (this.moglich)
+        this.isHermos = ildaDevice.DriverDescription.StartsWith("Hermos");
+        if (this.isHermos)
         {
             OutputParameters mlParams = new OutputParameters();
             mlParams.scanspeed = 0x4e20;
@@ -562,7 +562,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
         this._points.LoadPixels(path);
         // Only drivers whose description does not start with the checked prefix take the scan
         // speed per frame; the others keep the fixed speed set when the output was opened.
-        if (!this.moglich)
+        if (!this.isHermos)
         {
             OutputParameters mlParams = new OutputParameters();
             mlParams.flags = 7;
@@ -576,26 +576,26 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, this._points.Pixels, this._points.Pixels.Length);
             return 0;
         }
-        int num3 = 0;
-        int num4 = this._points.Pixels.Length;
-        int num5 = 0;
+        int sent = 0;
+        int total = this._points.Pixels.Length;
+        int chunk = 0;
         LumaxPixel[] points = this._points.Pixels;
         // This branch splits the frame into chunks of at most 199 points, e.g. 450 points go out
         // as 199, 199 and 52, and is followed by one Flush so the chunks are presented together.
-        while ((num4 - num3) > 0)
+        while ((total - sent) > 0)
         {
-            if ((num4 - num3) >= 0xc7)
+            if ((total - sent) >= 0xc7)
             {
-                num5 = 199;
+                chunk = 199;
             }
             else
             {
-                num5 = num4 - num3;
+                chunk = total - sent;
             }
-            LumaxPixel[] destinationArray = new LumaxPixel[num5];
-            Array.Copy(points, num3, destinationArray, 0, num5);
-            num3 += num5;
-            this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, destinationArray, num5);
+            LumaxPixel[] destinationArray = new LumaxPixel[chunk];
+            Array.Copy(points, sent, destinationArray, 0, chunk);
+            sent += chunk;
+            this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, destinationArray, chunk);
         }
         if (this.ildaEnum.Flush != null)
         {
@@ -623,7 +623,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
 
     public int ClearData()
     {
-        if (!this.moglich)
+        if (!this.isHermos)
         {
             OutputParameters mlParams = new OutputParameters();
             mlParams.flags = 7;
@@ -632,7 +632,7 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             this.ildaEnum.SetParameters.Invoke(this.laserDevice, 0, ref mlParams);
         }
         this.ildaEnum.SendPixels.Invoke(this.laserDevice, 0, this._blankOnly.Pixels, 1);
-        if (this.moglich && (this.ildaEnum.Flush != null))
+        if (this.isHermos && (this.ildaEnum.Flush != null))
         {
             this.ildaEnum.Flush.Invoke(this.laserDevice);
         }
@@ -664,11 +664,11 @@ internal class LumaxFrameDevice : DeviceHandle, ProjectorDriver
             for (int i = 0; i < length; i++)
             {
                 ColoredPoint point = points.Points[i];
-                int num3 = 0x8000 + point.X;
-                int num4 = 0x8000 + point.Y;
+                int x = 0x8000 + point.X;
+                int y = 0x8000 + point.Y;
                 // Same centring as the first driver, then >> 4 drops to a 12-bit range: X = 0
                 // gives 2048, X = -32768 gives 0, X = 32767 gives 4095.
-                this.Pixels[i] = new LumaxPixel((ushort) (num3 >> 4), (ushort) (num4 >> 4), point.Tint);
+                this.Pixels[i] = new LumaxPixel((ushort) (x >> 4), (ushort) (y >> 4), point.Tint);
             }
         }
     }
