@@ -367,7 +367,7 @@ class MainForm : Form
 		// was opened, because a successful open changes state and decides output itself.
 		EnablePreviewOutput(false);
 		bool opened = false;
-		if (!CheckNotTransient())
+		if (!IsTransient())
 		{
 			using (OpenFileDialog dialog = new OpenFileDialog())
 			{
@@ -639,7 +639,7 @@ class MainForm : Form
 
 	void NewProjectMenu(object sender, System.EventArgs e)
 	{
-		if(CheckNotTransient())
+		if(IsTransient())
 			return;
 
 		using (MappingsDialog dialog = new MappingsDialog(null))
@@ -683,7 +683,7 @@ class MainForm : Form
 
 	void NewPlaylistMenu(object sender, EventArgs e)
 	{
-		if(CheckNotTransient())
+		if(IsTransient())
 			return;
 
 		OnStateChange(PlaybackMode.PlaylistEditing);
@@ -2194,10 +2194,9 @@ class MainForm : Form
 		base.OnShown(e);
 	}
 
-	bool CheckNotTransient()
+	bool IsTransient()
 	{
-		bool bTransient = false;
-		return bTransient;
+		return false;
 	}
 
 	protected override void OnClosing(CancelEventArgs e)
@@ -2206,7 +2205,7 @@ class MainForm : Form
 		if(mPlayer != null)
 			mPlayer.Stop(true);
 
-		if(CheckNotTransient())
+		if(IsTransient())
 		{
 			e.Cancel = true;
 		}
@@ -2376,7 +2375,7 @@ class MainForm : Form
 		}
 	}
 
-	void MEnglishMenuClick(object sender, EventArgs e)
+	void LanguageMenuClick(object sender, EventArgs e)
 	{
 		ToolStripMenuItem item=sender as ToolStripMenuItem;
 		// The items use CheckOnClick, so clicking the already-checked language unchecks it and
@@ -3462,28 +3461,28 @@ class MainForm : Form
 		this.mEnglishMenu.CheckOnClick = true;
 		this.mEnglishMenu.Name = StringTable.Get(10274);
 		resources.ApplyResources(this.mEnglishMenu, StringTable.Get(10274));
-		this.mEnglishMenu.Click += new System.EventHandler(this.MEnglishMenuClick);
+		this.mEnglishMenu.Click += new System.EventHandler(this.LanguageMenuClick);
 		// 
 		// mFrenchMenu
 		// 
 		this.mFrenchMenu.CheckOnClick = true;
 		this.mFrenchMenu.Name = StringTable.Get(10322);
 		resources.ApplyResources(this.mFrenchMenu, StringTable.Get(10322));
-		this.mFrenchMenu.Click += new System.EventHandler(this.MEnglishMenuClick);
+		this.mFrenchMenu.Click += new System.EventHandler(this.LanguageMenuClick);
 		// 
 		// mGermanMenu
 		// 
 		this.mGermanMenu.CheckOnClick = true;
 		this.mGermanMenu.Name = StringTable.Get(10307);
 		resources.ApplyResources(this.mGermanMenu, StringTable.Get(10307));
-		this.mGermanMenu.Click += new System.EventHandler(this.MEnglishMenuClick);
+		this.mGermanMenu.Click += new System.EventHandler(this.LanguageMenuClick);
 		// 
 		// mRussianMenu
 		// 
 		this.mRussianMenu.CheckOnClick = true;
 		this.mRussianMenu.Name = StringTable.Get(10316);
 		resources.ApplyResources(this.mRussianMenu, StringTable.Get(10316));
-		this.mRussianMenu.Click += new System.EventHandler(this.MEnglishMenuClick);
+		this.mRussianMenu.Click += new System.EventHandler(this.LanguageMenuClick);
 		// 
 		// mToolsMenu
 		// 
