@@ -782,14 +782,14 @@ class MainForm : Form
 			}
 			mShowControlTablet.Refresh();
 			mProject.RemoveIldaFile(fileName);
-			mFileBrowser.RefreshItem(fileName);
+			mFileBrowser.RemoveItem(fileName);
 			mProject.IsDirty = true;
 		}
 		else if (MessageBox.Show(Spaghetti.Properties.Resources.Text014, Spaghetti.Properties.Resources.Text012,
 			MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 		{
 			mProject.RemoveIldaFile(fileName);
-			mFileBrowser.RefreshItem(fileName);
+			mFileBrowser.RemoveItem(fileName);
 			mProject.IsDirty = true;
 		}
 	}
@@ -2588,7 +2588,7 @@ class MainForm : Form
 				{
 					// Strips from the selected files are written in sorted file-name order, as one
 					// true-colour 3D set.
-					StripSet.ShowError(saveDialog.FileName, strips.ToArray(), IldaFormat.TrueColor3D, false);
+					StripSet.SaveStrips(saveDialog.FileName, strips.ToArray(), IldaFormat.TrueColor3D, false);
 				}
 			}
 		}

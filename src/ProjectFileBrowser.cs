@@ -116,7 +116,7 @@ class ProjectFileBrowser : UserControl
     /// Removes a specified file from the project thumbnails.
     /// </summary>
     /// <param name="fileName">The file name within the root path.</param>
-    public void RefreshItem(string fileName)
+    public void RemoveItem(string fileName)
     {
         // The name is lower-cased the same way AddFiles stored it, or the remove would find
         // nothing.

@@ -43,7 +43,7 @@ public class StripSet
     /// <summary>
     /// Writes the strips to path as one set, one frame each; a failure is reported in a message.
     /// </summary>
-    public static void ShowError(string path, ColorStrip[] strips, IldaFormat format, bool compress)
+    public static void SaveStrips(string path, ColorStrip[] strips, IldaFormat format, bool compress)
     {
         try
         {

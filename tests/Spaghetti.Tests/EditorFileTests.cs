@@ -26,7 +26,7 @@ public class EditorFileTests
             owner.FileWriter = browser;
             List<string> copied = new List<string>();
             browser.FileCopied += (s, e) => { copied.Add(e.FilePath); owner.AddIldaFile(e.FilePath); };
-            browser.FileRemoveRequested += (s, e) => browser.RefreshItem(Path.GetFileName(e.FilePath));
+            browser.FileRemoveRequested += (s, e) => browser.RemoveItem(Path.GetFileName(e.FilePath));
 
             // A folder is picked, its file is selected and "copy into the project" is chosen.
             Call(browser, "OnDirectoryPathChanged", browser, new PathEventArgs(source));
