@@ -690,7 +690,7 @@ class ProjectorSettingsForm : Form
     /// Hooked to MouseDown on the pitch, yaw and skew sliders. A right click sets the clicked
     /// slider to 0, then all four values are read back from their sliders.
     /// </summary>
-    private void ConeFormMouseUp(object sender, MouseEventArgs e)
+    private void PerspectiveSliderMouseDown(object sender, MouseEventArgs e)
     {
         switch ( e.Button )
         {
@@ -727,7 +727,7 @@ class ProjectorSettingsForm : Form
     /// <summary>
     /// Puts back the clones taken when the dialog opened, which drops every edit, then closes.
     /// </summary>
-    private void DoubleClickCancel(object sender, EventArgs e)
+    private void CancelButtonClick(object sender, EventArgs e)
     {
         for (int i = 0; i < _originalSettings.Length; i++)
         {
@@ -1217,7 +1217,7 @@ class ProjectorSettingsForm : Form
         this.cancelButton.Name = "cancelButton";
         this._toolTip.SetToolTip(this.cancelButton, resources.GetString("cancelButton.ToolTip"));
         this.cancelButton.UseVisualStyleBackColor = false;
-        this.cancelButton.Click += new EventHandler(this.DoubleClickCancel);
+        this.cancelButton.Click += new EventHandler(this.CancelButtonClick);
 
         resources.ApplyResources(this._patternComboBox, "_patternComboBox");
         this._patternComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -1338,7 +1338,7 @@ class ProjectorSettingsForm : Form
         this._pitchSlider.TickFrequency = 3;
         this._toolTip.SetToolTip(this._pitchSlider, resources.GetString("_pitchSlider.ToolTip"));
         this._pitchSlider.Scroll += new EventHandler(this.PitchValueChanged);
-        this._pitchSlider.MouseDown += new MouseEventHandler(this.ConeFormMouseUp);
+        this._pitchSlider.MouseDown += new MouseEventHandler(this.PerspectiveSliderMouseDown);
 
         resources.ApplyResources(this._yawSlider, "_yawSlider");
         this._yawSlider.Maximum = 25;
@@ -1347,7 +1347,7 @@ class ProjectorSettingsForm : Form
         this._yawSlider.TickFrequency = 3;
         this._toolTip.SetToolTip(this._yawSlider, resources.GetString("_yawSlider.ToolTip"));
         this._yawSlider.Scroll += new EventHandler(this.YawValueChanged);
-        this._yawSlider.MouseDown += new MouseEventHandler(this.ConeFormMouseUp);
+        this._yawSlider.MouseDown += new MouseEventHandler(this.PerspectiveSliderMouseDown);
 
         resources.ApplyResources(this._yawLabel, "_yawLabel");
         this._yawLabel.Name = "_yawLabel";
@@ -1372,7 +1372,7 @@ class ProjectorSettingsForm : Form
         this._vSkewSlider.TickFrequency = 3;
         this._toolTip.SetToolTip(this._vSkewSlider, resources.GetString("_vSkewSlider.ToolTip"));
         this._vSkewSlider.Scroll += new EventHandler(this.VskewValueChanged);
-        this._vSkewSlider.MouseDown += new MouseEventHandler(this.ConeFormMouseUp);
+        this._vSkewSlider.MouseDown += new MouseEventHandler(this.PerspectiveSliderMouseDown);
 
         resources.ApplyResources(this._hSkewSlider, "_hSkewSlider");
         this._hSkewSlider.Maximum = 25;
@@ -1381,7 +1381,7 @@ class ProjectorSettingsForm : Form
         this._hSkewSlider.TickFrequency = 3;
         this._toolTip.SetToolTip(this._hSkewSlider, resources.GetString("_hSkewSlider.ToolTip"));
         this._hSkewSlider.Scroll += new EventHandler(this.HskewValueChanged);
-        this._hSkewSlider.MouseDown += new MouseEventHandler(this.ConeFormMouseUp);
+        this._hSkewSlider.MouseDown += new MouseEventHandler(this.PerspectiveSliderMouseDown);
 
         resources.ApplyResources(this._perspectiveGroupBox, "_perspectiveGroupBox");
         this._perspectiveGroupBox.Controls.Add(this._swapXYCheckBox);
