@@ -107,7 +107,7 @@ using System.IO;
         /// Walks every present HID interface and stops at the first that passes all filters; an
         /// empty string or zero filter is ignored. The matching handle is left open in hObj.
         /// </summary>
-        internal static bool FindDevice(string DevicePath, string m_DevicePath, ushort VendorID = 0, ushort ProductID = 0, ushort VersionNumber = 0, string TargetSerialNumber = "")
+        internal static bool FindDevice(string ProductName, string ManufacturerName, ushort VendorID = 0, ushort ProductID = 0, ushort VersionNumber = 0, string TargetSerialNumber = "")
         {
             var HidGuid = new Guid();
             Int32 Index = 0;
@@ -198,14 +198,12 @@ using System.IO;
                     // each filter below can then only clear the flag.
                     bMatch = str_product !=  string.Empty || str_manufacturer !=  string.Empty || VendorId != 0 || ProductId != 0 || VerNumber != 0 || str_serial !=  string.Empty;
 
-                    // DevicePath is compared to the product string and m_DevicePath to the
-                    // manufacturer string, not to a file path.
-                    if (DevicePath != String.Empty)
-                        if (str_product != DevicePath)
+                    if (ProductName != String.Empty)
+                        if (str_product != ProductName)
                             bMatch = false;
 
-                    if (m_DevicePath != String.Empty)
-                        if (str_manufacturer != m_DevicePath)
+                    if (ManufacturerName != String.Empty)
+                        if (str_manufacturer != ManufacturerName)
                             bMatch = false;
 
                     if (VendorID != 0)
