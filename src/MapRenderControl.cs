@@ -57,7 +57,7 @@ internal class MapRenderControl : UserControl
   private List<ColorStrip> routes = new List<ColorStrip>();
   public MapRenderControl()
   {
-    Logger.Debug(StringTable.dlf(11795), (Exception) null);
+    Logger.Debug(StringTable.dlf(11795), null);
     synchronizationContext = SynchronizationContext.Current;
     InitializeComponent();
     renderPanel.Resize += new EventHandler(OnRenderPanelResize);
@@ -90,7 +90,7 @@ internal class MapRenderControl : UserControl
 
   public void InitializeDevice()
   {
-    Logger.Debug(StringTable.dlf(11781), (Exception) null);
+    Logger.Debug(StringTable.dlf(11781), null);
     try
     {
       direct3D = new Direct3D();
@@ -117,16 +117,16 @@ internal class MapRenderControl : UserControl
       if ((deviceCaps.DeviceCaps & DeviceCaps.HWTransformAndLight) == DeviceCaps.HWTransformAndLight)
       {
         createFlags = CreateFlags.HardwareVertexProcessing;
-        Logger.Debug(StringTable.dlf(11811), (Exception) null);
+        Logger.Debug(StringTable.dlf(11811), null);
       }
       else
       {
-        Logger.Debug(StringTable.dlf(11864), (Exception) null);
+        Logger.Debug(StringTable.dlf(11864), null);
       }
       if ((deviceCaps.DeviceCaps & DeviceCaps.PureDevice) == DeviceCaps.PureDevice)
       {
         createFlags |= CreateFlags.PureDevice;
-        Logger.Debug(StringTable.dlf(11893), (Exception) null);
+        Logger.Debug(StringTable.dlf(11893), null);
       }
       device = new Device(direct3D, 0, DeviceType.Hardware, renderPanel.Handle, createFlags,
         new PresentParameters[1]
@@ -137,7 +137,7 @@ internal class MapRenderControl : UserControl
     }
     catch (Exception ex)
     {
-      Logger.Debug(StringTable.dlf(11873) + ex.ToString(), (Exception) null);
+      Logger.Debug(StringTable.dlf(11873) + ex.ToString(), null);
       // Any setup failure is logged and rethrown as ArgumentException with the cause kept as the
       // inner exception.
       throw new ArgumentException(StringTable.dlf(12167), ex);
@@ -252,7 +252,7 @@ internal class MapRenderControl : UserControl
     }
     catch (Exception ex)
     {
-      Logger.Debug(ex.ToString(), (Exception) null);
+      Logger.Debug(ex.ToString(), null);
       if (sceneBegun)
       {
         try
@@ -338,12 +338,12 @@ internal class MapRenderControl : UserControl
     {
       // Points are drawn from the second range, so the stream offset must match the lock offset
       // above.
-      device.SetStreamSource(0, screenVertexBuffer, screenVertexSize*20000, Marshal.SizeOf(typeof (MapRenderControl.ScreenVertex)));
+      device.SetStreamSource(0, screenVertexBuffer, screenVertexSize*20000, screenVertexSize);
       device.DrawPrimitives(PrimitiveType.PointList, 0, pointCount);
     }
     if (lineCount > 0)
     {
-      device.SetStreamSource(0, screenVertexBuffer, 0, Marshal.SizeOf(typeof (MapRenderControl.ScreenVertex)));
+      device.SetStreamSource(0, screenVertexBuffer, 0, screenVertexSize);
       device.DrawPrimitives(PrimitiveType.LineList, 0, lineCount);
     }
     }
@@ -404,17 +404,17 @@ internal class MapRenderControl : UserControl
     }
     device.VertexFormat = WorldVertex.Format;
     // Point lines are drawn from the second range, which starts at vertex 30000.
-    device.SetStreamSource(0, worldVertexBuffer, worldVertexSize*30000, Marshal.SizeOf(typeof (MapRenderControl.WorldVertex)));
+    device.SetStreamSource(0, worldVertexBuffer, worldVertexSize*30000, worldVertexSize);
     if (pointCount > 0)
     {
       device.DrawPrimitives(PrimitiveType.LineList, 0, pointCount);
     }
-    device.SetStreamSource(0, worldVertexBuffer, 0, Marshal.SizeOf(typeof (MapRenderControl.WorldVertex)));
+    device.SetStreamSource(0, worldVertexBuffer, 0, worldVertexSize);
     // Unlike the other passes, this draw is not guarded by a zero count.
     device.DrawPrimitives(PrimitiveType.TriangleList, 0, triangleCount);
     if (outlineCount > 0)
     {
-      device.SetStreamSource(0, worldVertexBuffer, worldVertexSize*50000, Marshal.SizeOf(typeof (MapRenderControl.WorldVertex)));
+      device.SetStreamSource(0, worldVertexBuffer, worldVertexSize*50000, worldVertexSize);
       device.DrawPrimitives(PrimitiveType.LineList, 0, outlineCount);
     }
     }
@@ -459,7 +459,7 @@ internal class MapRenderControl : UserControl
     MapRenderControl.RouteApplier applier = new MapRenderControl.RouteApplier();
     applier.owner = this;
     applier.routes = b;
-    synchronizationContext.Send(new SendOrPostCallback(applier.ApplyRoutes), (object) null);
+    synchronizationContext.Send(new SendOrPostCallback(applier.ApplyRoutes), null);
   }
 
   [Browsable(true)]
@@ -584,7 +584,7 @@ internal class MapRenderControl : UserControl
       return;
     try
     {
-      RouteChanged((object) this, new DeviceEventArgs(string.Empty, b));
+      RouteChanged(this, new DeviceEventArgs(string.Empty, b));
     }
     catch
     {
@@ -614,7 +614,7 @@ internal class MapRenderControl : UserControl
     routes.AddRange(b);
     // The slider maximum is updated later on the UI thread, while lastIndex is set immediately, so
     // they can differ briefly.
-    synchronizationContext.Post(new SendOrPostCallback(UpdateTrackBarMaximum), (object) null);
+    synchronizationContext.Post(new SendOrPostCallback(UpdateTrackBarMaximum), null);
     lastIndex = routes.Count - 1;
   }
 
@@ -636,8 +636,8 @@ internal class MapRenderControl : UserControl
     if (!playing)
       return;
     // The position label is only refreshed while playing.
-    positionLabel.Text = string.Format(StringTable.dlf(12199), (object) (currentIndex + 1), (object) Resources.ResourceText17,
-      (object) routes.Count);
+    positionLabel.Text = string.Format(StringTable.dlf(12199), currentIndex + 1, Resources.ResourceText17,
+      routes.Count);
   }
 
   private void OnRenderPanelMouseClick(object sender, MouseEventArgs e)
@@ -731,27 +731,27 @@ internal class MapRenderControl : UserControl
     toolStrip.Stretch = true;
     componentResourceManager.ApplyResources(firstButton, StringTable.dlf(12243));
     firstButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-    firstButton.Image = (Image) Resources.ResourceBitmap07;
+    firstButton.Image = Resources.ResourceBitmap07;
     firstButton.Name = StringTable.dlf(12243);
     firstButton.Click += (new EventHandler(OnFirstClick));
     componentResourceManager.ApplyResources(previousButton, StringTable.dlf(12254));
     previousButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-    previousButton.Image = (Image) Resources.ResourceBitmap04;
+    previousButton.Image = Resources.ResourceBitmap04;
     previousButton.Name = StringTable.dlf(12254);
     previousButton.Click += (new EventHandler(OnPreviousClick));
     componentResourceManager.ApplyResources(nextButton, StringTable.dlf(12239));
     nextButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-    nextButton.Image =(Image) Resources.ResourceBitmap08;
+    nextButton.Image = Resources.ResourceBitmap08;
     nextButton.Name = StringTable.dlf(12239);
     nextButton.Click += (new EventHandler(OnNextClick));
     componentResourceManager.ApplyResources(playButton, StringTable.dlf(21801));
     playButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-    playButton.Image = (Image) Resources.ResourceBitmap06;
+    playButton.Image = Resources.ResourceBitmap06;
     playButton.Name = StringTable.dlf(21801);
     playButton.Click += (new EventHandler(OnPlayClick));
     componentResourceManager.ApplyResources(pauseButton, StringTable.dlf(21846));
     pauseButton.DisplayStyle = ToolStripItemDisplayStyle.Image;
-    pauseButton.Image = (Image) Resources.ResourceBitmap05;
+    pauseButton.Image = Resources.ResourceBitmap05;
     pauseButton.Name = StringTable.dlf(21846);
     pauseButton.Click += (new EventHandler(OnPauseClick));
     componentResourceManager.ApplyResources(separator, StringTable.dlf(12285));
@@ -843,7 +843,7 @@ internal class MapRenderControl : UserControl
         owner.playTimer.Enabled = false;
         owner.routes.Clear();
         owner.currentIndex = owner.lastIndex = 0;
-        owner.SetPoints((ColoredPoint[]) null);
+        owner.SetPoints(null);
         owner.toolStrip.Visible = false;
         owner.trackBarPanel.Visible = false;
         return;
@@ -856,7 +856,7 @@ internal class MapRenderControl : UserControl
           owner.trackBarPanel.Visible = true;
         }
         // The list is copied so later AppendRoutes calls do not change the caller's array.
-        owner.routes = new List<ColorStrip>((IEnumerable<ColorStrip>) routes);
+        owner.routes = new List<ColorStrip>(routes);
         owner.positionTrackBar.Maximum = routes.Length;
         owner.positionTrackBar.Value = 1;
         owner.currentIndex = 0;
