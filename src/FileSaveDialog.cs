@@ -196,7 +196,7 @@ internal class FileSaveDialog
         bottomLeft.X = itemRect.Left;
         bottomLeft.Y = itemRect.Bottom;
         ScreenToClient(dialog, ref bottomLeft);
-        labelHandle = CreateWindowEx(0, StringTable.dlf(23924), StringTable.dlf(23933), 1342242816u, bottomLeft.X, bottomLeft.Y + 14, 200, 100, dialog, 0, 0, 0);
+        labelHandle = CreateWindowEx(0, StringTable.dlf(23924), StringTable.dlf(23933), WS_CHILD | WS_VISIBLE | WS_TABSTOP, bottomLeft.X, bottomLeft.Y + 14, 200, 100, dialog, 0, 0, 0);
         SetWindowText(labelHandle, string.Concat(StringTable.dlf(23909), Spaghetti.Properties.Resources.dxp, StringTable.dlf(23890)));
         // Reuses the dialog font so the created controls match the standard ones.
         int font = SendMessage(typeLabel, WM_GETFONT, 0, 0);
@@ -215,7 +215,7 @@ internal class FileSaveDialog
         ScreenToClient(dialog, ref topRight);
         // The combo takes the width of control 1136 and sits 8 pixels below it; the height of 100
         // covers the dropped-down list.
-        comboHandle = CreateWindowEx(0, StringTable.dlf(23915), StringTable.dlf(24210), 1342243331u, bottomLeft.X, bottomLeft.Y + 8, topRight.X - bottomLeft.X, 100, dialog, 0, 0, 0);
+        comboHandle = CreateWindowEx(0, StringTable.dlf(23915), StringTable.dlf(24210), WS_CHILD | WS_VISIBLE | WS_TABSTOP | CBS_HASSTRINGS | CBS_DROPDOWNLIST, bottomLeft.X, bottomLeft.Y + 8, topRight.X - bottomLeft.X, 100, dialog, 0, 0, 0);
         SendMessage(comboHandle, WM_SETFONT, font, 0);
         // The order of these four strings must match the index mapping used in the WM_NOTIFY
         // branch.
@@ -273,7 +273,7 @@ internal class FileSaveDialog
         ofn.Owner = global::System.Windows.Forms.Form.ActiveForm.Handle;
         screen = System.Windows.Forms.Screen.FromControl(System.Windows.Forms.Form.ActiveForm);
         // The flag set must include OFN_ENABLEHOOK and OFN_EXPLORER, or HookProc is never called.
-        ofn.Flags = 591910;
+        ofn.Flags = OFN_EXPLORER | OFN_NOTESTFILECREATE | OFN_PATHMUSTEXIST | OFN_ENABLEHOOK | OFN_HIDEREADONLY | OFN_OVERWRITEPROMPT;
         // The delegate must stay alive while the native dialog runs; it is held in ofn until
         // GetSaveFileName returns.
         ofn.Hook = new FileSaveDialog.DialogHookProc(HookProc);
