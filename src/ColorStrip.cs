@@ -102,8 +102,7 @@ public class ColorStrip
     {
         // Maps the signed 16-bit range onto 0..size; e.g. size 256 gives divide 255, so X 0
         // becomes 32768 / 255 = 128. Y is flipped because bitmap rows grow downward.
-        int tmp = ushort.MaxValue / size;
-        int divide = tmp;
+        int divide = ushort.MaxValue / size;
 
         int x1, x2, y1, y2;
         Bitmap bmp = new Bitmap(size, size);
@@ -165,18 +164,18 @@ public class ColorStrip
         long X = prev.X - curr.X;
         long Y = prev.Y - curr.Y;
 
-        double dBXY = Math.Sqrt(X * X + Y * Y);
+        double distance = Math.Sqrt(X * X + Y * Y);
         // e.g. a distance of 12000 at density 2400 gives 5 - 1 = 4 points; anything under twice
         // the density gives none.
-        int days = (int)(dBXY / density) - 1;
+        int pointCount = (int)(distance / density) - 1;
 
-        if (days < 1)
+        if (pointCount < 1)
         {
             return new ColoredPoint[0];
         }
         else
         {
-            return Interpolate(prev, curr, days);
+            return Interpolate(prev, curr, pointCount);
         }
     }
     public static int InterpolationStep = 2400;
