@@ -79,8 +79,8 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
             directoryBrowser.CurrentPath = value;
         }
     }
-    private void OnDirectoryPathChanged(object b, PathEventArgs c) {
-        currentFolder = c.Path;
+    private void OnDirectoryPathChanged(object sender, PathEventArgs e) {
+        currentFolder = e.Path;
         showsListView.Items.Clear();
         try {
             // The whole listing is abandoned if the folder cannot be read or is gone.
@@ -113,7 +113,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         catch (System.IO.IOException) {
         }
     }
-    private void OnAddShowClick(object n, System.EventArgs f) {
+    private void OnAddShowClick(object sender, System.EventArgs e) {
         // This runs only from the context menu, which appears only after a right-click on an item.
         // MouseDown has already selected that item, so SelectedItems[0] is there.
         System.Windows.Forms.ListViewItem selected = showsListView.SelectedItems[0];
@@ -126,14 +126,14 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         playList.AddShow(item.Tag.ToString());
         playList.IsModified = true;
     }
-    private void OnShowsMouseDown(object a, System.Windows.Forms.MouseEventArgs e) {
+    private void OnShowsMouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
         if (e.Button != System.Windows.Forms.MouseButtons.Right)
             return;
         var item = showsListView.HitTest(e.Location).Item;
         if (item != null)
             item.Selected = true;
     }
-    private void OnShowsMouseUp(object a, System.Windows.Forms.MouseEventArgs e) {
+    private void OnShowsMouseUp(object sender, System.Windows.Forms.MouseEventArgs e) {
         if (e.Button == System.Windows.Forms.MouseButtons.Right) {
             var item = showsListView.HitTest(e.Location).Item;
             if (item != null) {
@@ -144,7 +144,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
             }
         }
     }
-    private void OnMoveUpClick(object o, System.EventArgs e) {
+    private void OnMoveUpClick(object sender, System.EventArgs e) {
         // The button is enabled only when a row above the selection exists, so i - 1 is at least
         // 0.
         var i = playlistListView.SelectedIndices[0];
@@ -157,7 +157,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         show.Selected = true;
         playList.IsModified = true;
     }
-    private void OnMoveDownClick(object o, System.EventArgs e) {
+    private void OnMoveDownClick(object sender, System.EventArgs e) {
         // The button is enabled only when a row below exists, so i + 1 stays within the list.
         var i = playlistListView.SelectedIndices[0];
         var show = playlistListView.SelectedItems[0];
@@ -167,7 +167,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         show.Selected = true;
         playList.IsModified = true;
     }
-    private void OnRemoveClick(object o, System.EventArgs e) {
+    private void OnRemoveClick(object sender, System.EventArgs e) {
         int i = playlistListView.SelectedIndices[0];
         {
             playList.Remove(i);
@@ -175,7 +175,7 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         }
         playList.IsModified = true;
     }
-    private void OnPlaylistSelectedIndexChanged(object o, System.EventArgs e) {
+    private void OnPlaylistSelectedIndexChanged(object sender, System.EventArgs e) {
         bool selected = playlistListView.SelectedIndices.Count > 0;
         int index = 0;
         if (selected) {
@@ -185,9 +185,9 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         moveUpButton.Enabled = selected && index > 0;
         moveDownButton.Enabled = selected && index < playlistListView.Items.Count - 1;
     }
-    private void OnPlaylistDragDrop(object b, System.Windows.Forms.DragEventArgs c) {
-        var item = (System.Windows.Forms.ListViewItem)c.Data.GetData(typeof(System.Windows.Forms.ListViewItem));
-        var p = playlistListView.PointToClient(new System.Drawing.Point(c.X, c.Y));
+    private void OnPlaylistDragDrop(object sender, System.Windows.Forms.DragEventArgs e) {
+        var item = (System.Windows.Forms.ListViewItem)e.Data.GetData(typeof(System.Windows.Forms.ListViewItem));
+        var p = playlistListView.PointToClient(new System.Drawing.Point(e.X, e.Y));
         var target = playlistListView.HitTest(p).Item;
         playlistListView.Items.Remove(item);
         // Remove must come before Insert: if the dropped item is still in the list,
@@ -205,13 +205,13 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         playList.Shows = paths.ToArray();
         playList.IsModified = true;
     }
-    private void OnPlaylistItemDrag(object b, System.Windows.Forms.ItemDragEventArgs c) {
-        var listView = b as System.Windows.Forms.ListView;
-        listView.DoDragDrop(c.Item, System.Windows.Forms.DragDropEffects.Move);
+    private void OnPlaylistItemDrag(object sender, System.Windows.Forms.ItemDragEventArgs e) {
+        var listView = sender as System.Windows.Forms.ListView;
+        listView.DoDragDrop(e.Item, System.Windows.Forms.DragDropEffects.Move);
     }
-    private void OnPlaylistDragOver(object b, System.Windows.Forms.DragEventArgs c) {
-        c.Effect = System.Windows.Forms.DragDropEffects.None;
-        var item = c.Data.GetData(typeof(System.Windows.Forms.ListViewItem)) as System.Windows.Forms.ListViewItem;
+    private void OnPlaylistDragOver(object sender, System.Windows.Forms.DragEventArgs e) {
+        e.Effect = System.Windows.Forms.DragDropEffects.None;
+        var item = e.Data.GetData(typeof(System.Windows.Forms.ListViewItem)) as System.Windows.Forms.ListViewItem;
         if (item == null)
             return;
         var sourceListView = item.ListView;
@@ -219,13 +219,13 @@ internal class PlaylistEditor : System.Windows.Forms.UserControl {
         // Only items dragged from this same list are accepted. Rows from the shows tab never reach
         // the drop handler, which expects a row that can be removed and re-inserted here.
         if (sourceListView != playlistListView) return;
-        var p = playlistListView.PointToClient(new System.Drawing.Point(c.X, c.Y));
+        var p = playlistListView.PointToClient(new System.Drawing.Point(e.X, e.Y));
         var targetItem = playlistListView.HitTest(p);
         // A drop on empty space or on the item itself is refused, so the drop handler always gets
         // a non-null target that differs from the dragged item.
         if (targetItem.Item == null) return;
         if (targetItem.Item == item) return;
-        c.Effect = System.Windows.Forms.DragDropEffects.Move;
+        e.Effect = System.Windows.Forms.DragDropEffects.Move;
     }
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TabControl tabControl;
