@@ -33,7 +33,7 @@ internal partial class ThumbnailBrowser : UserControl {
     foreach (var lItem in lItems)
       lItem.Dispose();
   }
-  public void LoadFiles(string[] b) {
+  public void LoadFiles(string[] fileNames) {
     // A previous worker must stop before new items are added: Set asks it to stop, Join waits for
     // it, and Reset clears the signal so the new worker does not stop at once.
     if (mWorkerThread != null) {
@@ -43,7 +43,7 @@ internal partial class ThumbnailBrowser : UserControl {
     }
     // Copying keeps the caller's array unsorted; ordinal ignore-case sorting gives one fixed order
     // whatever the culture.
-    List<string> sortedFileNames = new List<string>(b);
+    List<string> sortedFileNames = new List<string>(fileNames);
     sortedFileNames.Sort(StringComparer.OrdinalIgnoreCase);
     flpThumbnails.SuspendLayout();
     for (int i = 0; i < sortedFileNames.Count; i++) {
@@ -85,9 +85,9 @@ internal partial class ThumbnailBrowser : UserControl {
 
     Clicked(null, e);
   }
-  public void AddThumbnails(StripSet[] b) {
+  public void AddThumbnails(StripSet[] ildaFiles) {
     flpThumbnails.SuspendLayout();
-    for (int i = 0; i < b.Length; i++) {
+    for (int i = 0; i < ildaFiles.Length; i++) {
       FileNode lItem = new FileNode();
       lItem.Width = lItem.Height = 50;
       lItem.MouseDown += Thumbnail_MouseDown;
@@ -97,13 +97,13 @@ internal partial class ThumbnailBrowser : UserControl {
 
       flpThumbnails.Controls.Add(lItem);
 
-      lItem.IldaFile = b[i];
-      lItem.Name = b[i].SourcePath;
+      lItem.IldaFile = ildaFiles[i];
+      lItem.Name = ildaFiles[i].SourcePath;
     }
     flpThumbnails.ResumeLayout();
   }
-  public void RemoveThumbnail(string b) {
-    Control lItem = flpThumbnails.Controls[b.ToLower()];
+  public void RemoveThumbnail(string fileName) {
+    Control lItem = flpThumbnails.Controls[fileName.ToLower()];
     if(lItem != null) {
       flpThumbnails.Controls.Remove(lItem);
       lItem.Dispose();
@@ -144,22 +144,22 @@ internal partial class ThumbnailBrowser : UserControl {
   private void FillThumbnailMetadata() {
     List<Control> lControlsToRemove = new List<Control>();
 
-    foreach (FileNode i in flpThumbnails.Controls) {
+    foreach (FileNode node in flpThumbnails.Controls) {
       // The stop request is checked between files, so a stop waits for the current load to finish.
       if (mStopEvent.WaitOne(0))
         break;  // thread was asked to die
-      StripSet lVideo;
+      StripSet ildaFile;
       try {
-        lVideo = StripSet.LoadStrips((string)i.Tag);
+        ildaFile = StripSet.LoadStrips((string)node.Tag);
       } catch {
-        lVideo = null;
+        ildaFile = null;
         // Any load failure marks the thumbnail for removal; removal waits until after the loop
         // because the collection is being enumerated.
-        lControlsToRemove.Add(i);
+        lControlsToRemove.Add(node);
       }
 
-      i.Loading = false;
-      i.IldaFile = lVideo;
+      node.Loading = false;
+      node.IldaFile = ildaFile;
     }
 
     foreach (var item in lControlsToRemove) {
