@@ -71,15 +71,15 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 	private UInt16 outputState;
 
 	[DllImport(DriverPath, CallingConvention = CallingConvention.StdCall, EntryPoint = "EasyLaseWriteFrame")]
-	static extern bool WriteFrameNative(ref int p0, LaserVertex[] p1, int p2, UInt16 p3);
+	static extern bool WriteFrameNative(ref int cardIndex, LaserVertex[] vertices, int byteCount, UInt16 pointsPerSecond);
 	[DllImport(DriverPath, CallingConvention = CallingConvention.StdCall, EntryPoint = "EasyLaseStop")]
-	static extern bool StopNative(ref int p0);
+	static extern bool StopNative(ref int cardIndex);
 	[DllImport(DriverPath, EntryPoint = "EasyLaseGetStatus")]
-	static extern int GetStatus(ref int p0);
+	static extern int GetStatus(ref int cardIndex);
 	[DllImport(DriverPath, CallingConvention = CallingConvention.StdCall, EntryPoint = "EasyLaseWriteTTL")]
-	static extern bool WriteTtl(ref int p0, UInt16 p1);
+	static extern bool WriteTtl(ref int cardIndex, UInt16 ttlBits);
 	[DllImport(DriverPath, CallingConvention = CallingConvention.StdCall, EntryPoint = "EasyLaseDMXOut")]
-	static extern bool DmxOut(ref int p0, Byte[] p1, UInt16 p2, UInt16 p3);
+	static extern bool DmxOut(ref int cardIndex, Byte[] values, UInt16 startChannel, UInt16 channelCount);
 
 	public EasyLaseProjector(int index)
 		: base(index)
@@ -216,13 +216,12 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		}
 	}
 
-	public void Write(int p0, Byte[] p1)
+	public void Write(int startChannel, Byte[] values)
 	{
 		lock (syncRoot)
 		{
-			// p0 is the start channel and the array length is the channel count. Both are cut to
-			// 16 bits.
-			DmxOut(ref deviceIndex, p1, (UInt16)p0, (UInt16)p1.Length);
+			// The array length is the channel count. Both are cut to 16 bits.
+			DmxOut(ref deviceIndex, values, (UInt16)startChannel, (UInt16)values.Length);
 		}
 	}
 

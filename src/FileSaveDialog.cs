@@ -16,40 +16,40 @@ internal class FileSaveDialog
     private delegate int DialogHookProc(int hdlg, int msg, int wParam, int lParam);
     #region | Win32 API Declare Function |............................
     [System.Runtime.InteropServices.DllImport("Comdlg32.dll", SetLastError = true, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-    private static extern bool GetSaveFileName(ref FileSaveDialog.OpenFileName p0);
+    private static extern bool GetSaveFileName(ref FileSaveDialog.OpenFileName lpofn);
 
     [System.Runtime.InteropServices.DllImport("Comdlg32.dll")]
     private static extern int CommDlgExtendedError();
 
     [System.Runtime.InteropServices.DllImport("user32.Dll")]
-    private static extern bool SetWindowPos(int p0, int p1, int p2, int p3, int p4, int p5, uint p6);
+    private static extern bool SetWindowPos(int hWnd, int hWndInsertAfter, int X, int Y, int cx, int cy, uint uFlags);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern bool GetWindowRect(int p0, ref FileSaveDialog.WindowRect p1);
+    private static extern bool GetWindowRect(int hWnd, ref FileSaveDialog.WindowRect lpRect);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern int GetParent(int p0);
+    private static extern int GetParent(int hWnd);
 
     [System.Runtime.InteropServices.DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-    private static extern bool SetWindowText(int p0, string p1);
+    private static extern bool SetWindowText(int hWnd, string lpString);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern int SendMessage(int p0, int p1, int p2, int p3);
+    private static extern int SendMessage(int hWnd, int Msg, int wParam, int lParam);
 
     [System.Runtime.InteropServices.DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-    private static extern int SendMessage(int p0, int p1, int p2, string p3);
+    private static extern int SendMessage(int hWnd, int Msg, int wParam, string lParam);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern bool DestroyWindow(int p0);
+    private static extern bool DestroyWindow(int hWnd);
 
     [System.Runtime.InteropServices.DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-    private static extern int GetDlgItem(int p0, int p1);
+    private static extern int GetDlgItem(int hDlg, int nIDDlgItem);
 
     [System.Runtime.InteropServices.DllImport("user32.dll", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-    private static extern int CreateWindowEx(int p0, string p1, string p2, uint p3, int p4, int p5, int p6, int p7, int p8, int p9, int p10, int p11);
+    private static extern int CreateWindowEx(int dwExStyle, string lpClassName, string lpWindowName, uint dwStyle, int X, int Y, int nWidth, int nHeight, int hWndParent, int hMenu, int hInstance, int lpParam);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
-    private static extern bool ScreenToClient(int p0, ref FileSaveDialog.ScreenPoint p1);
+    private static extern bool ScreenToClient(int hWnd, ref FileSaveDialog.ScreenPoint lpPoint);
     #endregion
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

@@ -143,7 +143,7 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 	private Fsx1Buffer frameBuffer;
 
 	[DllImport(DriverPath, EntryPoint = "OLSC_WriteFrame")]
-	static extern int WriteFrameNative(int p0, int p1, int p2, Fsx1Vertex[] p3);
+	static extern int WriteFrameNative(int deviceIndex, int pointsPerSecond, int count, Fsx1Vertex[] vertices);
 
 	public Fsx1Projector(int index)
 		: base(index)

@@ -142,7 +142,7 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 	private Fsx2Buffer frameBuffer;
 
 	[DllImport(DriverPath, EntryPoint = "OLSC_WriteFrame")]
-	static extern int WriteFrameNative(int p0, int p1, int p2, Fsx2Vertex[] p3);
+	static extern int WriteFrameNative(int deviceIndex, int pointsPerSecond, int count, Fsx2Vertex[] vertices);
 
 	public Fsx2Projector(int index)
 		: base(index)

@@ -135,11 +135,11 @@ sealed class IShowProjector : DeviceHandle, ProjectorDriver
 	private IShowProjector.IShowBuffer frameBuffer;
 
 	[DllImport(@".\Drivers\ishow.dll", EntryPoint = "SendIShowFrame")]
-	static extern int SendIShowFrame(int p0, IShowProjector.IShowVertex[] p1, int p2, int p3);
+	static extern int SendIShowFrame(int deviceIndex, IShowProjector.IShowVertex[] vertices, int count, int pointsPerSecond);
 	[DllImport(@".\Drivers\ishow.dll", EntryPoint = "OpenDevice")]
-	static extern int OpenDevice(int p0, int p1);
+	static extern int OpenDevice(int deviceIndex, int maxPointsPerSecond);
 	[DllImport(@".\Drivers\ishow.dll", EntryPoint = "CloseDevice")]
-	static extern void CloseDevice(int p0);
+	static extern void CloseDevice(int deviceIndex);
 
 	public IShowProjector(int index)
 		: base(index)
