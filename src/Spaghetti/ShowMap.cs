@@ -196,13 +196,13 @@ namespace Spaghetti
         /// </summary>
         public static void CheckMappings(string showID, string[] showProjectorNames, TtlDeviceConfiguration[] showTtlConfigs, DmxDeviceConfiguration[] showDmxConfigs)
         {
-            ShowMap m = ShowMap.Load(showID, showProjectorNames, showTtlConfigs, showDmxConfigs);
-            if (m.IsComplete(showID, showProjectorNames, showTtlConfigs, showDmxConfigs))
+            ShowMap map = ShowMap.Load(showID, showProjectorNames, showTtlConfigs, showDmxConfigs);
+            if (map.IsComplete(showID, showProjectorNames, showTtlConfigs, showDmxConfigs))
             {
                 return;
             }
 
-            using (MappingEditorForm mapForm = new MappingEditorForm(m, showID, showProjectorNames, showTtlConfigs, showDmxConfigs))
+            using (MappingEditorForm mapForm = new MappingEditorForm(map, showID, showProjectorNames, showTtlConfigs, showDmxConfigs))
             {
                 mapForm.ShowDialog();
             }
@@ -242,8 +242,8 @@ namespace Spaghetti
             }
 
             // Overwrites any earlier mapping file for this show.
-            string text = Path.Combine(directoryName, showID + StringTable.dlf(30148));
-            using (FileStream fileStream = File.Open(text, FileMode.Create, FileAccess.Write))
+            string mapPath = Path.Combine(directoryName, showID + StringTable.dlf(30148));
+            using (FileStream fileStream = File.Open(mapPath, FileMode.Create, FileAccess.Write))
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(ShowMap));
                 xmlSerializer.Serialize(fileStream, this);
@@ -259,19 +259,19 @@ namespace Spaghetti
             bool result = true;
             SpaghettiConfiguration instance = SpaghettiConfiguration.Instance;
 
-            List<string> list = new List<string>();
+            List<string> takenProjectorNames = new List<string>();
             for (int i = 0; i < showProjectorNames.Length; i++)
             {
                 string taken = GetMappedProjectorName(showProjectorNames[i]);
                 if (taken != null)
                 {
-                    list.Add(taken);
+                    takenProjectorNames.Add(taken);
                 }
             }
             for (int i = 0; i < showProjectorNames.Length; i++)
             {
-                // The list collects local projector names already taken, so two show projectors
-                // never receive the same auto-assigned local projector.
+                // takenProjectorNames holds the local projector names already taken, so two show
+                // projectors never receive the same auto-assigned local projector.
                 string mapped = GetMappedProjectorName(showProjectorNames[i]);
                 if (mapped != null)
                 {
@@ -282,9 +282,9 @@ namespace Spaghetti
                 // more show projectors than local ones, the extras stay unmapped.
                 for (int j = 0; j < instance.ProjectorConfigs.Length; j++)
                 {
-                    if (!list.Contains(instance.ProjectorConfigs[j].Name))
+                    if (!takenProjectorNames.Contains(instance.ProjectorConfigs[j].Name))
                     {
-                        list.Add(instance.ProjectorConfigs[j].Name);
+                        takenProjectorNames.Add(instance.ProjectorConfigs[j].Name);
                         projtrans[showProjectorNames[i]] = instance.ProjectorConfigs[j].Name;
                         break;
                     }
@@ -292,18 +292,18 @@ namespace Spaghetti
             }
             // Every mapped projector adds exactly one entry, so a shortfall means at least one
             // projector found no target.
-            if (list.Count != showProjectorNames.Length)
+            if (takenProjectorNames.Count != showProjectorNames.Length)
             {
                 result = false;
             }
 
-            List<TtlDeviceConfiguration> list2 = new List<TtlDeviceConfiguration>();
+            List<TtlDeviceConfiguration> takenTtlConfigs = new List<TtlDeviceConfiguration>();
             for (int i = 0; i < showTtlConfigs.Length; i++)
             {
                 TtlDeviceConfiguration taken = GetTtlMapping(showTtlConfigs[i]);
                 if (taken != null)
                 {
-                    list2.Add(taken);
+                    takenTtlConfigs.Add(taken);
                 }
             }
             for (int i = 0; i < showTtlConfigs.Length; i++)
@@ -315,9 +315,9 @@ namespace Spaghetti
                     {
                         // TTL devices are auto-assigned only to an unused local device with the
                         // same ID; unlike projectors, they are never paired arbitrarily.
-                        if (!list2.Contains(instance.TtlDeviceConfigs[j]) && showTtlConfigs[i].ID == instance.TtlDeviceConfigs[j].ID)
+                        if (!takenTtlConfigs.Contains(instance.TtlDeviceConfigs[j]) && showTtlConfigs[i].ID == instance.TtlDeviceConfigs[j].ID)
                         {
-                            list2.Add(instance.TtlDeviceConfigs[j]);
+                            takenTtlConfigs.Add(instance.TtlDeviceConfigs[j]);
                             // An equal key whose device is gone would still be found first, so it
                             // is dropped before the new pair is stored.
                             foreach (TtlDeviceConfiguration stale in new List<TtlDeviceConfiguration>(ttltrans.Keys))
@@ -328,18 +328,18 @@ namespace Spaghetti
                     }
                 }
             }
-            if (list2.Count != showTtlConfigs.Length)
+            if (takenTtlConfigs.Count != showTtlConfigs.Length)
             {
                 result = false;
             }
 
-            List<DmxDeviceConfiguration> list3 = new List<DmxDeviceConfiguration>();
+            List<DmxDeviceConfiguration> takenDmxConfigs = new List<DmxDeviceConfiguration>();
             for (int i = 0; i < showDmxConfigs.Length; i++)
             {
                 DmxDeviceConfiguration taken = GetDmxMapping(showDmxConfigs[i]);
                 if (taken != null)
                 {
-                    list3.Add(taken);
+                    takenDmxConfigs.Add(taken);
                 }
             }
             for (int i = 0; i < showDmxConfigs.Length; i++)
@@ -350,9 +350,9 @@ namespace Spaghetti
                     for (int j = 0; j < instance.DmxDeviceConfigs.Length; j++)
                     {
                         // Same rule as for TTL: an unused local device with an equal ID.
-                        if (!list3.Contains(instance.DmxDeviceConfigs[j]) && showDmxConfigs[i].ID == instance.DmxDeviceConfigs[j].ID)
+                        if (!takenDmxConfigs.Contains(instance.DmxDeviceConfigs[j]) && showDmxConfigs[i].ID == instance.DmxDeviceConfigs[j].ID)
                         {
-                            list3.Add(instance.DmxDeviceConfigs[j]);
+                            takenDmxConfigs.Add(instance.DmxDeviceConfigs[j]);
                             foreach (DmxDeviceConfiguration stale in new List<DmxDeviceConfiguration>(dmxtrans.Keys))
                                 if (stale.Equals(showDmxConfigs[i])) dmxtrans.Remove(stale);
                             dmxtrans[showDmxConfigs[i]] = instance.DmxDeviceConfigs[j];
@@ -361,7 +361,7 @@ namespace Spaghetti
                     }
                 }
             }
-            if (list3.Count != showDmxConfigs.Length)
+            if (takenDmxConfigs.Count != showDmxConfigs.Length)
             {
                 result = false;
             }
