@@ -133,10 +133,10 @@ namespace Spaghetti.Dmx
 				}
 				// Channel numbers are 1-based and shown in the first column. ItemNumberComparer
 				// sorts the list by that text, so the number must stay a plain integer.
-				int num = channelList.Items.Count + 1;
+				int channelNumber = channelList.Items.Count + 1;
 				DmxChannelDef dmxChannelDef = new DmxChannelDef
 				{
-					Index = num,
+					Index = channelNumber,
 					Name = dmxChannelForm.ChannelName,
 					Description = dmxChannelForm.Description,
 					DmxValues = 
@@ -151,7 +151,7 @@ namespace Spaghetti.Dmx
 				};
 				ListViewItem listViewItem = new ListViewItem(new string[3]
 				{
-					num.ToString(),
+					channelNumber.ToString(),
 					dmxChannelForm.ChannelName,
 					dmxChannelForm.Description
 				})
@@ -195,11 +195,11 @@ namespace Spaghetti.Dmx
 			// The two neighbours swap their displayed numbers and the list is re-sorted by number.
 			// Example: selecting the item at index 2, shown as "3", relabels it "2" and the item
 			// above it "3". The number is the only thing that sets the order.
-			int num = channelList.SelectedIndices[0];
-			ListViewItem listViewItem = channelList.Items[num];
-			ListViewItem listViewItem2 = channelList.Items[num - 1];
-			listViewItem.Text = num.ToString();
-			listViewItem2.Text = (num + 1).ToString();
+			int index = channelList.SelectedIndices[0];
+			ListViewItem listViewItem = channelList.Items[index];
+			ListViewItem previousItem = channelList.Items[index - 1];
+			listViewItem.Text = index.ToString();
+			previousItem.Text = (index + 1).ToString();
 			channelList.Sort();
 			listViewItem.Selected = true;
 			OnChannelSelectionChanged(null, EventArgs.Empty);
@@ -207,13 +207,13 @@ namespace Spaghetti.Dmx
 
 		private void OnMoveChannelDown(object sender, EventArgs e)
 		{
-			int num = channelList.SelectedIndices[0];
-			ListViewItem listViewItem = channelList.Items[num];
-			ListViewItem listViewItem2 = channelList.Items[num + 1];
+			int index = channelList.SelectedIndices[0];
+			ListViewItem listViewItem = channelList.Items[index];
+			ListViewItem nextItem = channelList.Items[index + 1];
 			// With index n selected, the item is relabelled n+2 and its lower neighbour n+1, which
 			// swaps the two 1-based numbers.
-			listViewItem.Text = (num + 2).ToString();
-			listViewItem2.Text = (num + 1).ToString();
+			listViewItem.Text = (index + 2).ToString();
+			nextItem.Text = (index + 1).ToString();
 			channelList.Sort();
 			listViewItem.Selected = true;
 			OnChannelSelectionChanged(null, EventArgs.Empty);
@@ -232,7 +232,7 @@ namespace Spaghetti.Dmx
 						Start = valueForm.Start
 					};
 					DmxChannelDef dmxChannelDef = channelList.SelectedItems[0].Tag as DmxChannelDef;
-					bool flag = true;
+					bool startIsFree = true;
 					// A start that duplicates an existing one is refused, because ShowValues
 					// derives each end from the following start.
 					foreach (DmxValueDef dmxValue in dmxChannelDef.DmxValues)
@@ -240,11 +240,11 @@ namespace Spaghetti.Dmx
 						if (dmxValueDef.Start == dmxValue.Start)
 						{
 							MessageBox.Show("That starting value already exists. Select a different starting value.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-							flag = false;
+							startIsFree = false;
 							break;
 						}
 					}
-					if (flag)
+					if (startIsFree)
 					{
 						dmxChannelDef.DmxValues.Add(dmxValueDef);
 					}
@@ -275,7 +275,7 @@ namespace Spaghetti.Dmx
 				if (valueForm.ShowDialog() == DialogResult.OK)
 				{
 					DmxChannelDef dmxChannelDef = channelList.SelectedItems[0].Tag as DmxChannelDef;
-					bool flag = true;
+					bool startIsFree = true;
 					foreach (DmxValueDef dmxValue in dmxChannelDef.DmxValues)
 					{
 						// The current Start is excluded, so saving a value with its start
@@ -284,11 +284,11 @@ namespace Spaghetti.Dmx
 						if (valueForm.Start != dmxValueDef.Start && valueForm.Start == dmxValue.Start)
 						{
 							MessageBox.Show("That starting value already exists. Select a different starting value.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-							flag = false;
+							startIsFree = false;
 							break;
 						}
 					}
-					if (flag)
+					if (startIsFree)
 					{
 						dmxValueDef.Name = valueForm.ValueName;
 						dmxValueDef.Start = valueForm.Start;
@@ -301,12 +301,12 @@ namespace Spaghetti.Dmx
 
 		private void OnChannelSelectionChanged(object sender, EventArgs e)
 		{
-			bool flag = channelList.SelectedIndices.Count == 1;
-			editButton.Enabled = (removeButton.Enabled = ((!isReadOnly) ? flag : false));
-			int num = -1;
-			if (flag)
+			bool oneSelected = channelList.SelectedIndices.Count == 1;
+			editButton.Enabled = (removeButton.Enabled = !isReadOnly && oneSelected);
+			int selectedIndex = -1;
+			if (oneSelected)
 			{
-				num = channelList.SelectedIndices[0];
+				selectedIndex = channelList.SelectedIndices[0];
 				DmxChannelDef dmxChannelDef = channelList.SelectedItems[0].Tag as DmxChannelDef;
 				ShowValues(dmxChannelDef.DmxValues);
 			}
@@ -316,14 +316,14 @@ namespace Spaghetti.Dmx
 			}
 			// The up and down buttons stay disabled at the ends of the list, so the move handlers
 			// never reach outside the list.
-			downButton.Enabled = (!isReadOnly && flag && num < channelList.Items.Count - 1);
-			upButton.Enabled = (!isReadOnly && num > 0);
+			downButton.Enabled = (!isReadOnly && oneSelected && selectedIndex < channelList.Items.Count - 1);
+			upButton.Enabled = (!isReadOnly && selectedIndex > 0);
 		}
 
 		private void OnValueSelectionChanged(object sender, EventArgs e)
 		{
-			bool flag = valueList.SelectedIndices.Count != 0;
-			editValueButton.Enabled = (removeValueButton.Enabled = ((!isReadOnly) ? flag : false));
+			bool anySelected = valueList.SelectedIndices.Count != 0;
+			editValueButton.Enabled = (removeValueButton.Enabled = !isReadOnly && anySelected);
 			insertValueButton.Enabled = (!isReadOnly && channelList.SelectedIndices.Count != 0);
 		}
 
@@ -331,12 +331,12 @@ namespace Spaghetti.Dmx
 		{
 			channelList.Items.Clear();
 			descriptionTextBox.Text = currentDevice.Description;
-			int num = 1;
+			int channelNumber = 1;
 			foreach (DmxChannelDef channel in currentDevice.Channels)
 			{
 				ListViewItem listViewItem = new ListViewItem(new string[3]
 				{
-					num.ToString(),
+					channelNumber.ToString(),
 					channel.Name,
 					channel.Description
 				})
@@ -344,7 +344,7 @@ namespace Spaghetti.Dmx
 					Tag = channel
 				};
 				channelList.Items.Add(listViewItem);
-				num++;
+				channelNumber++;
 			}
 			insertButton.Enabled = !isReadOnly;
 			editCopyMenuItem.Enabled = !isReadOnly;
@@ -415,8 +415,8 @@ namespace Spaghetti.Dmx
 			List<DmxChannelDef> list = new List<DmxChannelDef>();
 			foreach (ListViewItem item in channelList.Items)
 			{
-				DmxChannelDef item2 = item.Tag as DmxChannelDef;
-				list.Add(item2);
+				DmxChannelDef channel = item.Tag as DmxChannelDef;
+				list.Add(channel);
 			}
 			DmxDeviceDef device = new DmxDeviceDef
 			{
@@ -495,39 +495,38 @@ namespace Spaghetti.Dmx
 			// company is grouped under "UNKNOWN". Company keys are compared case-sensitively here,
 			// although the form's own lookup ignores case.
 			string[] files = Directory.GetFiles(folder, "*.dmx");
-			Dictionary<string, Company> dictionary = new Dictionary<string, Company>();
+			Dictionary<string, Company> companies = new Dictionary<string, Company>();
 			DeviceDefinitions instance = DeviceDefinitions.Instance;
-			string[] array = files;
-			foreach (string text in array)
+			foreach (string file in files)
 			{
-				if (Path.GetFileName(text) == catalogFileName)
+				if (Path.GetFileName(file) == catalogFileName)
 				{
 					continue;
 				}
-				DmxDeviceDef device = LoadDevice(text);
+				DmxDeviceDef device = LoadDevice(file);
 				if (string.IsNullOrEmpty(device.Company))
 				{
 					device.Company = "UNKNOWN";
 				}
-				Company value;
-				if (!dictionary.TryGetValue(device.Company, out value))
+				Company company;
+				if (!companies.TryGetValue(device.Company, out company))
 				{
-					value = new Company
+					company = new Company
 					{
 						Name = device.Company
 					};
-					dictionary.Add(value.Name, value);
+					companies.Add(company.Name, company);
 				}
-				value.Devices.Add(new Device
+				company.Devices.Add(new Device
 				{
 					ID = device.ID,
 					Name = device.Name
 				});
 			}
-			Company[] array2 = new Company[dictionary.Count];
-			dictionary.Values.CopyTo(array2, 0);
+			Company[] companyArray = new Company[companies.Count];
+			companies.Values.CopyTo(companyArray, 0);
 			DmxCatalog dmxCatalog = new DmxCatalog();
-			dmxCatalog.Companies = array2;
+			dmxCatalog.Companies = companyArray;
 			dmxCatalog.Save(Path.Combine(folder, catalogFileName));
 		}
 
@@ -536,9 +535,9 @@ namespace Spaghetti.Dmx
 			Device device = deviceCombo.SelectedItem as Device;
 			// Device files sit next to the catalog they were listed from, so the folder follows
 			// whichever catalog is loaded.
-			string path = (isOfficialCatalog ? officialDevicesFolder : userDmxFolder);
-			string path2 = device.ID + ".dmx";
-			using (FileStream stream = File.OpenRead(Path.Combine(path, path2)))
+			string folder = (isOfficialCatalog ? officialDevicesFolder : userDmxFolder);
+			string fileName = device.ID + ".dmx";
+			using (FileStream stream = File.OpenRead(Path.Combine(folder, fileName)))
 			{
 				using (DeflateStream decompressionStream = new DeflateStream(stream, CompressionMode.Decompress))
 				{
