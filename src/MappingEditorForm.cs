@@ -176,10 +176,10 @@ internal class MappingEditorForm : Form
         spaghettiListView.Items.Clear();
 
         // Copies the configured collections into lists so the loops index a stable snapshot.
-        List<ProjectorConfiguration> list = new List<ProjectorConfiguration>(SpaghettiConfiguration.Instance.ProjectorConfigs);
-        for (int i = 0; i < list.Count; i++)
+        List<ProjectorConfiguration> projectors = new List<ProjectorConfiguration>(SpaghettiConfiguration.Instance.ProjectorConfigs);
+        for (int i = 0; i < projectors.Count; i++)
         {
-            string name = list[i].Name;
+            string name = projectors[i].Name;
             ListViewItem item = new ListViewItem(new string[] { name }, spaghettiListView.Groups["projectors"]);
             item.Name = name;
             // Projectors carry their name as Tag, so the drop handler can copy it straight into
@@ -188,25 +188,25 @@ internal class MappingEditorForm : Form
             spaghettiListView.Items.Add(item);
         }
 
-        List<TtlDeviceConfiguration> list2 = new List<TtlDeviceConfiguration>(SpaghettiConfiguration.Instance.TtlDeviceConfigs);
+        List<TtlDeviceConfiguration> ttlDevices = new List<TtlDeviceConfiguration>(SpaghettiConfiguration.Instance.TtlDeviceConfigs);
         ListViewGroup group = spaghettiListView.Groups["ttls"];
-        for (int i = 0; i < list2.Count; i++)
+        for (int i = 0; i < ttlDevices.Count; i++)
         {
-            string name = list2[i].InstanceName;
+            string name = ttlDevices[i].InstanceName;
             ListViewItem item = new ListViewItem(new string[] { name }, group);
             item.Name = name;
-            item.Tag = list2[i];
+            item.Tag = ttlDevices[i];
             spaghettiListView.Items.Add(item);
         }
 
-        List<DmxDeviceConfiguration> list3 = new List<DmxDeviceConfiguration>(SpaghettiConfiguration.Instance.DmxDeviceConfigs);
+        List<DmxDeviceConfiguration> dmxDevices = new List<DmxDeviceConfiguration>(SpaghettiConfiguration.Instance.DmxDeviceConfigs);
         group = spaghettiListView.Groups["dmx"];
-        for (int i = 0; i < list3.Count; i++)
+        for (int i = 0; i < dmxDevices.Count; i++)
         {
-            string name = list3[i].InstanceName;
+            string name = dmxDevices[i].InstanceName;
             ListViewItem item = new ListViewItem(new string[] { name }, group);
             item.Name = name;
-            item.Tag = list3[i];
+            item.Tag = dmxDevices[i];
             spaghettiListView.Items.Add(item);
         }
     }
@@ -275,11 +275,11 @@ internal class MappingEditorForm : Form
                 // displayed name, so two local devices sharing a name would clear each other.
                 for (int i = 0; i < group.Items.Count; i++)
                 {
-                    ListViewItem item2 = group.Items[i];
-                    if (item2.SubItems[1].Text == current.Text)
+                    ListViewItem other = group.Items[i];
+                    if (other.SubItems[1].Text == current.Text)
                     {
-                        item2.SubItems[1].Text = string.Empty;
-                        item2.SubItems[1].Tag = null;
+                        other.SubItems[1].Text = string.Empty;
+                        other.SubItems[1].Tag = null;
                     }
                 }
                 item.SubItems[1].Text = current.Text;
