@@ -71,7 +71,7 @@ namespace Spaghetti.Projects
         private string audioFile;
         private Stack<HistoryState> UndoStack = new Stack<HistoryState>();
         private ProjectFileBrowser registry;
-        private bool commpleted = false;
+        private bool isDirty = false;
         private string id;
         #endregion
 
@@ -626,7 +626,7 @@ namespace Spaghetti.Projects
             // we need to run
             int endTime = GetEndTime();
 
-            StripFileWriter hxFile = new StripFileWriter(fileName);
+            StripFileWriter frameFile = new StripFileWriter(fileName);
 
             #region Flatten the Ttl Timeline
 
@@ -668,7 +668,7 @@ namespace Spaghetti.Projects
                     lastTimeLineTtlValue = ttlValue;
                     i++;
                 } while (lastTimeLineFrameTime < endTime);
-                hxFile.WriteDataBlocks(ttlTimeline);
+                frameFile.WriteDataBlocks(ttlTimeline);
             }
 
 
@@ -722,7 +722,7 @@ namespace Spaghetti.Projects
                     i++;
                 } while (lastDmxTimeLineFrameTime < endTime);
 
-                hxFile.WriteDataBlocks(dmxTimelines);
+                frameFile.WriteDataBlocks(dmxTimelines);
             }
 
 
@@ -768,11 +768,11 @@ namespace Spaghetti.Projects
             {
                 // The layout for each projector is its entry count followed by pairs of (time,
                 // offset), in projector order, with the raw frame data after all the tables.
-                hxFile.WriteInt(frameList[j].Count);
+                frameFile.WriteInt(frameList[j].Count);
                 foreach (KeyValuePair<int, int> kvFrame in frameList[j])
                 {
-                    hxFile.WriteInt(kvFrame.Key);
-                    hxFile.WriteInt(kvFrame.Value);
+                    frameFile.WriteInt(kvFrame.Key);
+                    frameFile.WriteInt(kvFrame.Value);
                 }
             }
 
@@ -783,9 +783,9 @@ namespace Spaghetti.Projects
 
             #endregion
 
-            hxFile.WriteBytes(frameData);
+            frameFile.WriteBytes(frameData);
 
-            hxFile.Save();
+            frameFile.Save();
         }
     
         private bool compareDmxValues(byte[] a, byte[] b)
@@ -853,9 +853,9 @@ namespace Spaghetti.Projects
                 {
                     if (layer == compLayer)
                         continue;
-                    foreach (Layer farout in compLayer.SourceLayers)
+                    foreach (Layer sourceLayer in compLayer.SourceLayers)
                     {
-                        if (farout == layer)
+                        if (sourceLayer == layer)
                             isSource = true;
                     }
                 }
@@ -983,7 +983,7 @@ namespace Spaghetti.Projects
         #region Undo
 
         [XmlIgnore]
-        internal bool IsDirty { get { return commpleted; } set { commpleted = value; } }
+        internal bool IsDirty { get { return isDirty; } set { isDirty = value; } }
 
         internal int GetRefCount(string lib)
         {
