@@ -4,7 +4,7 @@ abstract class DeviceDriver
 {
     #region Member Variables
 
-    private bool _Initialized;
+    private bool _connected;
     protected int universeCount;
 
     #endregion
@@ -41,9 +41,9 @@ abstract class DeviceDriver
 
     #region Interface
 
-    protected void SetConnected(bool flag)
+    protected void SetConnected(bool connected)
     {
-        _Initialized = flag;
+        _connected = connected;
     }
 
     #endregion
@@ -54,7 +54,7 @@ abstract class DeviceDriver
     {
         get
         {
-            return _Initialized;
+            return _connected;
         }
     }
 
