@@ -48,14 +48,14 @@ namespace Spaghetti.Effects
             {
                 // Whole degrees converted to radians. E.g. offset 90 and 5 per frame at frame 10
                 // gives 140 degrees.
-                float xDegrees = AngleMath.ConvertToRadians(xDegreesOffset + xDegreesPerFrame * frameNumber);
-                float yDegrees = AngleMath.ConvertToRadians(yDegreesOffset + yDegreesPerFrame * frameNumber);
-                float zDegrees = AngleMath.ConvertToRadians(zDegreesOffset + zDegreesPerFrame * frameNumber);
+                float xRadians = AngleMath.ConvertToRadians(xDegreesOffset + xDegreesPerFrame * frameNumber);
+                float yRadians = AngleMath.ConvertToRadians(yDegreesOffset + yDegreesPerFrame * frameNumber);
+                float zRadians = AngleMath.ConvertToRadians(zDegreesOffset + zDegreesPerFrame * frameNumber);
 
                 // Yaw comes from the y angle, pitch from x and roll from z, all negated.
-                Matrix dRotateY = Matrix.RotationYawPitchRoll(-yDegrees, -xDegrees, -zDegrees);
+                Matrix rotationMatrix = Matrix.RotationYawPitchRoll(-yRadians, -xRadians, -zRadians);
                 // Transforms in place, so the caller's buffer is changed and returned.
-                Vector3.TransformCoordinate(inputVectorAndColors.Vertices, ref dRotateY, inputVectorAndColors.Vertices);
+                Vector3.TransformCoordinate(inputVectorAndColors.Vertices, ref rotationMatrix, inputVectorAndColors.Vertices);
             }
             return inputVectorAndColors;
         }

@@ -53,22 +53,22 @@ namespace Spaghetti.Effects
 
         public override PointColorBuffer Apply(PointColorBuffer inputVectorAndColors, int totalFrames, int frameNumber, int frameRate)
         {
-            int twoPointCount = inputVectorAndColors.Vertices.Length;
+            int pointCount = inputVectorAndColors.Vertices.Length;
 
-            if (twoPointCount == 0)
+            if (pointCount == 0)
             {
                 return inputVectorAndColors;
             }
 
             // Degrees per frame from the offset angle to the final angle. Example: offset 0, final
             // 90 over 30 frames is 3 degrees per frame, so frame 10 is at 30.
-            float xMagnitude = (float)(xDegreesFinal - xDegreesOffset) / (float)totalFrames;
-            float yMagnitude = (float)(yDegreesFinal - yDegreesOffset) / (float)totalFrames;
-            float zMagnitude = (float)(zDegreesFinal - zDegreesOffset) / (float)totalFrames;
+            float xDegreesPerFrame = (float)(xDegreesFinal - xDegreesOffset) / (float)totalFrames;
+            float yDegreesPerFrame = (float)(yDegreesFinal - yDegreesOffset) / (float)totalFrames;
+            float zDegreesPerFrame = (float)(zDegreesFinal - zDegreesOffset) / (float)totalFrames;
             
-            float xRotation = AngleMath.ConvertToRadiansWrapped(xDegreesOffset + (xMagnitude * frameNumber));
-            float yRotation = AngleMath.ConvertToRadiansWrapped(yDegreesOffset + (yMagnitude * frameNumber));
-            float zRotation = AngleMath.ConvertToRadiansWrapped(zDegreesOffset + (zMagnitude * frameNumber));
+            float xRotation = AngleMath.ConvertToRadiansWrapped(xDegreesOffset + (xDegreesPerFrame * frameNumber));
+            float yRotation = AngleMath.ConvertToRadiansWrapped(yDegreesOffset + (yDegreesPerFrame * frameNumber));
+            float zRotation = AngleMath.ConvertToRadiansWrapped(zDegreesOffset + (zDegreesPerFrame * frameNumber));
 
             // Y drives yaw, X pitch and Z roll; every angle is negated.
             Matrix rotationMatrix = Matrix.RotationYawPitchRoll(-yRotation, -xRotation, -zRotation);
