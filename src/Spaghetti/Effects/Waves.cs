@@ -62,38 +62,38 @@ namespace Spaghetti.Effects
 
 		public override PointColorBuffer Apply(PointColorBuffer inputVectorsAndColors, int totalFrames, int frameNumber, int frameRate)
 		{
-            Vector3[] tmpPoints = inputVectorsAndColors.Vertices;
-			float second = 0f;
+            Vector3[] vertices = inputVectorsAndColors.Vertices;
+			float position = 0f;
 			float phase = 0f;
-			int i, j, k;
+			int dx, dy, dz;
             
-			for (int index = 0; index < tmpPoints.Length; index++)
+			for (int index = 0; index < vertices.Length; index++)
 			{
-				var point = tmpPoints[index];
+				var point = vertices[index];
 
-				second = (point.Y + 32768f) / 65536f;
+				position = (point.Y + 32768f) / 65536f;
                 // The phase grows by phaseSpeed/900 radians per frame. For example, a speed of 9
                 // at frame 100 gives a phase of 1 radian.
                 phase = this.xPhaseSpeed * frameNumber / 900f;
 				// Maps the point's Y from -32768..32767 onto 0..1, so the X offset follows the
 				// point's height. For example, Y = 0 gives 0.5. An amplitude of 1 moves a point by
 				// up to ±200, and the cast to int truncates toward zero.
-				i = (int)(this.xAmplitude * 200 * Math.Sin(this.xFrequency * second / 2 + phase));
+				dx = (int)(this.xAmplitude * 200 * Math.Sin(this.xFrequency * position / 2 + phase));
 
-				second = (point.X + 32768f) / 65536f;
+				position = (point.X + 32768f) / 65536f;
                 phase = this.yPhaseSpeed * frameNumber / 900f;
 				// The Y offset is driven by the point's X position, not its Y.
-				j = (int)(this.yAmplitude * 200 * Math.Sin(this.yFrequency * second / 2 + phase));
+				dy = (int)(this.yAmplitude * 200 * Math.Sin(this.yFrequency * position / 2 + phase));
 
-				second = (point.X + 32768f) / 65536f;
+				position = (point.X + 32768f) / 65536f;
 				phase = this.zPhaseSpeed * frameNumber / 900f;
 				// The Z offset is also driven by X. Across the full coordinate range the sine
 				// argument spans frequency/2 radians.
-				k = (int)(this.zAmplitude * 200 * Math.Sin(this.zFrequency * second / 2 + phase));
+				dz = (int)(this.zAmplitude * 200 * Math.Sin(this.zFrequency * position / 2 + phase));
 
 				// Writes into the array returned by Vertices, and the same buffer object is
 				// returned.
-				tmpPoints[index] = new Vector3((point.X + i), (point.Y + j), (point.Z + k));
+				vertices[index] = new Vector3((point.X + dx), (point.Y + dy), (point.Z + dz));
 			}
 			return inputVectorsAndColors;
 		}
