@@ -82,7 +82,7 @@ class ZoomPad : Control
             // 0 gives 98304 / (196608 / 300) = 150, the pad's center. This recomputes from the
             // stored viewPoint, so a view set before the control had a size is placed once it has
             // one.
-            this.frameCenter = this.frameCenter = new PointF((this.viewPoint.X + 98304f) / (196608f / this.padWidth), (98304f - this.viewPoint.Y) / (196608f / this.padHeight));
+            this.frameCenter = new PointF((this.viewPoint.X + 98304f) / (196608f / this.padWidth), (98304f - this.viewPoint.Y) / (196608f / this.padHeight));
         }
         base.OnSizeChanged(e);
     }
@@ -363,10 +363,10 @@ class ZoomPad : Control
         base.OnMouseUp(e);
     }
 
-    public void SetView(PointF point, float x, float y)
+    public void SetView(PointF point, float zoomX, float zoomY)
     {
-        this.zoomX = x;
-        this.zoomY = y;
+        this.zoomX = zoomX;
+        this.zoomY = zoomY;
         this.viewPoint = point;
         // Before the first layout the pad has no size, so the divisions below would divide by
         // zero. The view is stored here and placed later by OnSizeChanged.
