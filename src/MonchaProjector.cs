@@ -123,9 +123,9 @@ internal class MonchaProjector : DeviceHandle, ProjectorDriver
                 ColoredPoint dot = frame.Points[index];
                 // Shifts the signed range to unsigned, e.g. X = -32768 gives 0, 0 gives 32768 and
                 // 32767 gives 65535.
-                int num = 0x8000 + dot.X;
-                int num2 = 0x8000 + dot.Y;
-                this.points[index] = new LumaxColorPoint((ushort)num, (ushort)num2, dot.Tint);
+                int x = 0x8000 + dot.X;
+                int y = 0x8000 + dot.Y;
+                this.points[index] = new LumaxColorPoint((ushort)x, (ushort)y, dot.Tint);
                 index++;
             }
         }

@@ -44,15 +44,15 @@ public class PointColorBuffer
         double Distance = Math.Sqrt((xdis * xdis) + (ydis * ydis));
         // The count is the number of whole intervals minus one. A distance of 3500 with an
         // interval of 1000 gives 2 inner points. Shorter segments get none.
-        int COUNTDOWN = (int)(((double)Distance / INTERVAL)) - 1;
-        if (COUNTDOWN < 1)
+        int pointCount = (int)(Distance / INTERVAL) - 1;
+        if (pointCount < 1)
         {
             LightPositions = new Vector3[0];
             LightColors = new Color[0];
         }
         else
         {
-            InterpolateSegment(StartPos, StartColor, EndPos, EndColor, COUNTDOWN, out LightPositions, out LightColors);
+            InterpolateSegment(StartPos, StartColor, EndPos, EndColor, pointCount, out LightPositions, out LightColors);
         }
     }
 }

@@ -22,8 +22,8 @@ class RiyaServerDevice : DeviceDriver
 		{
 			// Exceptions from the native call, such as a missing DLL, are swallowed and leave the
 			// driver disconnected.
-			byte num_ch = RiOpenDevices();
-			universeCount = num_ch;
+			byte deviceCount = RiOpenDevices();
+			universeCount = deviceCount;
 
 			// Only 1 to 254 channels count as a connection; 0 and 255 leave it disconnected.
 			if (universeCount > 0 && universeCount < 255)

@@ -99,13 +99,13 @@ namespace Spaghetti.Effects
 
                 //Calculate the current brightness.
                 Color color = inputVectorsAndColors.Colors[z];
-                float multipler = 1.0f;
+                float multiplier = 1.0f;
 
                 if (frameNumber < onAmountFrames)
                 {
                     // Frame 0 is black and brightness rises linearly; with a 20-frame fade, frame
                     // 10 gets 0.5.
-                    multipler = Math.Min(frameNumber * onMagnitude, 1);
+                    multiplier = Math.Min(frameNumber * onMagnitude, 1);
                 }
 
                 int framesLeft = totalFrames - frameNumber;
@@ -114,11 +114,11 @@ namespace Spaghetti.Effects
                 {
                     // framesLeft - 1 makes the last frame, framesLeft 1, fully black. Taking the
                     // minimum with the fade-in lets overlapping fades combine to the darker one.
-                    multipler = Math.Min((framesLeft - 1) * offMagnitude, multipler);
+                    multiplier = Math.Min((framesLeft - 1) * offMagnitude, multiplier);
                 }
 
                 // Alpha is dropped, and the colour is rebuilt opaque from the scaled channels.
-                color = Color.FromArgb((byte)(color.R * multipler), (byte)(color.G * multipler), (byte)(color.B * multipler));
+                color = Color.FromArgb((byte)(color.R * multiplier), (byte)(color.G * multiplier), (byte)(color.B * multiplier));
                 // The input buffer is changed in place and returned.
                 inputVectorsAndColors.Colors[z] = color;
             }
