@@ -279,16 +279,15 @@ using System.IO;
 
 
         /// <summary>
-        /// Tries the known product names in order and returns 1 on the first hit. With bGlass false
-        /// it only probes and closes again; with true the handle stays open in hObj.
+        /// Tries the known product names in order and returns 1 on the first hit. With keepOpen
+        /// false it only probes and closes again; with true the handle stays open in hObj.
         /// </summary>
-        internal static int OpenDevice(bool bGlass = false)
+        internal static int OpenDevice(bool keepOpen = false)
         {
             var GlassVar = HidInterop.FindDevice(esConst.MOES_GLASS_DEVICE_PATH, "", 0, 0, 0, "");
             if(GlassVar)
             {
-                bool b = bGlass;
-                if (b == false)
+                if (!keepOpen)
                     HidInterop.CloseDevice();
                 return 1;
             }
@@ -296,16 +295,14 @@ using System.IO;
             var micro1 = HidInterop.FindDevice(esConst.HID_DEVICE_PATH_1v, "", 0, 0, 0, "");
             if (micro1)
             {
-                bool b = bGlass;
-                if (b == false) HidInterop.CloseDevice();
+                if (!keepOpen) HidInterop.CloseDevice();
                 return 1;
             }
 
             var micro2 = HidInterop.FindDevice(esConst.HID_DEVICE_PATH_2v, "", 0, 0, 0, "");
             if (micro2)
             {
-                bool b = bGlass;
-                if (b == false) HidInterop.CloseDevice();
+                if (!keepOpen) HidInterop.CloseDevice();
                 return 1;
             }
             return 0;
