@@ -54,10 +54,10 @@ using System.Threading;
         try
         {
             HidInterop.OpenDevice(true);
-            SendPrimary(portIndex, (byte)0);
-            SendSecondary(portIndex, (byte)0);
-            SendSetup(portIndex, (byte)255, (byte)255);
-            SendMode(portIndex, (byte)255, (byte)255);
+            SendPrimary(portIndex, 0);
+            SendSecondary(portIndex, 0);
+            SendSetup(portIndex, 255, 255);
+            SendMode(portIndex, 255, 255);
         }
         catch
         {
@@ -76,8 +76,8 @@ using System.Threading;
         try
         {
             System.Threading.Monitor.Enter(syncRoot, ref lockTaken); 
-            SendPrimary(portIndex, (byte)0);
-            SendSecondary(portIndex, (byte)0);
+            SendPrimary(portIndex, 0);
+            SendSecondary(portIndex, 0);
             CloseChannel(portIndex);
         }
         finally

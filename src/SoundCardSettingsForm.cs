@@ -145,17 +145,17 @@ internal class SoundCardSettingsForm : Form
 	(object sender, EventArgs e)
 	{
 		var currentCB = sender as ComboBox;
-		if (currentCB != xCB && xCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != xCB && xCB.SelectedIndex == currentCB.SelectedIndex)
 			xCB.SelectedIndex = NextAvailableSlot ();
-		if (currentCB != yCB && yCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != yCB && yCB.SelectedIndex == currentCB.SelectedIndex)
 			yCB.SelectedIndex = NextAvailableSlot ();
-		if (currentCB != rCB && rCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != rCB && rCB.SelectedIndex == currentCB.SelectedIndex)
 			rCB.SelectedIndex = NextAvailableSlot ();
-		if (currentCB != gCB && gCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != gCB && gCB.SelectedIndex == currentCB.SelectedIndex)
 			gCB.SelectedIndex = NextAvailableSlot ();
-		if (currentCB != bCB && bCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != bCB && bCB.SelectedIndex == currentCB.SelectedIndex)
 			bCB.SelectedIndex = NextAvailableSlot ();
-		if (currentCB != iCB && iCB.SelectedIndex == ( int )currentCB.SelectedIndex)
+		if (currentCB != iCB && iCB.SelectedIndex == currentCB.SelectedIndex)
             iCB.SelectedIndex = NextAvailableSlot ();
 	}
 
