@@ -29,7 +29,7 @@ class MainForm : Form
 	ImageReader mImageReader;
 	int mMinPanel1Size;
 	ProjectorPump mProjectorPump;
-	List<ScreenOverlayForm> mFormsList;
+	List<ScreenOverlayForm> mScreenOverlays;
 	bool mSettingTime;
 	OutputStateKind mOutputState;
 	SynchronizationContext mMainThread;
@@ -41,7 +41,7 @@ class MainForm : Form
 	string mShowProjectorName = string.Empty;
 	ManualResetEvent mStopLoader = new ManualResetEvent(false);
 	List<IEffectEditor> mEffectEditors = new List<IEffectEditor>();
-	DateTime lastCueTime = DateTime.MinValue;
+	DateTime lastTrackbarRelease = DateTime.MinValue;
 
 	MenuStrip mMainMenu;
 	ToolStripMenuItem mFileMenu;
@@ -54,7 +54,7 @@ class MainForm : Form
 	ToolStripMenuItem mAboutMenu;
 	ToolStripMenuItem mOptionsMenu;
 	ToolStripMenuItem mOutputMenu;
-	ToolStripMenuItem mShowMapMenu;
+	ToolStripMenuItem mProjectorSettingsMenu;
 	ShowOptions mShowControlTablet;
 	SplitContainer mMainSplitContainer;
 	ToolStripMenuItem mNewMenu;
@@ -72,7 +72,7 @@ class MainForm : Form
 	ToolStripButton mOpenButton;
 	ToolStripButton mSaveButton;
 	ToolStripSeparator mToolStripSeparator1;
-	ToolStripMenuItem mShowMapRepeatMenu;
+	ToolStripMenuItem mRepeatShowsMenu;
 	ToolStripMenuItem mSaveAsMenu;
 	ToolStripSeparator mFileSeparator2;
 	ToolStripMenuItem mNewProjectMenu;
@@ -224,8 +224,8 @@ class MainForm : Form
 		mMainSplitContainer.Panel2MinSize=150;
 
 		Logger.Debug("RepeatShowsMenu", null);
-		mShowMapRepeatMenu.Checked=configuration.RepeatShows;
-		mShowMapMenu.Enabled=(configuration.ProjectorConfigs.Length>0);
+		mRepeatShowsMenu.Checked=configuration.RepeatShows;
+		mProjectorSettingsMenu.Enabled=(configuration.ProjectorConfigs.Length>0);
 		ttlToolStripMenuItem.Enabled = (configuration.TtlDeviceConfigs.Length > 0);
 
 		CreateEffectEditors();
@@ -938,8 +938,8 @@ class MainForm : Form
 				mStopButton.Enabled = false;
 				mPlayButton.Enabled = false;
 				mPlayMenu.Enabled = false;
-				mShowMapRepeatMenu.Enabled = true;
-				mShowMapMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
+				mRepeatShowsMenu.Enabled = true;
+				mProjectorSettingsMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
 				ttlToolStripMenuItem.Enabled = SpaghettiConfiguration.Instance.TtlDeviceConfigs.Length > 0;
 				mProjectSettingsMenu.Enabled = false;
 				mMainSplitContainer.Panel2Collapsed = false;
@@ -990,8 +990,8 @@ class MainForm : Form
 				mStopButton.Enabled = false;
 				mPlayButton.Enabled = true;
 				mPlayMenu.Enabled = true;
-				mShowMapRepeatMenu.Enabled = true;
-				mShowMapMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
+				mRepeatShowsMenu.Enabled = true;
+				mProjectorSettingsMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
 				ttlToolStripMenuItem.Enabled = SpaghettiConfiguration.Instance.TtlDeviceConfigs.Length > 0;
 				mProjectSettingsMenu.Enabled = true;
 				mNewMenu.Enabled = true;
@@ -1023,8 +1023,8 @@ class MainForm : Form
 				mPlayMenu.Enabled = true;
 				mStopButton.Enabled = false;
 				mStopMenu.Enabled = false;
-				mShowMapRepeatMenu.Enabled = true;
-				mShowMapMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
+				mRepeatShowsMenu.Enabled = true;
+				mProjectorSettingsMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
 				ttlToolStripMenuItem.Enabled = SpaghettiConfiguration.Instance.TtlDeviceConfigs.Length > 0;
 				mProjectSettingsMenu.Enabled = false;
 				mNewMenu.Enabled = true;
@@ -1064,8 +1064,8 @@ class MainForm : Form
 				mPlayMenu.Enabled = true;
 				mStopButton.Enabled = false;
 				mStopMenu.Enabled = false;
-				mShowMapRepeatMenu.Enabled = true;
-				mShowMapMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
+				mRepeatShowsMenu.Enabled = true;
+				mProjectorSettingsMenu.Enabled = SpaghettiConfiguration.Instance.ProjectorConfigs.Length > 0;
 				ttlToolStripMenuItem.Enabled = SpaghettiConfiguration.Instance.TtlDeviceConfigs.Length > 0;
 				mProjectSettingsMenu.Enabled = false;
 				mNewMenu.Enabled = true;
@@ -1106,7 +1106,7 @@ class MainForm : Form
 				mPauseButton.Enabled = true;
 				mStopButton.Enabled = true;
 				mStopMenu.Enabled = true;
-				mShowMapRepeatMenu.Enabled = false;
+				mRepeatShowsMenu.Enabled = false;
 				mMappingsMenu.Enabled = false;
 				mProjectSettingsMenu.Enabled = false;
 				mNewMenu.Enabled = false;
@@ -1560,7 +1560,7 @@ class MainForm : Form
 		// Seeks only if more than 100 ms have passed since the previous mouse-up. For example, a
 		// release 40 ms after the last one is ignored, and mSettingTime stays true until a later
 		// release is accepted.
-		TimeSpan elapsed = DateTime.UtcNow - lastCueTime;
+		TimeSpan elapsed = DateTime.UtcNow - lastTrackbarRelease;
 		if (elapsed.TotalMilliseconds > 100)
 		{
 			// The trackbar stays disabled until the player raises SeekCompleted, which prevents
@@ -1572,23 +1572,23 @@ class MainForm : Form
 			}
 			mSettingTime = false;
 		}
-		lastCueTime = DateTime.UtcNow;
+		lastTrackbarRelease = DateTime.UtcNow;
 	}
 	#endregion
 
-	void ShowMapMenuClick(object sender, EventArgs e)
+	void ProjectorSettingsMenuClick(object sender, EventArgs e)
 	{
 		ProjectorSettingsForm form = new ProjectorSettingsForm();
 		form.FormClosed += new FormClosedEventHandler(ProjectorSettingsClosed);
 		// Only one projector settings window at a time. The menu is re-enabled when that window
 		// closes.
-		mShowMapMenu.Enabled = false;
+		mProjectorSettingsMenu.Enabled = false;
 		form.Show(this);
 	}
 
 	void ProjectorSettingsClosed(object sender, FormClosedEventArgs e)
 	{
-		mShowMapMenu.Enabled = true;
+		mProjectorSettingsMenu.Enabled = true;
 		(sender as Form).Dispose();
 	}
 
@@ -2225,7 +2225,7 @@ class MainForm : Form
 		base.OnClosed(e);
 	}
 
-	void MDTestImageToolStripMenuItemClick(object sender, EventArgs e)
+	void TestIldaMenuClick(object sender, EventArgs e)
 	{
 		OpenFileDialog dlg = new OpenFileDialog();
 		if (dlg.ShowDialog() != DialogResult.OK)
@@ -2246,7 +2246,7 @@ class MainForm : Form
 		}
 
 		SpaghettiConfiguration configuration = SpaghettiConfiguration.Instance;
-		mShowMapMenu.Enabled = (configuration.ProjectorConfigs.Length > 0);
+		mProjectorSettingsMenu.Enabled = (configuration.ProjectorConfigs.Length > 0);
 		ttlToolStripMenuItem.Enabled = (configuration.TtlDeviceConfigs.Length > 0);
 
 		RefreshProjectorList();
@@ -2308,7 +2308,7 @@ class MainForm : Form
 
 	void RepeatShowsClick(object sender, EventArgs e)
 	{
-		SpaghettiConfiguration.Instance.RepeatShows = mShowMapRepeatMenu.Checked;
+		SpaghettiConfiguration.Instance.RepeatShows = mRepeatShowsMenu.Checked;
 		SpaghettiConfiguration.Instance.Save();
 	}
 
@@ -2442,12 +2442,12 @@ class MainForm : Form
 		{
 			// Existing overlays are torn down first, so repeated calls never stack overlay
 			// windows.
-			if (mFormsList != null)
+			if (mScreenOverlays != null)
 			{
 				SetFullScreen(false);
 			}
 
-			mFormsList = new List<ScreenOverlayForm>();
+			mScreenOverlays = new List<ScreenOverlayForm>();
 
 			string videoDisplay = SpaghettiConfiguration.Instance.VideoDisplay;
 			foreach(System.Windows.Forms.Screen screen in Screen.AllScreens)
@@ -2464,7 +2464,7 @@ class MainForm : Form
 				}
 
 				ScreenOverlayForm form = new ScreenOverlayForm(screen);
-				mFormsList.Add(form);
+				mScreenOverlays.Add(form);
 				form.FormClosed += new FormClosedEventHandler(CloseFullScreenForm);
 				form.Show();
 			}
@@ -2476,10 +2476,10 @@ class MainForm : Form
 		}
 
 		Cursor.Show();
-		if (mFormsList == null)
+		if (mScreenOverlays == null)
 			return;
 
-		foreach(ScreenOverlayForm form in mFormsList)
+		foreach(ScreenOverlayForm form in mScreenOverlays)
 		{
 			// The handler is detached before closing, or CloseFullScreenForm would re-enter this
 			// teardown for each form.
@@ -2487,7 +2487,7 @@ class MainForm : Form
 			form.Close();
 			form.Dispose();
 		}
-		mFormsList = null;
+		mScreenOverlays = null;
 		mFullScreenButton.Enabled = true;
 		this.Focus();
 	}
@@ -2697,13 +2697,13 @@ class MainForm : Form
 		this.mOptionsMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mOutputMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mOptionsSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-		this.mShowMapMenu = new System.Windows.Forms.ToolStripMenuItem();
+		this.mProjectorSettingsMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.ttlToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 		this.mDeviceMappingMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mOptionsSeparator2 = new System.Windows.Forms.ToolStripSeparator();
 		this.mScreenBlackOutMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mInputScreenMenu = new System.Windows.Forms.ToolStripMenuItem();
-		this.mShowMapRepeatMenu = new System.Windows.Forms.ToolStripMenuItem();
+		this.mRepeatShowsMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mOptionsSeparator3 = new System.Windows.Forms.ToolStripSeparator();
 		this.mLanguageMenu = new System.Windows.Forms.ToolStripMenuItem();
 		this.mEnglishMenu = new System.Windows.Forms.ToolStripMenuItem();
@@ -3376,13 +3376,13 @@ class MainForm : Form
 		this.mOptionsMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.mOutputMenu,
 			this.mOptionsSeparator1,
-			this.mShowMapMenu,
+			this.mProjectorSettingsMenu,
 			this.ttlToolStripMenuItem,
 			this.mDeviceMappingMenu,
 			this.mOptionsSeparator2,
 			this.mScreenBlackOutMenu,
 			this.mInputScreenMenu,
-			this.mShowMapRepeatMenu,
+			this.mRepeatShowsMenu,
 			this.mOptionsSeparator3,
 			this.mLanguageMenu});
 		this.mOptionsMenu.Name = StringTable.Get(22317);
@@ -3399,11 +3399,11 @@ class MainForm : Form
 		this.mOptionsSeparator1.Name = StringTable.Get(27830);
 		resources.ApplyResources(this.mOptionsSeparator1, StringTable.Get(27830));
 		// 
-		// mShowMapMenu
+		// mProjectorSettingsMenu
 		// 
-		this.mShowMapMenu.Name = StringTable.Get(22399);
-		resources.ApplyResources(this.mShowMapMenu, StringTable.Get(22399));
-		this.mShowMapMenu.Click += new System.EventHandler(this.ShowMapMenuClick);
+		this.mProjectorSettingsMenu.Name = StringTable.Get(22399);
+		resources.ApplyResources(this.mProjectorSettingsMenu, StringTable.Get(22399));
+		this.mProjectorSettingsMenu.Click += new System.EventHandler(this.ProjectorSettingsMenuClick);
 		// 
 		// ttlToolStripMenuItem
 		// 
@@ -3434,12 +3434,12 @@ class MainForm : Form
 		this.mInputScreenMenu.Name = StringTable.Get(10432);
 		resources.ApplyResources(this.mInputScreenMenu, StringTable.Get(10432));
 		// 
-		// mShowMapRepeatMenu
+		// mRepeatShowsMenu
 		// 
-		this.mShowMapRepeatMenu.CheckOnClick = true;
-		this.mShowMapRepeatMenu.Name = StringTable.Get(10484);
-		resources.ApplyResources(this.mShowMapRepeatMenu, StringTable.Get(10484));
-		this.mShowMapRepeatMenu.Click += new System.EventHandler(this.RepeatShowsClick);
+		this.mRepeatShowsMenu.CheckOnClick = true;
+		this.mRepeatShowsMenu.Name = StringTable.Get(10484);
+		resources.ApplyResources(this.mRepeatShowsMenu, StringTable.Get(10484));
+		this.mRepeatShowsMenu.Click += new System.EventHandler(this.RepeatShowsClick);
 		// 
 		// mOptionsSeparator3
 		// 
@@ -3497,7 +3497,7 @@ class MainForm : Form
 		// 
 		this.mTestIldaMenu.Name = StringTable.Get(10645);
 		resources.ApplyResources(this.mTestIldaMenu, StringTable.Get(10645));
-		this.mTestIldaMenu.Click += new System.EventHandler(this.MDTestImageToolStripMenuItemClick);
+		this.mTestIldaMenu.Click += new System.EventHandler(this.TestIldaMenuClick);
 		// 
 		// mMergeIldaMenu
 		// 
