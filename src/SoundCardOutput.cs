@@ -141,16 +141,15 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
     /// waiting. The loop ends when stopRequested is set, or when no half-buffer notification arrives
     /// within one second.
     /// </summary>
-    private void PlayCallBack()
+    private void PlayLoop()
     {
         startedEvent.Set();
         while (!stopRequested)
         {
             if (!firstHalfEvent.WaitOne(1000, false)) return;
-            bool flag = true;
-            PlayCallBack(flag);
+            FillHalf(true);
             if (!secondHalfEvent.WaitOne(1000, false)) return;
-            PlayCallBack(false);
+            FillHalf(false);
         }
     }
 
@@ -235,7 +234,7 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
             secondPosition.WaitHandle = secondHalfEvent;
             localPositions[1] = secondPosition;
             secondaryBuffer.SetNotificationPositions(localPositions);
-            this.playThread = new Thread(new ThreadStart(PlayCallBack));
+            this.playThread = new Thread(new ThreadStart(PlayLoop));
             this.playThread.IsBackground = true;
             playThread.Start();
             startedEvent.WaitOne();
@@ -263,10 +262,10 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
     }
 
     /// <summary>
-    /// Fills one half-buffer. b true writes the first half at byte offset 0, false writes the
-    /// second half at 28800.
+    /// Fills one half-buffer. firstHalf true writes the first half at byte offset 0, false writes
+    /// the second half at 28800.
     /// </summary>
-    private void PlayCallBack(bool b)
+    private void FillHalf(bool firstHalf)
     {
         int count = audioData.Length;
         int i = 0;
@@ -311,7 +310,7 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
             bufferPos++;
         }
 
-        secondaryBuffer.Write<short>(audioData, b ? 0 : 28800, LockFlags.None);
+        secondaryBuffer.Write<short>(audioData, firstHalf ? 0 : 28800, LockFlags.None);
     }
 
     public int SendFrame(ColorStrip frame, int speed, ProjectorConfiguration conf)
@@ -348,14 +347,12 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
     /// </summary>
     public int ClearData()
     {
-        int err = 0;
         lock (mutex)
         {
             sndtempbuffer.Render(new ColorStrip(new ColoredPoint[0]), 1000);
             tempbufferchanged = true;
-            err = 0;
         }
-        return err;
+        return 0;
     }
 
     /// <summary>
@@ -363,11 +360,11 @@ internal class SoundCardOutput : DeviceHandle, ProjectorDriver
     /// </summary>
     public override void Close()
     {
-        int x = ClearData();
+        ClearData();
 
         Thread.Sleep(100);
 
-        x = ClearData();
+        ClearData();
 
         stopRequested = true;
         if (playThread != null)
