@@ -35,7 +35,7 @@ class ProjectFileBrowser : UserControl
     /// </summary>
     private string rootPath;
     private string selectedPath;
-    private List<string> ignoreForDelete = new List<string>();
+    private List<string> projectFileNames = new List<string>();
 
     public ProjectFileBrowser()
     {
@@ -64,7 +64,7 @@ class ProjectFileBrowser : UserControl
 
                 // A new root empties the list of names already in the project and all thumbnails,
                 // so AddFiles must follow for the new project.
-                ignoreForDelete.Clear();
+                projectFileNames.Clear();
                 rootPath = value;
                 projectFilesDisplay.ClearThumbnails();
             }
@@ -108,7 +108,7 @@ class ProjectFileBrowser : UserControl
         {
             // Names are compared in lower case, so no case variant of a project file gets the copy
             // menu.
-            ignoreForDelete.Add(Path.GetFileName(file.SourcePath).ToLower());
+            projectFileNames.Add(Path.GetFileName(file.SourcePath).ToLower());
         }
     }
 
@@ -120,7 +120,7 @@ class ProjectFileBrowser : UserControl
     {
         // The name is lower-cased the same way AddFiles stored it, or the remove would find
         // nothing.
-        ignoreForDelete.Remove(fileName.ToLower());
+        projectFileNames.Remove(fileName.ToLower());
         projectFilesDisplay.RemoveThumbnail(Path.Combine(rootPath, fileName));
     }
 
@@ -193,7 +193,7 @@ class ProjectFileBrowser : UserControl
 
         string fileName = Path.GetFileName(treeView.SelectedPath).ToLower();
         // Files already in the project get no copy menu.
-        if (ignoreForDelete.Contains(fileName))
+        if (projectFileNames.Contains(fileName))
         {
             return;
         }

@@ -13,20 +13,20 @@ internal class SoundFileLibraryForm : Form
 {
 	#region Stuff
 	
-	private string savedStimuliDirPath;
+	private string libraryFolder;
 
 	public SoundFileLibraryForm ()
 	{
 		InitializeComponent();
 
 		// The folder is created on first use, so later Open and Delete calls can assume it exists.
-		savedStimuliDirPath = Path.Combine(Application.StartupPath, Resources.cga);
-		if (!Directory.Exists(savedStimuliDirPath))
-			Directory.CreateDirectory(savedStimuliDirPath);
+		libraryFolder = Path.Combine(Application.StartupPath, Resources.cga);
+		if (!Directory.Exists(libraryFolder))
+			Directory.CreateDirectory(libraryFolder);
 
 		// The same resource string serves as the search pattern here and as the open dialog's
 		// filter below.
-		string[] filenames = Directory.GetFiles(savedStimuliDirPath, Resources.bae);
+		string[] filenames = Directory.GetFiles(libraryFolder, Resources.bae);
 		foreach (string file in filenames)
 			listBox.Items.Add(Path.GetFileName(file));
 	}
@@ -41,7 +41,7 @@ internal class SoundFileLibraryForm : Form
 		if (openFileDialog.ShowDialog()==DialogResult.OK)
 		{
 			string filename=Path.GetFileName(openFileDialog.FileName);
-			string destinationPath=Path.Combine(savedStimuliDirPath, filename);
+			string destinationPath=Path.Combine(libraryFolder, filename);
 			// A file whose name is already in the folder is refused and the user is told, even
 			// though the copy itself would overwrite.
 			if (! File.Exists(destinationPath))
@@ -73,7 +73,7 @@ internal class SoundFileLibraryForm : Form
 				// The item is removed only after the delete succeeds. If nothing is selected,
 				// SelectedItem is null, and the exception lands in the catch below and is shown to
 				// the user.
-				File.Delete(Path.Combine(savedStimuliDirPath, listBox.SelectedItem.ToString()));
+				File.Delete(Path.Combine(libraryFolder, listBox.SelectedItem.ToString()));
 				listBox.Items.Remove(listBox.SelectedItem);
 			}
 			catch (Exception err)
