@@ -206,13 +206,13 @@ internal class PacketScheduler
         }
     }
 
-    public List<HeaderEntry>[] Groups
+    public List<HeaderEntry>[] TtlEvents
     {
         get { return m_TtlEvents; }
         set { m_TtlEvents = value; }
     }
 
-    public List<DataBlock>[] Lanes
+    public List<DataBlock>[] DmxEvents
     {
         get { return m_DmxEvents; }
         set { m_DmxEvents = value; }

@@ -314,7 +314,7 @@ internal partial class PlaybackController : ControllerBase {
 		int index = (int)state; ttlReady [index].Set (); playbackStarted.WaitOne (); IChannelOutput output = (IChannelOutput)ttlHandles [index];
 		if (output == null)
 			return;
-		System.Collections.Generic.List<HeaderEntry> entries = scheduler.Groups [index];
+		System.Collections.Generic.List<HeaderEntry> entries = scheduler.TtlEvents [index];
 		int next = 0;
 		while (!stopRequested.WaitOne (0,false) && next < entries.Count) {
 			if (Position < 0)
@@ -336,7 +336,7 @@ internal partial class PlaybackController : ControllerBase {
 		if (output == null)
 			return;
 		int startChannel = dmxConfigs [index].DmxDeviceController.StartChannel;
-		System.Collections.Generic.List<DataBlock> blocks = scheduler.Lanes [index];
+		System.Collections.Generic.List<DataBlock> blocks = scheduler.DmxEvents [index];
 		int next = 0;
 		while (!stopRequested.WaitOne (0,false) && next < blocks.Count) {
 			if (Position < 0)

@@ -187,10 +187,10 @@ public class FilesTests
         PacketScheduler scheduler = new PacketScheduler(path, 1, 2, 1, 1, new[] { 3 });
         try
         {
-            Assert.Equal(new[] { 0, 80 }, scheduler.Groups[0].Select(e => e.Key));
-            Assert.Equal(new[] { 1u, 0u }, scheduler.Groups[0].Select(e => e.Value));
-            Assert.Equal(new[] { 40 }, scheduler.Lanes[0].Skip(1).Select(b => b.Id));
-            Assert.Equal(new byte[] { 4, 5, 6 }, scheduler.Lanes[0][1].Payload);
+            Assert.Equal(new[] { 0, 80 }, scheduler.TtlEvents[0].Select(e => e.Key));
+            Assert.Equal(new[] { 1u, 0u }, scheduler.TtlEvents[0].Select(e => e.Value));
+            Assert.Equal(new[] { 40 }, scheduler.DmxEvents[0].Skip(1).Select(b => b.Id));
+            Assert.Equal(new byte[] { 4, 5, 6 }, scheduler.DmxEvents[0][1].Payload);
 
             // An empty strip comes back as one black point; a lit one gets a black point first.
             Assert.Equal(new[] { "0,0,0:0,0,0" }, Describe(Next(scheduler, 0)));
@@ -226,8 +226,8 @@ public class FilesTests
         PacketScheduler scheduler = new PacketScheduler(path, 1, 0, 1, 1, new[] { 3 });
         try
         {
-            Assert.Equal(2, scheduler.Groups[0].Count);
-            Assert.Equal(new byte[] { 1, 2, 3 }, scheduler.Lanes[0][0].Payload);
+            Assert.Equal(2, scheduler.TtlEvents[0].Count);
+            Assert.Equal(new byte[] { 1, 2, 3 }, scheduler.DmxEvents[0][0].Payload);
         }
         finally
         {

@@ -169,7 +169,7 @@ public class ModelTests
         try
         {
             // The TTL value is 1 from 0 ms and 0 from 67 ms (frame 2).
-            Assert.Equal(new[] { (0, 1u), (67, 0u) }, scheduler.Groups[0].Select(e => (e.Key, e.Value)));
+            Assert.Equal(new[] { (0, 1u), (67, 0u) }, scheduler.TtlEvents[0].Select(e => (e.Key, e.Value)));
             // Frames at 0, 33, 67 and 100 ms: ILDA frames 0, 1, 2 and the empty end.
             for (int frame = 0; frame < 3; frame++)
             {
