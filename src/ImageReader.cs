@@ -34,7 +34,7 @@ internal class ImageReader {
         this.reader = new BinaryReader(stream);
     }
 
-    public ColorStrip[] ReadLayers(int count) {
+    public ColorStrip[] ReadStrips(int count) {
         List<ColorStrip> strips = new List<ColorStrip>();
         ColorStrip strip = null;
         int read = 0;
@@ -74,9 +74,9 @@ internal class ImageReader {
                 case 1:
                 case 4:
                 case 5: {
-                        ColoredPoint[] points = this.ReadTiles(this.reader, vertCount, header.Kind);
+                        ColoredPoint[] points = this.ReadPoints(this.reader, vertCount, header.Kind);
                         // Tints are used only when their count equals the header's point count.
-                        // They are dropped after any point section, whether used or not. ReadTiles
+                        // They are dropped after any point section, whether used or not. ReadPoints
                         // may return one extra leading point, so tints go to the last vertCount
                         // entries, the section's own points.
                         if (this.pendingTints != null && vertCount == this.pendingTints.Palette.Length) {
@@ -149,7 +149,7 @@ internal class ImageReader {
                     case 1:
                     case 4:
                     case 5: {
-                            ColoredPoint[] points = this.ReadTiles(source, count, header.Kind);
+                            ColoredPoint[] points = this.ReadPoints(source, count, header.Kind);
                             if (tints != null && count == tints.Palette.Length) {
                                 int lead = points.Length - (int)count;
                                 for (int i = 0; i < count; i++) {
@@ -190,7 +190,7 @@ internal class ImageReader {
     /// Kinds 0 and 4 carry x, y, z; kinds 1 and 5 carry x, y only, with z = 0. Kinds 0 and 1 take a
     /// palette index; kinds 4 and 5 take an inline colour.
     /// </summary>
-    public ColoredPoint[] ReadTiles(BinaryReader source, uint count, byte kind) {
+    public ColoredPoint[] ReadPoints(BinaryReader source, uint count, byte kind) {
         List<ColoredPoint> list = new List<ColoredPoint>();
         int index = 0;
         while (index < count) {

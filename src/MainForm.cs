@@ -745,7 +745,7 @@ class MainForm : Form
 			// WaitOne(0) polls the stop event without blocking between batches.
 			while (!mStopLoader.WaitOne(0, false) && !mImageReader.AtEnd)
 			{
-				mPreview.AppendRoutes(mImageReader.ReadLayers(100));
+				mPreview.AppendRoutes(mImageReader.ReadStrips(100));
 			}
 		}
 		catch
@@ -821,7 +821,7 @@ class MainForm : Form
 
 		mImageReader = new ImageReader();
 		mImageReader.Open(e.FilePath, false);
-		mPreview.Route = mImageReader.ReadLayers(100);
+		mPreview.Route = mImageReader.ReadStrips(100);
 		mPreview.Playing = true;
 		// If the first read returned fewer than 100 frames, the whole file is already loaded and
 		// no background loader is needed.

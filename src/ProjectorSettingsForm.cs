@@ -505,7 +505,7 @@ class ProjectorSettingsForm : Form
             string patternPath = Path.Combine(Application.StartupPath, @"Patterns");
 
             loader.Open(Path.Combine(patternPath, _patternComboBox.SelectedItem.ToString()), false);
-            _selectedPattern = loader.ReadLayers(1)[0];
+            _selectedPattern = loader.ReadStrips(1)[0];
             loader.Close();
 
             _selectedProjectorController.IsActive = true;

@@ -86,7 +86,7 @@ public class StripSet
     {
         ImageReader d = new ImageReader();
         d.Open(path, false);
-        ColorStrip[] strips = d.ReadLayers(1);
+        ColorStrip[] strips = d.ReadStrips(1);
         d.Close();
         return new StripSet(strips, path);
     }
