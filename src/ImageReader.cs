@@ -276,10 +276,10 @@ internal class ImageReader {
     /// </summary>
     private ResourceInfo ReadHeader(BinaryReader source) {
         string name = string.Empty;
-        string texture = string.Empty;
+        string company = string.Empty;
         uint size = 0u;
-        ushort extra = 0;
-        uint refCount = 0u;
+        ushort number = 0;
+        uint totalFrames = 0u;
         byte kind;
         try {
             source.ReadChars(4);
@@ -293,13 +293,13 @@ internal class ImageReader {
                         byte[] bytes = source.ReadBytes(8);
                         name = Encoding.ASCII.GetString(bytes);
                         bytes = source.ReadBytes(8);
-                        texture = Encoding.ASCII.GetString(bytes);
+                        company = Encoding.ASCII.GetString(bytes);
                         size = this.ReadUInt16(source);
                         // A truncated header tail is accepted only when size is 0, which marks the
                         // end of the data.
                         try {
-                            extra = this.ReadUInt16(source);
-                            refCount = this.ReadUInt16(source);
+                            number = this.ReadUInt16(source);
+                            totalFrames = this.ReadUInt16(source);
                             source.ReadBytes(2);
                         }
                         catch (EndOfStreamException ex) {
@@ -313,9 +313,9 @@ internal class ImageReader {
                         byte[] bytes = source.ReadBytes(8);
                         name = Encoding.ASCII.GetString(bytes);
                         bytes = source.ReadBytes(8);
-                        texture = Encoding.ASCII.GetString(bytes);
+                        company = Encoding.ASCII.GetString(bytes);
                         size = this.ReadUInt16(source);
-                        extra = this.ReadUInt16(source);
+                        number = this.ReadUInt16(source);
                         source.ReadBytes(4);
                         break;
                     }
@@ -331,9 +331,9 @@ internal class ImageReader {
                             bytes = source.ReadBytes(6);
                             name = Encoding.ASCII.GetString(bytes);
                             bytes = source.ReadBytes(8);
-                            texture = Encoding.ASCII.GetString(bytes);
+                            company = Encoding.ASCII.GetString(bytes);
                             size = this.ReadUInt16(source);
-                            extra = this.ReadUInt16(source);
+                            number = this.ReadUInt16(source);
                             source.ReadBytes(4);
                         }
                         break;
@@ -345,7 +345,7 @@ internal class ImageReader {
         catch {
             return new ResourceInfo("EOF", "EOF", 0u, 0, 0u, 0);
         }
-        return new ResourceInfo(name, texture, size, extra, refCount, kind);
+        return new ResourceInfo(name, company, size, number, totalFrames, kind);
     }
 
     /// <summary>
