@@ -253,28 +253,28 @@ internal class WmpProjectorPlayer : ControllerBase
     {
         add 
         { 
-            EventHandler eventHandler = this.showCompletedEvent;
-            EventHandler eventHandler2;
+            EventHandler current = this.showCompletedEvent;
+            EventHandler expected;
             do
             {
-                eventHandler2 = eventHandler;
-                EventHandler value2 = (EventHandler)Delegate.Combine(eventHandler2, value);
-                eventHandler = Interlocked.CompareExchange(ref this.showCompletedEvent, value2, eventHandler2);
+                expected = current;
+                EventHandler updated = (EventHandler)Delegate.Combine(expected, value);
+                current = Interlocked.CompareExchange(ref this.showCompletedEvent, updated, expected);
             }
-            while (eventHandler != eventHandler2);
+            while (current != expected);
         }
         
         remove 
         { 
-            EventHandler eventHandler = this.showCompletedEvent;
-            EventHandler eventHandler2;
+            EventHandler current = this.showCompletedEvent;
+            EventHandler expected;
             do
             {
-                eventHandler2 = eventHandler;
-                EventHandler value2 = (EventHandler)Delegate.Remove(eventHandler2, value);
-                eventHandler = Interlocked.CompareExchange(ref this.showCompletedEvent, value2, eventHandler2);
+                expected = current;
+                EventHandler updated = (EventHandler)Delegate.Remove(expected, value);
+                current = Interlocked.CompareExchange(ref this.showCompletedEvent, updated, expected);
             }
-            while (eventHandler != eventHandler2);
+            while (current != expected);
         }
     }
 
