@@ -1255,16 +1255,7 @@ class MainForm : Form
 		else if (mState == PlaybackMode.ShowPlaying)
 		{
 			mPreview.Route = null;
-			// A positive frame rate selects the frame-based controller. Otherwise the timed player
-			// is used.
-			if (mShow.FrameRate > 0)
-			{
-				mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
-			}
-			else
-			{
-				mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
-			}
+			mPlayer = NewShowPlayer();
 		}
 		else if (mState == PlaybackMode.PlaylistPlaying)
 		{
@@ -1302,10 +1293,7 @@ class MainForm : Form
 					mPreview.Route = null;
 					mShowTimeTrackbar.Maximum = mShow.Duration / 1000;
 					mShowTimeTrackbar.Value = 0;
-					if (mShow.FrameRate > 0)
-						mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
-					else
-						mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
+					mPlayer = NewShowPlayer();
 					loaded = true;
 				}
 				catch
@@ -1443,10 +1431,7 @@ class MainForm : Form
 					mPreview.Route = null;
 					mShowTimeTrackbar.Maximum = mShow.Duration / 1000;
 					mShowTimeTrackbar.Value = 0;
-					if (mShow.FrameRate > 0)
-						mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
-					else
-						mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
+					mPlayer = NewShowPlayer();
 					// This path takes output from the toolbar button, while the other paths read
 					// the Output menu item.
 					mPlayer.OutputEnabled = mOutputButton.Checked;
@@ -1467,14 +1452,7 @@ class MainForm : Form
 			if (mState == PlaybackMode.ShowPlaying)
 			{
 				mPreview.Route = null;
-				if (mShow.FrameRate > 0)
-				{
-					mPlayer = new PlaybackController(mShow, mVideoWindow.Player);
-				}
-				else
-				{
-					mPlayer = new WmpProjectorPlayer(mShow, mVideoWindow.Player);
-				}
+				mPlayer = NewShowPlayer();
 				mPlayer.OutputEnabled = mOutputMenu.Checked;
 				mPlayer.Finished += PlayerFinished;
 				mPlayer.TimeChanged += PlayerTimeChanged;
@@ -1575,6 +1553,17 @@ class MainForm : Form
 		lastTrackbarRelease = DateTime.UtcNow;
 	}
 	#endregion
+
+	/// <summary>
+	/// A positive frame rate selects the frame-based controller for mShow. Otherwise the timed
+	/// player is used.
+	/// </summary>
+	ControllerBase NewShowPlayer()
+	{
+		if (mShow.FrameRate > 0)
+			return new PlaybackController(mShow, mVideoWindow.Player);
+		return new WmpProjectorPlayer(mShow, mVideoWindow.Player);
+	}
 
 	void ProjectorSettingsMenuClick(object sender, EventArgs e)
 	{
