@@ -99,6 +99,14 @@ class DrawEffectPanel : BaseForm, IEffectEditor
 
             nu_ldrawstart.ValueChanged += nu_ldrawstart_ValueChanged; nu_ldrawstart_p.ValueChanged += nu_ldrawstart_p_ValueChanged;
             nu_ldrawend.ValueChanged += nu_ldrawend_ValueChanged; nu_ldrawend_p.ValueChanged += nu_ldrawend_p_ValueChanged;
+
+            // The unit buttons and the enabled box follow the unit the hold is stored in.
+            cb_ldrawfstart.CheckedChanged -= cb_ldrawfstart_CheckedChanged; cb_ldrawfend.CheckedChanged -= cb_ldrawfend_CheckedChanged;
+            cb_ldrawfstart.Checked = draw.StartHoldByTime; rb_ldrawstart_p.Checked = !draw.StartHoldByTime;
+            cb_ldrawfend.Checked = draw.EndHoldByTime; rb_ldrawend_p.Checked = !draw.EndHoldByTime;
+            lbl_ldrawstart.Enabled = nu_ldrawstart.Enabled = draw.StartHoldByTime; lbl_ldrawstart_p.Enabled = nu_ldrawstart_p.Enabled = !draw.StartHoldByTime;
+            lbl_ldrawend.Enabled = nu_ldrawend.Enabled = draw.EndHoldByTime; lbl_ldrawend_p.Enabled = nu_ldrawend_p.Enabled = !draw.EndHoldByTime;
+            cb_ldrawfstart.CheckedChanged += cb_ldrawfstart_CheckedChanged; cb_ldrawfend.CheckedChanged += cb_ldrawfend_CheckedChanged;
         }
     }
 
@@ -113,22 +121,27 @@ class DrawEffectPanel : BaseForm, IEffectEditor
     }
 
     /// <summary>
-    /// Chooses seconds or percent for the start hold and enables only the matching box and label.
+    /// Chooses seconds or percent for the start hold, takes the hold from the matching box and
+    /// enables only that box and its label.
     /// </summary>
     void cb_ldrawfstart_CheckedChanged(object sender, EventArgs e)
     {
         bool s = cb_ldrawfstart.Checked;
         draw.StartHoldByTime = s;
+        draw.StartHold = s ? (float)nu_ldrawstart.Value : (float)nu_ldrawstart_p.Value / 100.0f;
         lbl_ldrawstart.Enabled = nu_ldrawstart.Enabled = s;
         lbl_ldrawstart_p.Enabled = nu_ldrawstart_p.Enabled = !s;
+        draw_holder.CreateMarkerBitmap();
         OnChanged();
     }
     void cb_ldrawfend_CheckedChanged(object sender, EventArgs e)
     {
         bool s = cb_ldrawfend.Checked;
         draw.EndHoldByTime = s;
+        draw.EndHold = s ? (float)nu_ldrawend.Value : (float)nu_ldrawend_p.Value / 100.0f;
         lbl_ldrawend.Enabled = nu_ldrawend.Enabled = s;
         lbl_ldrawend_p.Enabled = nu_ldrawend_p.Enabled = !s;
+        draw_holder.CreateMarkerBitmap();
         OnChanged();
     }
     void nu_ldrawstart_ValueChanged(object sender, EventArgs e)

@@ -108,6 +108,24 @@ public class EditorEffectTests
     }
 
     [Fact]
+    public void DrawEffectPanelShowsAFractionHoldInPercentAndTakesTheHoldOfTheChosenUnit()
+    {
+        DrawEffectPanel editor = new DrawEffectPanel();
+        Draw effect = new Draw(Draw.DrawModes.DrawFromStart, false, 0.25f, true, 0f);
+        Assert.Equal(1, Edit(editor, effect, () =>
+        {
+            // A fraction loads into the percent box, which alone is enabled.
+            Assert.True(Field<RadioButton>(editor, "rb_ldrawstart_p").Checked);
+            Assert.False(Field<NumericUpDown>(editor, "nu_ldrawstart").Enabled);
+            Assert.Equal(25m, Field<NumericUpDown>(editor, "nu_ldrawstart_p").Value);
+            // Seconds take the hold from the seconds box, not the fraction read as seconds.
+            Field<RadioButton>(editor, "cb_ldrawfstart").Checked = true;
+        }));
+        Assert.True(effect.StartHoldByTime);
+        Assert.Equal(0f, effect.StartHold);
+    }
+
+    [Fact]
     public void StrobeEditorSetsTheFlashCount()
     {
         StrobeEditor editor = new StrobeEditor();
