@@ -72,7 +72,7 @@ internal static class DialogTestSupport
             foreach (Form form in forms)
             {
                 T dialog = form as T;
-                if (dialog != null && dialog.Visible)
+                if (dialog != null && dialog.Visible && dialog.Modal)
                 {
                     timer.Stop();
                     answer(dialog);

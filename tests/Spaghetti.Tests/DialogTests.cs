@@ -190,7 +190,33 @@ public class DialogTests
     }
 
     [Fact]
-    public void DmxDeviceBuilderFormAddsDevicesToTheCatalogueOneAfterAnother()
+    public void DmxDeviceBuilderFormNumbersTheChannelsAgainAfterARemove()
+    {
+        using (DmxDeviceBuilderForm form = new DmxDeviceBuilderForm())
+        {
+            form.Show();
+            Call(form, "OnNew", null, EventArgs.Empty);
+            ListView channels = Field<ListView>(form, "channelList");
+            foreach (string name in new[] { "Dimmer", "Pan", "Tilt", "Gobo" })
+            {
+                using (Answer<DmxChannelForm>(d => { Field<TextBox>(d, "nameTextBox").Text = name; Click(d, "okButton"); }))
+                    Call(form, "OnInsertChannel", null, EventArgs.Empty);
+                if (name == "Tilt")
+                {
+                    foreach (ListViewItem item in channels.Items)
+                        item.Selected = item.Index == 0;
+                    Call(form, "OnRemoveChannel", null, EventArgs.Empty);
+                }
+            }
+            Assert.Equal(new[] { "1 Pan 1", "2 Tilt 2", "3 Gobo 3" },
+                channels.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text + " " + ((DmxChannelDef)i.Tag).Index));
+        }
+    }
+
+    /// <summary>
+    /// Runs the body with an empty personal DMX folder, then puts the user's own folder back.
+    /// </summary>
+    private static void WithEmptyUserDmxFolder(Action body)
     {
         string folder = Path.Combine(AppDataPaths.DataFolder, "dmx");
         string aside = folder + "-" + Guid.NewGuid().ToString("N");
@@ -199,18 +225,7 @@ public class DialogTests
             Directory.Move(folder, aside);
         try
         {
-            using (DmxDeviceBuilderForm form = new DmxDeviceBuilderForm())
-            {
-                form.Show();
-                foreach (string name in new[] { "Spot", "Wash" })
-                {
-                    Call(form, "OnNew", null, EventArgs.Empty);
-                    Field<TextBox>(form, "nameTextBox").Text = name;
-                    Call(form, "OnAddToCatalog", null, EventArgs.Empty);
-                }
-            }
-            Company company = Assert.Single(DmxCatalog.UserCatalog.Companies);
-            Assert.Equal(new[] { "Spot", "Wash" }, company.Devices.Select(d => d.Name).OrderBy(n => n));
+            body();
         }
         finally
         {
@@ -218,6 +233,80 @@ public class DialogTests
             if (had)
                 Directory.Move(aside, folder);
         }
+    }
+
+    private static void NewDevice(DmxDeviceBuilderForm form, string company, string name)
+    {
+        Call(form, "OnNew", null, EventArgs.Empty);
+        Field<ComboBox>(form, "companyCombo").Text = company;
+        Field<TextBox>(form, "nameTextBox").Text = name;
+    }
+
+    [Fact]
+    public void DmxDeviceBuilderFormAddsDevicesToTheCatalogueOneAfterAnother()
+    {
+        WithEmptyUserDmxFolder(() =>
+        {
+            using (DmxDeviceBuilderForm form = new DmxDeviceBuilderForm())
+            {
+                form.Show();
+                foreach (string name in new[] { "Spot", "Wash" })
+                {
+                    NewDevice(form, "", name);
+                    Call(form, "OnAddToCatalog", null, EventArgs.Empty);
+                    // The reloaded catalogue lists the device just added.
+                    Assert.Contains(name, Field<ComboBox>(form, "deviceCombo").Items.Cast<Device>().Select(d => d.Name));
+                }
+            }
+            Company company = Assert.Single(DmxCatalog.UserCatalog.Companies);
+            Assert.Equal(new[] { "Spot", "Wash" }, company.Devices.Select(d => d.Name).OrderBy(n => n));
+        });
+    }
+
+    [Fact]
+    public void DmxDeviceBuilderFormCopiesACatalogueDeviceClosesTheCopyAndOpensAFileOfAnotherCompany()
+    {
+        WithEmptyUserDmxFolder(() =>
+        {
+            string file = Path.Combine(NewTempDirectory(), "zed.dmx");
+            using (DmxDeviceBuilderForm form = new DmxDeviceBuilderForm())
+            {
+                form.Show();
+                NewDevice(form, "Acme", "Alpha");
+                Call(form, "OnAddToCatalog", null, EventArgs.Empty);
+                NewDevice(form, "Beta", "Spot");
+                Call(form, "OnAddToCatalog", null, EventArgs.Empty);
+                TextBox description = Field<TextBox>(form, "descriptionTextBox");
+
+                // The first company's device is shown read-only and can be copied for editing.
+                Assert.Equal("Alpha", Field<DmxDeviceDef>(form, "currentDevice").Name);
+                Assert.True(Field<ToolStripMenuItem>(form, "editCopyMenuItem").Enabled);
+                Call(form, "OnEditCopy", null, EventArgs.Empty);
+                description.Text = "changed";
+
+                // Closing the copy shows the catalogue device again, read-only.
+                Call(form, "OnCloseDevice", null, EventArgs.Empty);
+                Assert.Equal("", description.Text);
+                Assert.True(description.ReadOnly);
+                Assert.False(Field<Button>(form, "insertButton").Enabled);
+
+                // A file of the other company opens as itself, not as that company's first device.
+                NewDevice(form, "Beta", "Zed");
+                Call(form, "SaveDevice", file);
+                Call(form, "OnCloseDevice", null, EventArgs.Empty);
+                // Mono's file dialog: its form belongs to the OpenFileDialog, which holds the name
+                // box and the Open button.
+                using (Answer<Form>(d =>
+                {
+                    object dialog = Field<object>(d, "owner");
+                    Field<ComboBox>(dialog, "fileNameComboBox").Text = file;
+                    Click(dialog, "openSaveButton");
+                }))
+                    Call(form, "OnOpen", null, EventArgs.Empty);
+                Assert.Equal("Zed", Field<DmxDeviceDef>(form, "currentDevice").Name);
+                Assert.Equal("Zed", Field<TextBox>(form, "nameTextBox").Text);
+            }
+        });
     }
 
     [Fact]

@@ -167,6 +167,13 @@ namespace Spaghetti.Dmx
 		private void OnRemoveChannel(object sender, EventArgs e)
 		{
 			channelList.Items.Remove(channelList.SelectedItems[0]);
+			// The channels below move up one, so the numbers stay 1 to n and the next insert
+			// takes a free one.
+			foreach (ListViewItem item in channelList.Items)
+			{
+				item.Text = (item.Index + 1).ToString();
+				(item.Tag as DmxChannelDef).Index = item.Index + 1;
+			}
 		}
 
 		private void OnEditChannel(object sender, EventArgs e)
@@ -347,7 +354,9 @@ namespace Spaghetti.Dmx
 				channelNumber++;
 			}
 			insertButton.Enabled = !isReadOnly;
-			editCopyMenuItem.Enabled = !isReadOnly;
+			// A read-only device can be copied for editing; OnOpen, OnNew and OnEditCopy turn
+			// this off again.
+			editCopyMenuItem.Enabled = isReadOnly;
 			if (currentDevice.Channels.Count > 0)
 			{
 				ShowValues(currentDevice.Channels[0].DmxValues);
@@ -455,8 +464,11 @@ namespace Spaghetti.Dmx
 				try
 				{
 					isReadOnly = true;
-					currentDevice = LoadDevice(openFileDialog.FileName);
-					companyCombo.Text = currentDevice.Company;
+					DmxDeviceDef device = LoadDevice(openFileDialog.FileName);
+					// Showing the company can select it in the list, which loads that company's
+					// first device, so the opened device is made current after it.
+					companyCombo.Text = device.Company;
+					currentDevice = device;
 					companyCombo.Enabled = false;
 					nameTextBox.Text = currentDevice.Name;
 					nameTextBox.Visible = true;
@@ -464,6 +476,7 @@ namespace Spaghetti.Dmx
 					nameTextBox.ReadOnly = true;
 					exportMenuItem.Enabled = true;
 					ShowDevice();
+					editCopyMenuItem.Enabled = false;
 					// Adding to the personal catalog is offered only when no file with this
 					// device's ID exists in the personal folder yet.
 					addToCatalogMenuItem.Enabled = !File.Exists(Path.Combine(userDmxFolder, currentDevice.ID + ".dmx"));
@@ -592,6 +605,7 @@ namespace Spaghetti.Dmx
 			exportMenuItem.Enabled = true;
 			openMenuItem.Enabled = false;
 			addToCatalogMenuItem.Enabled = true;
+			editCopyMenuItem.Enabled = false;
 		}
 
 		private void OnExit(object sender, EventArgs e)
@@ -602,12 +616,17 @@ namespace Spaghetti.Dmx
 		private void OnCloseDevice(object sender, EventArgs e)
 		{
 			isEditing = false;
+			isReadOnly = true;
+			descriptionTextBox.ReadOnly = true;
 			nameTextBox.Visible = false;
 			deviceCombo.Visible = true;
 			closeDeviceMenuItem.Enabled = false;
 			openMenuItem.Enabled = true;
 			if (companyCombo.Items.Count > 0)
 			{
+				// Clearing the selection first makes the first company load its devices again,
+				// even when it was selected already.
+				companyCombo.SelectedIndex = -1;
 				companyCombo.SelectedIndex = 0;
 				return;
 			}
@@ -624,8 +643,10 @@ namespace Spaghetti.Dmx
 			string filepath = Path.Combine(AppDataPaths.DataFolder, "dmx", currentDevice.ID + ".dmx");
 			SaveDevice(filepath);
 			BuildCatalog(userDmxFolder, "Catalog.dmx");
-			LoadCatalog(false);
+			// Editing ends before the reload, so selecting a company loads its devices.
 			isEditing = false;
+			descriptionTextBox.ReadOnly = true;
+			LoadCatalog(false);
 			nameTextBox.Visible = false;
 			deviceCombo.Visible = true;
 			closeDeviceMenuItem.Enabled = false;
@@ -655,6 +676,7 @@ namespace Spaghetti.Dmx
 			exportMenuItem.Enabled = true;
 			openMenuItem.Enabled = false;
 			addToCatalogMenuItem.Enabled = true;
+			editCopyMenuItem.Enabled = false;
 		}
 
 		private void OnOfficialCatalog(object sender, EventArgs e)
