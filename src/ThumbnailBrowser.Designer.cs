@@ -6,7 +6,14 @@ partial class ThumbnailBrowser {
   private System.Windows.Forms.FlowLayoutPanel flpThumbnails;
 
   protected override void Dispose(bool disposing) {
-    ClearThumbnails();
+    if (disposing) {
+      // The loader is stopped before the thumbnails it fills are disposed.
+      if (mWorkerThread != null) {
+        mStopEvent.Set();
+        mWorkerThread.Join();
+      }
+      ClearThumbnails();
+    }
     if (disposing && components != null)
       components.Dispose();
     base.Dispose(disposing);

@@ -45,12 +45,16 @@ internal partial class ThumbnailBrowser : UserControl {
     // whatever the culture.
     List<string> sortedFileNames = new List<string>(fileNames);
     sortedFileNames.Sort(StringComparer.OrdinalIgnoreCase);
+    // The worker loads only the thumbnails added here, from this list, so the collection may
+    // change on the UI thread meanwhile.
+    List<FileNode> lNewItems = new List<FileNode>();
     flpThumbnails.SuspendLayout();
     for (int i = 0; i < sortedFileNames.Count; i++) {
       FileNode lItem = new FileNode();
       lItem.Loading = true;
-      // The worker loads each file from this lowercased path.
+      // The worker loads each file from this lowercased path; RemoveThumbnail finds it by name.
       lItem.Tag = sortedFileNames[i].ToLower();
+      lItem.Name = sortedFileNames[i];
       lItem.Height =lItem.Width = 50;
       lItem.MouseDown += Thumbnail_MouseDown;
       lItem.MouseUp += Thumbnail_MouseUp;
@@ -58,12 +62,13 @@ internal partial class ThumbnailBrowser : UserControl {
       lItem.MouseClick += Thumbnail_MouseClick;
 
       flpThumbnails.Controls.Add(lItem);
+      lNewItems.Add(lItem);
     }
 
     flpThumbnails.ResumeLayout();
     // A background thread does not keep the process alive after the forms close.
     mWorkerThread = new Thread(FillThumbnailMetadata) { IsBackground = true };
-    mWorkerThread.Start();
+    mWorkerThread.Start(lNewItems);
   }
   private void Thumbnail_MouseClick(object sender, MouseEventArgs e) {
     if (ThumbnailClicked != null)
@@ -141,10 +146,10 @@ internal partial class ThumbnailBrowser : UserControl {
       mDraggedThumb = null;
     }
   }
-  private void FillThumbnailMetadata() {
+  private void FillThumbnailMetadata(object nodes) {
     List<Control> lControlsToRemove = new List<Control>();
 
-    foreach (FileNode node in flpThumbnails.Controls) {
+    foreach (FileNode node in (List<FileNode>)nodes) {
       // The stop request is checked between files, so a stop waits for the current load to finish.
       if (mStopEvent.WaitOne(0))
         break;  // thread was asked to die
@@ -162,9 +167,17 @@ internal partial class ThumbnailBrowser : UserControl {
       node.IldaFile = ildaFile;
     }
 
-    foreach (var item in lControlsToRemove) {
-      flpThumbnails.Controls.Remove(item);
-      item.Dispose();
-    }
+    // The controls belong to the UI thread, so they are removed there once this browser has a
+    // window to reach it through.
+    MethodInvoker lRemove = delegate {
+      foreach (var item in lControlsToRemove) {
+        flpThumbnails.Controls.Remove(item);
+        item.Dispose();
+      }
+    };
+    if (IsHandleCreated)
+      BeginInvoke(lRemove);
+    else
+      lRemove();
   }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using static EditorTestSupport;
@@ -45,6 +46,36 @@ public class EditorFileTests
             // Its remove menu asks the project to drop it, and the thumbnail goes.
             Call(browser, "OnRemoveFile", new MenuItem { Tag = thumbnail }, EventArgs.Empty);
             Assert.Empty(thumbnails);
+        }
+    }
+
+    [Fact]
+    public void LoadedThumbnailsJoinTheAddedOnesAndAreRemovedByName()
+    {
+        string folder = NewTempDirectory();
+        string added = WriteFrames(folder, "added.ild", 1);
+        string loaded = WriteFrames(folder, "loaded.ild", 1);
+        using (Form form = new Form())
+        {
+            ThumbnailBrowser browser = new ThumbnailBrowser();
+            form.Controls.Add(browser);
+            form.Show();
+            browser.AddThumbnails(new[] { StripSet.LoadStrips(added) });
+            browser.LoadFiles(new[] { loaded, Path.Combine(folder, "missing.ild") });
+
+            // The loader fills the new thumbnails and drops the one whose file is missing; the
+            // added one stays.
+            Control.ControlCollection thumbnails = Field<FlowLayoutPanel>(browser, "flpThumbnails").Controls;
+            System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+            while (thumbnails.Count != 2 && clock.ElapsedMilliseconds < 5000)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+            Assert.Equal(new[] { "added.ild", "loaded.ild" }, thumbnails.Cast<FileNode>().Select(t => Path.GetFileName(t.IldaFile.SourcePath)));
+
+            browser.RemoveThumbnail(loaded);
+            Assert.Equal(added, Assert.IsType<FileNode>(Assert.Single(thumbnails)).IldaFile.SourcePath);
         }
     }
 
