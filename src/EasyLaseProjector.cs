@@ -138,10 +138,11 @@ sealed class EasyLaseProjector : DeviceHandle, IChannelOutput, DmxDeviceHandle, 
 		else if (pointsPerSecond > 65535)
 			pointsPerSecond = 65535;
 
-		frameBuffer.FillFrame(frame);
-
 		lock (syncRoot)
 		{
+			// The buffer is filled under the lock, so a frame from another thread cannot replace it
+			// before it is sent.
+			frameBuffer.FillFrame(frame);
 			if (GetStatus(ref deviceIndex) == 1)
 			{
 				// The length argument is in bytes at 8 per vertex (2+2+1+1+1+1), so 100 points

@@ -195,10 +195,11 @@ sealed class Fsx1Projector : DeviceHandle, ProjectorDriver
 		else if (pointsPerSecond > 30000)
 			pointsPerSecond = 30000;
 
-		frameBuffer.FillFrame(frame);
-
 		lock (syncRoot)
 		{
+			// The buffer is filled under the lock, so a frame from another thread cannot replace it
+			// before it is sent.
+			frameBuffer.FillFrame(frame);
 			// Unlike the EasyLase path, no status check is made, and the count is in points, not
 			// bytes.
 			WriteFrameNative(deviceIndex, pointsPerSecond, frameBuffer.Vertices.Length, frameBuffer.Vertices);

@@ -194,10 +194,11 @@ sealed class Fsx2Projector : DeviceHandle, ProjectorDriver
 		else if (pointsPerSecond > 40000)
 			pointsPerSecond = 40000;
 		
-		frameBuffer.FillFrame(frame);
-
 		lock (syncRoot)
 		{
+			// The buffer is filled under the lock, so a frame from another thread cannot replace it
+			// before it is sent.
+			frameBuffer.FillFrame(frame);
 			WriteFrameNative(deviceIndex, pointsPerSecond, frameBuffer.Vertices.Length, frameBuffer.Vertices);
 		}
 
