@@ -43,12 +43,12 @@ internal class Packer
         // precedes the bodies, is written.
         System.IO.FileStream output = new System.IO.FileStream(path + ".tmp.tmp", System.IO.FileMode.OpenOrCreate, FileAccess.Write);
         System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(output);
-        System.Collections.Generic.Dictionary<int, int> dictionary = new System.Collections.Generic.Dictionary<int, int>();
+        System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<int, int>> index = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<int, int>>();
         for (int i = 0; i < strips.Length; i++)
         {
-            // Dictionary.Add throws on a repeated key. Above 2000 frames per second, two frames
-            // can round to the same millisecond; at rate 3000, frames 0 and 1 are both keyed at 0.
-            dictionary.Add((int)Math.Round((float)i * frameMilliseconds), offset);
+            // A key may repeat: above 2000 frames per second, two frames can round to the same
+            // millisecond; at rate 3000, frames 0 and 1 are both keyed at 0.
+            index.Add(new System.Collections.Generic.KeyValuePair<int, int>((int)Math.Round((float)i * frameMilliseconds), offset));
             // Offsets count bytes from the start of the body block, not from the start of the
             // file.
             offset += StripFileWriter.WriteStripBody(binaryWriter, strips[i]);
@@ -56,8 +56,8 @@ internal class Packer
         binaryWriter.Close();
         // The output holds the entry count, then key/offset pairs, then the body bytes, written in
         // that order.
-        stripWriter.WriteInt(dictionary.Count);
-        foreach (System.Collections.Generic.KeyValuePair<int, int> item in dictionary)
+        stripWriter.WriteInt(index.Count);
+        foreach (System.Collections.Generic.KeyValuePair<int, int> item in index)
         {
             stripWriter.WriteInt(item.Key);
             stripWriter.WriteInt(item.Value);
@@ -75,7 +75,7 @@ internal class Packer
         StripFileWriter stripWriter = new StripFileWriter(path);
         System.IO.FileStream output = new System.IO.FileStream(path + ".tmp.tmp", System.IO.FileMode.OpenOrCreate, FileAccess.Write);
         System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(output);
-        System.Collections.Generic.Dictionary<int, int> dictionary = new System.Collections.Generic.Dictionary<int, int>();
+        System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<int, int>> index = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<int, int>>();
         for (int i = 0; i < strips.Length; i++)
         {
             // Frames without points take no time and are left out of the index and the body.
@@ -83,15 +83,15 @@ internal class Packer
             {
                 // A frame's key is the time at which its first point plays when rate is points per
                 // second. At rate 20000, a frame starting after 500 points is keyed at 25 ms.
-                // Frames so short that consecutive keys round to the same value make Add throw.
-                dictionary.Add((int)Math.Round(1000f * pointsWritten / rate), offset);
+                // Frames so short that consecutive keys round to the same value share a key.
+                index.Add(new System.Collections.Generic.KeyValuePair<int, int>((int)Math.Round(1000f * pointsWritten / rate), offset));
                 offset += StripFileWriter.WriteStripBody(binaryWriter, strips[i]);
                 pointsWritten += strips[i].Points.Length;
             }
         }
         binaryWriter.Close();
-        stripWriter.WriteInt(dictionary.Count);
-        foreach (System.Collections.Generic.KeyValuePair<int, int> item in dictionary)
+        stripWriter.WriteInt(index.Count);
+        foreach (System.Collections.Generic.KeyValuePair<int, int> item in index)
         {
             stripWriter.WriteInt(item.Key);
             stripWriter.WriteInt(item.Value);

@@ -219,14 +219,20 @@ internal class PacketScheduler
     }
 
     /// <summary>
-    /// A running loader thread is not stopped here before the reader is replaced.
+    /// Stops a running loader thread and closes the reader, then reads the file again from the
+    /// start into empty queues.
     /// </summary>
     public void Reset()
     {
-        if (m_Reader != null)
+        Stop();
+        m_TimeToStop = false;
+        m_Schedule.Clear();
+        foreach (Queue<ColorStrip> queue in m_Queues)
         {
-            m_Reader.Close();
+            queue.Clear();
         }
+        m_QueuedCount = 0;
+        m_NextEntry = 0;
         Load();
     }
 

@@ -211,11 +211,44 @@ public class FilesTests
             Assert.Equal(50, left.Points[1].X);
             Assert.Equal(200, right.Rank);
             Assert.Equal(new[] { "50,1,0:0,0,0", "50,1,0:255,0,0" }, Describe(right));
+
+            // A reset reads the file again from its start.
+            scheduler.Reset();
+            Assert.Equal(2, scheduler.TtlEvents[0].Count);
+            Assert.Equal(new[] { "0,0,0:0,0,0" }, Describe(Next(scheduler, 0)));
+            for (int frame = 0; frame < 8; frame++)
+                Assert.Equal(frame * 40, Next(scheduler, 1).Rank);
         }
         finally
         {
             scheduler.Stop();
             File.Delete(path);
+        }
+    }
+
+    [Fact]
+    public void PackingFramesShorterThanAMillisecondKeepsEachInOrder()
+    {
+        string path = NewTempFile();
+        // Three frames of two points take a fifteenth of a millisecond each at 30000 points per
+        // second, so all are keyed at 0.
+        EditorTestSupport.WriteIlda(path, Enumerable.Range(0, 3).Select(f => new (short, short, Color)[] { (0, 0, Color.Red), ((short)(f + 1), 5, Color.Red) }).ToArray());
+        new Packer().PackUncompressed(path, 30000);
+        PacketScheduler scheduler = new PacketScheduler(path, 1, 1, 0, 0, new int[0]);
+        try
+        {
+            for (int frame = 0; frame < 3; frame++)
+            {
+                ColorStrip strip = Next(scheduler, 0);
+                Assert.Equal(0, strip.Rank);
+                Assert.Equal(frame + 1, strip.Points.Last().X);
+            }
+        }
+        finally
+        {
+            scheduler.Stop();
+            File.Delete(path);
+            File.Delete(path + ".tmp");
         }
     }
 
